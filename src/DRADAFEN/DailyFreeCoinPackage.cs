@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using Jalbelio.Application.Modules;
+using Jalbelio.Currencies;
+using DRADAFEN;
+using Jalbelio.Currencies.Rewards;
+using UnityEngine;
+using Jalbelio.Diamonds;
+using Jalbelio.Coins;
+using Jalbelio.Events.StickyChannel;
+
+namespace DRADAFEN
+{
+	/// <summary>
+	/// Daily free coins. The amount is read from the cooldown at each claim, not from the sku.
+	/// </summary>
+	public class DailyFreeCoinPackage : CoinPackage
+	{
+		protected FreeCoinsCooldown daily;
+
+		protected CoinProduct product;
+
+		public override bool IsValid()
+		{
+			return true;
+		}
+
+		protected void RefreshProduct()
+		{
+			int quantityC = daily.GetQuantity();
+			product = new CoinProduct(quantityC, "free");
+			products = new List<IAPProduct>();
+			products.Add(product);
+		}
+		
+		public override void Consume(PurchaseResult purchaseResult)
+		{
+			// The product is rebuilt before the null check, so a missing cooldown throws here
+			// instead of reaching the error log.
+			RefreshProduct();
+
+			Logger.Info("Got free " + product.GetQuantity() + " coins");
+			if (daily == null)
+			{
+				Debug.LogError("DailyFreeMagicPackage cannot be used because missing FreeMagicCooldown");
+			}
+			else
+			{
+				// Credit first, then record the claim on the cooldown.
+				base.Consume(purchaseResult);
+				daily.AtClaim(this);
+			}
+		}
+
+		void AtDailyFreeProvider(ProviderRequestAsync<CoinManager> e)
+		{
+			daily = e.instance.GetDailyCooldown();
+		}
+	}
+}

@@ -1,0 +1,67 @@
+using Jalbelio.Application.Modules;
+using Jalbelio.Currencies;
+using DRADAFEN;
+using Jalbelio.Currencies.Rewards;
+using UnityEngine;
+using Jalbelio.Diamonds;
+using Jalbelio.Events.StickyChannel;
+
+namespace DRADAFEN
+{
+	/// <summary>
+	/// Daily free diamonds. It is offered only while the cooldown exists and can be claimed.
+	/// </summary>
+	public class DailyFreeDiamondPackage : DiamondPackage, IFreePackage
+	{
+		protected FreeDiamondsCooldown daily;
+
+		protected DiamondProduct product;
+
+		public override bool IsValid()
+		{
+			return daily != null && daily.CanBeClaimed();
+		}
+
+		public override void Consume(PurchaseResult purchaseResult)
+		{
+			// Uses product directly, so product must already be assigned before Consume is called.
+			Logger.Info("Got free " + product.GetQuantity() + " diamonds");
+			// The diamonds are credited even when the cooldown is missing; only recording the
+			// claim is skipped.
+			base.Consume(purchaseResult);
+			if (daily == null)
+			{
+				Debug.LogError("DailyFreeDiamondPackage cannot be used because missing FreeDiamondsCooldown");
+			}
+			else
+			{
+				daily.AtClaim(this);
+			}
+		}
+
+		void AtDailyFreeProvider(ProviderRequestAsync<DiamondsManager> ev)
+		{
+			daily = ev.instance.GetDailyCooldown();
+		}
+
+		public IFreePackageType GetFreeType()
+		{
+			return IFreePackageType.DailyFree;
+		}
+
+		public void ProductWasViewedInShop(ShopType type)
+		{
+
+		}
+
+		string IFreePackage.GetSku()
+		{
+			return GetSku();
+		}
+
+		IAPProduct IFreePackage.GetFirstProduct()
+		{
+			return GetFirstProduct();
+		}
+	}
+}

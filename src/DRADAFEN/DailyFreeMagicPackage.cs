@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using Jalbelio.Application.Modules;
+using Jalbelio.Currencies;
+using DRADAFEN;
+using Jalbelio.Currencies.Rewards;
+using UnityEngine;
+using AlraVex;
+using Jalbelio.Events.StickyChannel;
+
+namespace DRADAFEN
+{
+	/// <summary>
+	/// Daily free magic. The products are built when the magic manager is delivered, using the
+	/// cooldown's quantity.
+	/// </summary>
+	public class DailyFreeMagicPackage : MagicPackage, IFreePackage
+	{
+		protected FreeMagicCooldown daily;
+
+		protected MagicProduct product;
+
+		public override bool IsValid()
+		{
+			return daily != null && daily.CanBeClaimed();
+		}
+		
+		public override void Consume(PurchaseResult purchaseResult)
+		{
+			Logger.Info("Got free " + product.GetQuantity() + " magic");
+			// The magic is credited before the cooldown check, so a missing cooldown still grants
+			// the reward without recording the claim.
+			base.Consume(purchaseResult);
+			if (daily == null)
+			{
+				Debug.LogError("DailyFreeMagicPackage cannot be used because missing FreeMagicCooldown");
+			}
+			else
+			{
+				daily.AtClaim(this);
+			}
+		}
+
+        /// <summary>
+        /// Replaces the product list with a single magic product sized from the cooldown's
+        /// quantity.
+        /// </summary>
+        void AtDailyFreeProvider(ProviderRequestAsync<MagicManager> ev)
+		{
+			daily = ev.instance.GetDailyCooldown();
+
+			int quantityC = daily.GetQuantity();
+			product = new MagicProduct(quantityC, "free");
+			products = new List<IAPProduct>();
+			products.Add(product);
+		}
+
+		public IFreePackageType GetFreeType()
+		{
+			return IFreePackageType.DailyFree;
+		}
+
+		public void ProductWasViewedInShop(ShopType type)
+		{
+
+		}
+
+		string IFreePackage.GetSku()
+		{
+			return GetSku();
+		}
+
+		IAPProduct IFreePackage.GetFirstProduct()
+		{
+			return GetFirstProduct();
+		}
+	}
+}

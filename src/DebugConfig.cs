@@ -1,0 +1,16 @@
+using AlraVex.MHTimeServer;
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour; Start and Update are empty.
+/// </summary>
+public class DebugConfig : MonoBehaviour {
+  void Start () {
+
+  }
+
+  void Update () {
+
+
+  }
+}
