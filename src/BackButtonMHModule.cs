@@ -1,6 +1,5 @@
 using Jalbelio.Base;
 using Jalbelio.Events;
-using Jalbelio.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using AlraVex.MHTimeServer;
 using UnityEngine;
 
 /// <summary>

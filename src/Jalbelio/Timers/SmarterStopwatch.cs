@@ -4,7 +4,6 @@ using Jalbelio.Base;
 using DG.Tweening;
 using Jalbelio.Utils;
 using UnityEngine.Events; 
-using Jalbelio.Extensions;
 using Jalbelio;
 using SQLite4Unity3d;
 

@@ -1,0 +1,44 @@
+// The start: creates the scene's start objects, as Unity would from the first scene, and runs frames.
+// Options: --seconds N (default 5), --bundle DEV_CHA1|DEV_SIM1|DEV_TOW1 (the build's module bundle),
+// --pause-at S and --resume-at S (send OnApplicationPause at those seconds).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		var options = new Dictionary<string, string>();
+		for (int i = 0; i + 1 < args.Length; i += 2) options[args[i].TrimStart('-')] = args[i + 1];
+		string value;
+		float seconds = options.TryGetValue("seconds", out value) ? float.Parse(value) : 5f;
+		float pauseAt = options.TryGetValue("pause-at", out value) ? float.Parse(value) : -1f;
+		float resumeAt = options.TryGetValue("resume-at", out value) ? float.Parse(value) : -1f;
+		if (options.TryGetValue("bundle", out value))
+		{
+			ConfigManager.ConfigMain.configBundle = (ConfigManager.ConfigBundles)Enum.Parse(typeof(ConfigManager.ConfigBundles), value);
+		}
+
+		new GameObject("MHModules").AddComponent<MHModulesStarter>();
+		new GameObject("SceneStarter").AddComponent<SceneStarter>();
+		new GameObject("ApplicationPause").AddComponent<ApplicationPause>();
+
+		while (Time.unscaledTime < seconds)
+		{
+			Player.Frame();
+			if (pauseAt >= 0 && Time.unscaledTime >= pauseAt)
+			{
+				Player.Pause(true);
+				pauseAt = -1f;
+			}
+			if (resumeAt >= 0 && pauseAt < 0 && Time.unscaledTime >= resumeAt)
+			{
+				Player.Pause(false);
+				resumeAt = -1f;
+			}
+		}
+		Debug.Log("Ran " + Time.frameCount + " frames");
+	}
+}

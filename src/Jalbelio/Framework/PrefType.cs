@@ -1,0 +1,6 @@
+public enum PrefType
+{
+	INT,
+	STRING,
+	STRING_ARRAY
+}

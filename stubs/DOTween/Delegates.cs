@@ -1,0 +1,12 @@
+// Part of the DOTween stand-in: the callback, getter and setter delegates.
+namespace DG.Tweening
+{
+	public delegate void TweenCallback();
+	public delegate void TweenCallback<in T>(T value);
+}
+
+namespace DG.Tweening.Core
+{
+	public delegate T DOGetter<out T>();
+	public delegate void DOSetter<in T>(T pNewValue);
+}
