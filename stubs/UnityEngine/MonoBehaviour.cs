@@ -9,8 +9,8 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started, enableNotified, tornDown;
-        internal Messages messages => Messages.For(GetType());
+        internal bool awakeCalled, startCalled, onEnableCalled, tornDown;
+        internal Messages scriptMessages => Messages.For(GetType());
 
         public bool useGUILayout { get; set; } = true;
 
@@ -19,25 +19,25 @@ namespace UnityEngine
             if (tornDown || gameObject.isAsset || gameObject.destroyed)
                 return;
             bool live = gameObject.activeInHierarchy;
-            if (live && !awoken)
+            if (live && !awakeCalled)
             {
-                awoken = true;
+                awakeCalled = true;
                 Player.AddBehaviour(this);
-                Messages.Call(this, messages.Awake);
+                Messages.Call(this, scriptMessages.Awake);
                 if (tornDown)
                     return;
                 live = gameObject.activeInHierarchy;
             }
             bool on = live && enabled;
-            if (on && !enableNotified)
+            if (on && !onEnableCalled)
             {
-                enableNotified = true;
-                Messages.Call(this, messages.OnEnable);
+                onEnableCalled = true;
+                Messages.Call(this, scriptMessages.OnEnable);
             }
-            else if (!on && enableNotified)
+            else if (!on && onEnableCalled)
             {
-                enableNotified = false;
-                Messages.Call(this, messages.OnDisable);
+                onEnableCalled = false;
+                Messages.Call(this, scriptMessages.OnDisable);
             }
             if (!live)
                 Coroutines.StopAll(this);
@@ -48,24 +48,24 @@ namespace UnityEngine
             if (tornDown)
                 return;
             tornDown = true;
-            if (enableNotified)
+            if (onEnableCalled)
             {
-                enableNotified = false;
-                Messages.Call(this, messages.OnDisable);
+                onEnableCalled = false;
+                Messages.Call(this, scriptMessages.OnDisable);
             }
             Coroutines.StopAll(this);
             Coroutines.CancelInvokes(this, null);
-            if (awoken)
-                Messages.Call(this, messages.OnDestroy);
+            if (awakeCalled)
+                Messages.Call(this, scriptMessages.OnDestroy);
             Player.RemoveBehaviour(this);
         }
 
         internal void RunStart()
         {
-            started = true;
-            if (messages.Start == null)
+            startCalled = true;
+            if (scriptMessages.Start == null)
                 return;
-            if (Messages.Call(this, messages.Start) is IEnumerator routine)
+            if (Messages.Call(this, scriptMessages.Start) is IEnumerator routine)
                 StartCoroutine(routine);
         }
 

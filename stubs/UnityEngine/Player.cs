@@ -35,11 +35,11 @@ namespace UnityEngine.StandIn
         {
             Time.Advance(frameTime);
             foreach (var mb in behaviours.ToArray())
-                if (!mb.started && mb.isActiveAndEnabled)
+                if (!mb.startCalled && mb.isActiveAndEnabled)
                     mb.RunStart();
             foreach (var mb in behaviours.ToArray())
-                if (mb.started && mb.isActiveAndEnabled)
-                    Messages.Call(mb, mb.messages.Update);
+                if (mb.startCalled && mb.isActiveAndEnabled)
+                    Messages.Call(mb, mb.scriptMessages.Update);
             Coroutines.RunInvokes();
             Coroutines.Resume(false);
             try
@@ -51,8 +51,8 @@ namespace UnityEngine.StandIn
                 Debug.LogException(e);
             }
             foreach (var mb in behaviours.ToArray())
-                if (mb.started && mb.isActiveAndEnabled)
-                    Messages.Call(mb, mb.messages.LateUpdate);
+                if (mb.startCalled && mb.isActiveAndEnabled)
+                    Messages.Call(mb, mb.scriptMessages.LateUpdate);
             inEndOfFrame = true;
             Coroutines.Resume(true);
             inEndOfFrame = false;
@@ -87,8 +87,8 @@ namespace UnityEngine.StandIn
         public static void Pause(bool paused)
         {
             foreach (var mb in behaviours.ToArray())
-                if (mb.messages.OnApplicationPause != null && !mb.destroyed && mb.gameObject.IsLive)
-                    Messages.Call(mb, mb.messages.OnApplicationPause, new object[] { paused });
+                if (mb.scriptMessages.OnApplicationPause != null && !mb.destroyed && mb.gameObject.IsLive)
+                    Messages.Call(mb, mb.scriptMessages.OnApplicationPause, new object[] { paused });
         }
 
         // Empties the scene and restarts the clock (player prefs stay); loaded assets are loaded afresh.
