@@ -24,6 +24,7 @@ public static class Program
 		new GameObject("MHModules").AddComponent<MHModulesStarter>();
 		new GameObject("SceneStarter").AddComponent<SceneStarter>();
 		new GameObject("ApplicationPause").AddComponent<ApplicationPause>();
+		new GameObject("BackButtonManager").AddComponent<Jalbelio.Navigation.BackButtonManager>();
 
 		while (Time.unscaledTime < seconds)
 		{

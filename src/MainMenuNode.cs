@@ -1,12 +1,11 @@
 using Jalbelio.Base;
 using Jalbelio.Framework.FTUE;
-using Jalbelio.Administration;
 using Jalbelio.Events;
 using Jalbelio.Navigation;
 using Jalbelio.MHResources;
 using System.Collections.Generic;
 using AlraVex;
-using AlraVex.MHNavigationChannel;
+using static AlraVex.MHNavigationChannel;
 
 /// <summary>
 /// Node for the main menu screen; it loads the menu prefab together with the extras button and the

@@ -25,6 +25,7 @@ public abstract class GameTest : ConfigManager, IDisposable
 	protected GameTest()
 	{
 		UnityEngine.StandIn.Player.Reset();
+		UnityEngine.PlayerPrefs.DeleteAll();
 		DG.Tweening.DOTween.KillAll();
 		typeof(Jalbelio.Events.EventBus).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		configMain = null;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Jalbelio.Navigation;
 using Jalbelio.Events;
-using Jalbelio.Navigation.Manager;
+using static Jalbelio.Navigation.Manager;
 namespace AlraVex
 {
     /// <summary>

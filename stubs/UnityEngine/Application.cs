@@ -24,8 +24,6 @@ namespace UnityEngine
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
-
     public static class Application
     {
         static readonly Assembly entry = Assembly.GetEntryAssembly();
@@ -41,18 +39,15 @@ namespace UnityEngine
             RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer :
             RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static string productName { get; set; } = entry?.GetName().Name ?? "Game";
-        public static string companyName { get; set; } = "";
         public static string version { get; set; } = entry?.GetName().Version?.ToString(3) ?? "1.0.0";
         public static string identifier { get; set; } = "com.standin." + productName.ToLowerInvariant();
         public static string bundleIdentifier { get => identifier; set => identifier = value; }
-        public static string unityVersion => "stand-in";
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
 
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 
         // UNITY_PERSISTENT_DATA_PATH when set, else a folder under the user's local application data.
         public static string persistentDataPath
@@ -81,7 +76,6 @@ namespace UnityEngine
         }
 
         public static void Quit() => quitRequested = true;
-        public static void Quit(int exitCode) => quitRequested = true;
         public static void OpenURL(string url) => lastOpenedURL = url;
     }
 
@@ -89,9 +83,7 @@ namespace UnityEngine
     {
         public static string deviceName { get; set; } = Environment.MachineName;
         public static string deviceModel { get; set; } = "Stand-in device";
-        public static DeviceType deviceType { get; set; } = DeviceType.Desktop;
         public static string operatingSystem { get; set; } = RuntimeInformation.OSDescription;
-        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20);
 
         // Made once and kept beside the player's data, so it stays the same for that data folder.
         public static string deviceUniqueIdentifier
@@ -112,19 +104,6 @@ namespace UnityEngine
         public static int height { get; set; } = 1920;
         public static float dpi { get; set; } = 320f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static Rect safeArea => new Rect(0, 0, width, height);
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Handheld

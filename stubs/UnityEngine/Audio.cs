@@ -15,9 +15,6 @@ namespace UnityEngine
         public bool loop;
         public bool mute;
         public bool playOnAwake = true;
-        public float spatialBlend;
-        public int priority = 128;
-        public bool ignoreListenerPause;
         bool playing, paused;
         double startedAt;
 
@@ -32,18 +29,10 @@ namespace UnityEngine
             startedAt = Time.unscaledClock;
         }
 
-        public void PlayDelayed(float delay)
-        {
-            Play();
-            startedAt += delay;
-        }
-
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 
         public void Stop() => playing = paused = false;
         public void Pause() => paused = true;
         public void UnPause() => paused = false;
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
     }
 }

@@ -1,7 +1,6 @@
 // Part of the Unity engine stand-in: game objects, their components and activation.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -14,8 +13,8 @@ namespace UnityEngine
         internal bool isAsset;
         internal bool isActive = true;
 
-        public string tag = "Untagged";
-        public int layer;
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
 

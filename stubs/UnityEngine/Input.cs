@@ -35,7 +35,6 @@ namespace UnityEngine
         static readonly List<Touch> currentTouches = new List<Touch>();
 
         public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
         public static bool anyKey => held.Count > 0;
         public static int touchCount => currentTouches.Count;
         public static Touch GetTouch(int index) => currentTouches[index];
@@ -75,7 +74,5 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static float GetAxis(string axisName) => 0f;
-        public static bool GetButtonDown(string buttonName) => false;
     }
 }

@@ -1,5 +1,4 @@
 using Jalbelio.Base;
-using Jalbelio.CMSlite;
 using Jalbelio.Events;
 using Jalbelio.Modals;
 using AlraVex;

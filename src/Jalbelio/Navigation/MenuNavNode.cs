@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Jalbelio.Base;
 using AlraVex;
-using Jalbelio.Administration;
 using Jalbelio.Events;
 
 namespace Jalbelio.Navigation

@@ -6,18 +6,9 @@ namespace UnityEngine.EventSystems
         protected EventSystem eventSystem => GetComponent<EventSystem>();
     }
 
-    public abstract class PointerInputModule : BaseInputModule
-    {
-        public const int kMouseLeftId = -1;
-    }
+    public abstract class PointerInputModule : BaseInputModule { }
 
-    public class StandaloneInputModule : PointerInputModule
-    {
-        public string horizontalAxis = "Horizontal";
-        public string verticalAxis = "Vertical";
-        public string submitButton = "Submit";
-        public string cancelButton = "Cancel";
-    }
+    public class StandaloneInputModule : PointerInputModule { }
 
     public abstract class BaseRaycaster : UIBehaviour
     {

@@ -1,7 +1,8 @@
 using UnityEngine;
+using Jalbelio.Framework.FTUE;
 
 /// <summary>
-/// The first object of the scene: starts the build's modules.
+/// The first object of the scene: starts the build's modules and provides the FTUE storage.
 /// </summary>
 public class MHModulesStarter : MonoBehaviour
 {
@@ -9,5 +10,6 @@ public class MHModulesStarter : MonoBehaviour
 	{
 		Logger.Info("Build " + ConfigManager.ConfigMain.configBundle + " version " + ConfigManager.ConfigVersion.GetFullVersion());
 		MHModuleBundle.StartApp();
+		new FtueStorageDefaultMobile();
 	}
 }

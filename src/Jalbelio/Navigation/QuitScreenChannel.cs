@@ -1,0 +1,11 @@
+using Jalbelio.Events;
+
+namespace Jalbelio.Navigation
+{
+	public class QuitScreenChannel : GameEvent
+	{
+		public class EnableBackButton : QuitScreenChannel {}
+
+		public class DisableBackButton : QuitScreenChannel {}
+	}
+}
