@@ -1,9 +1,13 @@
 // The start: creates the scene's start objects, as Unity would from the first scene, and runs frames.
 // Options: --seconds N (default 5), --bundle DEV_CHA1|DEV_SIM1|DEV_TOW1 (the build's module bundle),
-// --pause-at S and --resume-at S (send OnApplicationPause at those seconds).
+// --pause-at S and --resume-at S (send OnApplicationPause at those seconds), --realtime true (frames keep
+// pace with the real clock, so the game's server has time to answer).
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using UnityEngine.StandIn;
 
 public static class Program
@@ -16,6 +20,7 @@ public static class Program
 		float seconds = options.TryGetValue("seconds", out value) ? float.Parse(value) : 5f;
 		float pauseAt = options.TryGetValue("pause-at", out value) ? float.Parse(value) : -1f;
 		float resumeAt = options.TryGetValue("resume-at", out value) ? float.Parse(value) : -1f;
+		bool realtime = options.TryGetValue("realtime", out value) && bool.Parse(value);
 		if (options.TryGetValue("bundle", out value))
 		{
 			ConfigManager.ConfigMain.configBundle = (ConfigManager.ConfigBundles)Enum.Parse(typeof(ConfigManager.ConfigBundles), value);
@@ -26,9 +31,14 @@ public static class Program
 		new GameObject("ApplicationPause").AddComponent<ApplicationPause>();
 		new GameObject("BackButtonManager").AddComponent<Jalbelio.Navigation.BackButtonManager>();
 
+		var clock = Stopwatch.StartNew();
 		while (Time.unscaledTime < seconds)
 		{
 			Player.Frame();
+			if (realtime && Time.unscaledTime > clock.Elapsed.TotalSeconds)
+			{
+				Thread.Sleep(TimeSpan.FromSeconds(Time.unscaledTime - clock.Elapsed.TotalSeconds));
+			}
 			if (pauseAt >= 0 && Time.unscaledTime >= pauseAt)
 			{
 				Player.Pause(true);

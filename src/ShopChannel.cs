@@ -1,6 +1,5 @@
 using Jalbelio.Currencies;
 using Jalbelio.Events;
-using Jalbelio.Notifications;
 using DRADAFEN;
 using AlraVex;
 using UnityEngine;

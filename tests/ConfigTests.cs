@@ -11,7 +11,7 @@ public class ConfigTests : GameTest
 		Assert.Same(ConfigMain, ConfigMain);
 		Assert.Equal("cha1_android", ConfigMain.GetProjectAndPlatform());
 		Assert.Equal("market://details?id=local.solitaire", ConfigStore.GetFullStoreUrl());
-		Assert.Equal("http://127.0.0.1:8765/", ConfigUrls.Mhapi_base);
+		Assert.Equal("http://127.0.0.1:8765", ConfigUrls.Mhapi_base);
 
 		string asset = Path.Combine(AppContext.BaseDirectory, "Resources", "ConfigStore.json");
 		File.Move(asset, asset + ".off");

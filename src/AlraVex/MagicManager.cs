@@ -3,15 +3,14 @@ using UnityEngine;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
-using MHNavigationChannel;
+using static AlraVex.MHNavigationChannel;
 using Jalbelio.Base;
 using Jalbelio.Currencies;
-using Jalbelio.Currencies.CurrenciesChannel;
+using static Jalbelio.Currencies.CurrenciesChannel;
 using Jalbelio.Currencies.Rewards;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
-using Jalbelio.Navigation.NavigationChannel;
-using MHAnalytics;
+using static Jalbelio.Events.StickyChannel;
+using static Jalbelio.Navigation.NavigationChannel;
 
 namespace AlraVex
 {
@@ -208,6 +207,7 @@ namespace AlraVex
 		{
 			// get magic file
 			int currentMagic = GetAvailableMagic();
+			int oldMagic = currentMagic;
 			currentMagic += quantity;
 			// The result never drops below zero; for example, 3 + (-10) is stored as 0.
 			currentMagic = Mathf.Max(0, currentMagic);
@@ -219,7 +219,7 @@ namespace AlraVex
 			try
 			{
 				// An exception from a listener is logged, and the new value stays stored.
-				EventBus.Instance.Publish<CurrencyQuantityHasBeenUpdated<Currency.Magic>>(new CurrencyQuantityHasBeenUpdated<Currency.Magic>(currentMagic - quantity, currentMagic, source));
+				EventBus.Instance.Publish<CurrencyQuantityHasBeenUpdated<Currency.Magic>>(new CurrencyQuantityHasBeenUpdated<Currency.Magic>(oldMagic, currentMagic, source));
 			}
 			catch (Exception e)
 			{

@@ -1,13 +1,10 @@
 using DG.Tweening;
 using Jalbelio.Base;
-using Jalbelio.MagicBalance;
 using DRADAFEN;
 using Jalbelio.Events;
 using Jalbelio.Currencies;
-using Jalbelio.Logs;
 using UnityEngine;
 using Random = System.Random;
-using Jalbelio.XPromo;
 
 namespace AlraVex
 {

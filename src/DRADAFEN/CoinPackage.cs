@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Jalbelio.Application.Modules;
 using Jalbelio.Currencies;
 using Jalbelio.Currencies.Rewards;
 using Jalbelio.Events;
-using Jalbelio.Framework.EventBus.MHxIAP;
 using UnityEngine;
 
 namespace DRADAFEN

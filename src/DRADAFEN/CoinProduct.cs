@@ -2,11 +2,9 @@ using System;
 using Jalbelio.Base;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
-using Jalbelio.Application.Modules;
 using UnityEngine;
 using AlraVex;
-using Jalbelio.Events.StickyChannel;
-using Jalbelio.Framework.EventBus.MHxIAP;
+using static Jalbelio.Events.StickyChannel;
 
 namespace DRADAFEN
 {

@@ -1,13 +1,11 @@
 using System;
-using Jalbelio.Application.Modules;
 using Jalbelio.Base;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
 using AlraVex;
 using UnityEngine;
 using System.Collections.Generic;
-using Jalbelio.Framework.EventBus.MHxIAP;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using System.Linq;
 using Random = UnityEngine.Random;
 

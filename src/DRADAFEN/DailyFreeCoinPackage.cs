@@ -1,12 +1,12 @@
 using System.Collections.Generic;
-using Jalbelio.Application.Modules;
 using Jalbelio.Currencies;
 using DRADAFEN;
 using Jalbelio.Currencies.Rewards;
 using UnityEngine;
 using Jalbelio.Diamonds;
 using Jalbelio.Coins;
-using Jalbelio.Events.StickyChannel;
+using Jalbelio.Events;
+using static Jalbelio.Events.StickyChannel;
 
 namespace DRADAFEN
 {
@@ -18,6 +18,13 @@ namespace DRADAFEN
 		protected FreeCoinsCooldown daily;
 
 		protected CoinProduct product;
+
+		public DailyFreeCoinPackage(string sku, PayingStatus target, List<ShopType> list)
+			: base(sku, target, OfferType.none, list, true)
+		{
+			isStorePackage = false;
+			EventBus.Instance.AddListener<ProviderRequestAsync<CoinManager>>(this, AtDailyFreeProvider);
+		}
 
 		public override bool IsValid()
 		{

@@ -1,10 +1,11 @@
-using Jalbelio.Application.Modules;
+using System.Collections.Generic;
 using Jalbelio.Currencies;
 using DRADAFEN;
 using Jalbelio.Currencies.Rewards;
 using UnityEngine;
 using Jalbelio.Diamonds;
-using Jalbelio.Events.StickyChannel;
+using Jalbelio.Events;
+using static Jalbelio.Events.StickyChannel;
 
 namespace DRADAFEN
 {
@@ -16,6 +17,14 @@ namespace DRADAFEN
 		protected FreeDiamondsCooldown daily;
 
 		protected DiamondProduct product;
+
+		public DailyFreeDiamondPackage(string sku, PayingStatus target, List<ShopType> list)
+			: base(sku, target, OfferType.none, list, true)
+		{
+			isStorePackage = false;
+			product = GetProduct<DiamondProduct>();
+			EventBus.Instance.AddListener<ProviderRequestAsync<DiamondsManager>>(this, AtDailyFreeProvider);
+		}
 
 		public override bool IsValid()
 		{

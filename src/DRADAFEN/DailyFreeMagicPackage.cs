@@ -1,11 +1,11 @@
 using System.Collections.Generic;
-using Jalbelio.Application.Modules;
 using Jalbelio.Currencies;
 using DRADAFEN;
 using Jalbelio.Currencies.Rewards;
 using UnityEngine;
 using AlraVex;
-using Jalbelio.Events.StickyChannel;
+using Jalbelio.Events;
+using static Jalbelio.Events.StickyChannel;
 
 namespace DRADAFEN
 {
@@ -18,6 +18,13 @@ namespace DRADAFEN
 		protected FreeMagicCooldown daily;
 
 		protected MagicProduct product;
+
+		public DailyFreeMagicPackage(string sku, PayingStatus target, List<ShopType> list)
+			: base(sku, target, OfferType.none, list, true)
+		{
+			isStorePackage = false;
+			EventBus.Instance.AddListener<ProviderRequestAsync<MagicManager>>(this, AtDailyFreeProvider);
+		}
 
 		public override bool IsValid()
 		{

@@ -1,10 +1,8 @@
 using System;
-using Jalbelio.Application.Modules;
 using Jalbelio.Base;
 using Jalbelio.Currencies;
 using Jalbelio.Currencies.Rewards;
 using Jalbelio.Events;
-using Jalbelio.Framework.EventBus.MHxIAP;
 using AlraVex;
 using UnityEngine;
 using System.Collections.Generic;

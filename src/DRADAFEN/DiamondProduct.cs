@@ -2,10 +2,7 @@ using System;
 using Jalbelio.Base;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
-using Jalbelio.Application.Modules;
-using Jalbelio.Framework.EventBus.MHxTournament;
-using Jalbelio.Framework.EventBus.MHxIAP;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using AlraVex;
 
 namespace DRADAFEN

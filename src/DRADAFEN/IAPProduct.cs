@@ -1,4 +1,3 @@
-using Jalbelio.Application.Modules;
 using Jalbelio.Base;
 using Jalbelio.Currencies;
 using UnityEngine;

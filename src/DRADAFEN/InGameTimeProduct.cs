@@ -1,12 +1,9 @@
 using System;
-using Jalbelio.Application.Modules;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
 using AlraVex;
 using UnityEngine;
-using Jalbelio.Framework.EventBus.MHxTournament;
-using Jalbelio.Framework.EventBus.BoardChannel;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 
 namespace DRADAFEN
 {

@@ -1,9 +1,7 @@
 using System;
-using Jalbelio.Application.Modules;
 using Jalbelio.Currencies;
 using Jalbelio.Currencies.Rewards;
 using Jalbelio.Events;
-using Jalbelio.Framework.EventBus.MHxIAP;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -2,9 +2,7 @@ using System;
 using Jalbelio.Base;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
-using Jalbelio.Application.Modules;
-using Jalbelio.Events.StickyChannel;
-using Jalbelio.Framework.EventBus.MHxIAP;
+using static Jalbelio.Events.StickyChannel;
 
 namespace DRADAFEN
 {

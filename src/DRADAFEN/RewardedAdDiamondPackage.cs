@@ -1,15 +1,13 @@
+using System.Collections.Generic;
 using AlraVex;
 using UnityEngine;
 using Jalbelio.Currencies.Rewards;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using MHAds.Module;
 using Jalbelio.Events;
 using CrossPromo;
 using CrossPromo.MHxPromo;
-using Jalbelio.Newsletter;
-using Jalbelio.Framework.EventBus.BoardChannel;
 using Jalbelio.AdsFree;
-using Jalbelio.Framework.EventBus.MHxIAP;
 
 namespace DRADAFEN
 {
@@ -23,6 +21,15 @@ namespace DRADAFEN
         private IRewardedAdProvider adsProvider;
 
         private RewardedAdMHModule rewardedAdModuleInstance;
+
+		public RewardedAdDiamondPackage(string sku, PayingStatus target, List<ShopType> list)
+			: base(sku, target, OfferType.none, list, true)
+		{
+			isStorePackage = false;
+			rewardedAdModuleInstance = GetMHModule<RewardedAdMHModule>();
+			EventBus.Instance.AddListener<ProviderRequestAsync<IRewardedAdProvider>>(this, AtRewardedAdProvider);
+			EventBus.Instance.AddListener<RewardedAdChannel.WatchEnd>(this, AtWatchEnd);
+		}
 
         public override bool IsValid ()
 		{

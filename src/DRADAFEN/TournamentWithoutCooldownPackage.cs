@@ -1,9 +1,7 @@
 using System;
-using Jalbelio.Application.Modules;
 using Jalbelio.Currencies;
 using Jalbelio.Currencies.Rewards;
 using Jalbelio.Events;
-using Jalbelio.Framework.EventBus.MHxIAP;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -17,6 +15,13 @@ namespace DRADAFEN
 	{
         public const int SKU_INDEX_QUANTITY = 0;
         public const char SKU_SEPARATOR = '_';
+
+		public TournamentWithoutCooldownPackage(string sku, PayingStatus target, OfferType type, List<ShopType> list,
+			bool isFree = false, IEnumerable<TagType> tags = null)
+			: base(sku, target, type, list, isFree, tags)
+		{
+			currencyType = CurrencyName.TournamentWithoutCooldown;
+		}
         
 		public override void ParseSku()
 		{

@@ -1,4 +1,3 @@
-using Jalbelio.Audio;
 using Jalbelio.Base;
 using Jalbelio.Events;
 using Jalbelio.Navigation;

@@ -37,6 +37,11 @@ namespace Jalbelio.Base
 			if (enabledLogging) Logger.Info("[" + tag + "] " + what);
 		}
 
+		public void Log<T>(params T[] some)
+		{
+			Log(string.Join(" ", some));
+		}
+
 		public static T GetMHModule<T>() where T : MHModule
 		{
 			return MHModuleBundle.GetModule<T>();

@@ -6,7 +6,7 @@ using SimpleJSON;
 using System.Threading;
 using AlraVex;
 using System.Collections.Generic;
-using Jalbelio.Events.FacebookChannel;
+using static Jalbelio.Events.FacebookChannel;
 using DRADAFEN;
 using Jalbelio.Timers;
 using Jalbelio.Currencies;

@@ -1,6 +1,5 @@
 using Jalbelio.Base;
 using AlraVex;
-using Jalbelio.Application.Modules;
 
 namespace Jalbelio.Currencies
 {

@@ -6,4 +6,9 @@ public static class DateTimeUtil
 	{
 		return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 	}
+
+	public static int GetUnixTimestamp(DateTime utcTime)
+	{
+		return (int)(utcTime - DateTime.UnixEpoch).TotalSeconds;
+	}
 }

@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using SimpleJSON;
 using Jalbelio.Base;
 using Jalbelio.Events;
-using ConfigManager;
 using System;
 
 namespace Jalbelio.Leaderboard
 {
+	// Inside the namespace, so ConfigMain names ConfigManager.ConfigMain rather than the type.
+	using static ConfigManager;
+
 	/// <summary>
 	/// Syncs the weekly leaderboard: sends the player's identity, adds tournament wins as pending
 	/// points, fetches ranks and stores season versions in player prefs.

@@ -1,6 +1,4 @@
 using Jalbelio.Base;
-using JalbeLio;
-using JalbeLio.Game;
 using System;
 
 namespace Jalbelio.Leaderboard

@@ -4,11 +4,13 @@ using SimpleJSON;
 using AlraVex;
 using Jalbelio.Events;
 using Jalbelio.CIL;
-using ConfigManager;
 using System;
 
 namespace Jalbelio.Leaderboard
 {
+	// Inside the namespace, so ConfigMain names ConfigManager.ConfigMain rather than the type.
+	using static ConfigManager;
+
 	/// <summary>
 	/// Daily tower leaderboard: the player is identified by the CIL document id and the score is
 	/// sent as an absolute value, not as an increment.

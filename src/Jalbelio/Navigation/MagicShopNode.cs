@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Jalbelio.BetterResources;
 using Jalbelio.Events;
 using Jalbelio.MHResources;
-using Jalbelio.Navigation.Manager;
+using static Jalbelio.Navigation.Manager;
 using DRADAFEN;
 using AlraVex;
 using UnityEngine;

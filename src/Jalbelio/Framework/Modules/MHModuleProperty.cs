@@ -20,4 +20,9 @@ public class MHModuleProperty
 	public float AsFloat { get { return Convert.ToSingle(value, CultureInfo.InvariantCulture); } }
 	public bool AsBool { get { return Convert.ToBoolean(value, CultureInfo.InvariantCulture); } }
 	public string AsString { get { return Convert.ToString(value, CultureInfo.InvariantCulture); } }
+
+	public override string ToString()
+	{
+		return AsString;
+	}
 }

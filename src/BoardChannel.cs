@@ -1,0 +1,216 @@
+using System.Collections.Generic;
+using Jalbelio.Events;
+using AlraVex;
+using HintPowerUp;
+
+/// <summary>
+/// Events on a board's own bus: moves between piles, deck resets, scores, hints and magic.
+/// </summary>
+public class BoardChannel : GameEvent
+{
+	public delegate void AtFinish(bool success);
+
+	public enum MoveCardSource { PLAYER_INPUT, MAGIC, UNDO, AUTO_END }
+
+	/// <summary>
+	/// Asks the board to move cards. A player's move is checked against the board's rules and
+	/// refused if illegal; a rollback returns cards to where they came from. A single card moves
+	/// alone, without the cards above it.
+	/// </summary>
+	public class MoveCardsFromPileToPile : BoardChannel
+	{
+		public List<Card> sentCards { get; private set; }
+		public CardPileModel fromPile { get; private set; }
+		public CardPileModel toPile { get; private set; }
+		public MoveCardSource moveCardSource { get; private set; }
+		public bool isRollback { get; private set; }
+		public bool isShortSwipe { get; private set; }
+		public bool canUndo { get; private set; }
+
+		public MoveCardsFromPileToPile(Card card, CardPileModel fromPile, CardPileModel toPile, MoveCardSource moveCardSource, bool isRollback = false, bool isShortSwipe = false, bool canUndo = true)
+			: this(new List<Card> { card }, fromPile, toPile, moveCardSource, isRollback, isShortSwipe, canUndo)
+		{
+		}
+
+		public MoveCardsFromPileToPile(List<Card> sentCards, CardPileModel fromPile, CardPileModel toPile, MoveCardSource moveCardSource, bool isRollback = false, bool isShortSwipe = false, bool canUndo = true)
+		{
+			this.sentCards = sentCards;
+			this.fromPile = fromPile;
+			this.toPile = toPile;
+			this.moveCardSource = moveCardSource;
+			this.isRollback = isRollback;
+			this.isShortSwipe = isShortSwipe;
+			this.canUndo = canUndo;
+		}
+	}
+
+	/// <summary>
+	/// The board has moved the cards in its model; their views follow.
+	/// </summary>
+	public class UpdateMoveCardViewsFromPileToPile : BoardChannel
+	{
+		public List<Card> sentCards { get; private set; }
+		public CardPileModel fromPile { get; private set; }
+		public CardPileModel toPile { get; private set; }
+		public MoveCardSource moveCardSource { get; private set; }
+
+		public UpdateMoveCardViewsFromPileToPile(List<Card> sentCards, CardPileModel fromPile, CardPileModel toPile, MoveCardSource moveCardSource)
+		{
+			this.sentCards = sentCards;
+			this.fromPile = fromPile;
+			this.toPile = toPile;
+			this.moveCardSource = moveCardSource;
+		}
+	}
+
+	public class AfterCardsReachedDestination : BoardChannel
+	{
+		public MoveCardSource moveCardSource { get; private set; }
+
+		public AfterCardsReachedDestination(MoveCardSource moveCardSource)
+		{
+			this.moveCardSource = moveCardSource;
+		}
+	}
+
+	public class AfterCardTurnFace : BoardChannel
+	{
+		public Card card { get; private set; }
+
+		public AfterCardTurnFace(Card card)
+		{
+			this.card = card;
+		}
+	}
+
+	public class GenerateCardsAfterDeal : BoardChannel {}
+
+	/// <summary>
+	/// Turns the discard pile back over onto the empty draw pile.
+	/// </summary>
+	public class DeckReset : BoardChannel
+	{
+		public MoveCardSource moveCardSource { get; private set; }
+		public bool shouldBeTracked { get; private set; }
+
+		public DeckReset(MoveCardSource moveCardSource, bool shouldBeTracked)
+		{
+			this.moveCardSource = moveCardSource;
+			this.shouldBeTracked = shouldBeTracked;
+		}
+	}
+
+	public class UndoDeckReset : BoardChannel {}
+
+	/// <summary>
+	/// A player's new score, the points just won (negative when lost) and the card that scored.
+	/// </summary>
+	public class ScoreUpdateEvent : BoardChannel
+	{
+		public int score { get; private set; }
+		public int points { get; private set; }
+		public Player player { get; private set; }
+		public Card card { get; private set; }
+		public bool isBonus { get; private set; }
+
+		public ScoreUpdateEvent(int score, int points, Player player, Card card = null, bool isBonus = false)
+		{
+			this.score = score;
+			this.points = points;
+			this.player = player;
+			this.card = card;
+			this.isBonus = isBonus;
+		}
+
+		public bool isPositive()
+		{
+			return points > 0;
+		}
+	}
+
+	public class HintActionEvent : BoardChannel {}
+
+	public class HintStateEvent : BoardChannel
+	{
+		public HintState state { get; private set; }
+
+		public HintStateEvent(HintState state)
+		{
+			this.state = state;
+		}
+	}
+
+	public class HintAnimationRequestEvent : BoardChannel
+	{
+		public Hint hint { get; private set; }
+		public bool shouldBeTracked { get; private set; }
+
+		public HintAnimationRequestEvent(Hint hint, bool shouldBeTracked = true)
+		{
+			this.hint = hint;
+			this.shouldBeTracked = shouldBeTracked;
+		}
+	}
+
+	public class SendToFoundationAnimationStarted : BoardChannel {}
+
+	public class SendToFoundationAnimationFinished : BoardChannel {}
+
+	/// <summary>
+	/// The magic button was pressed; the callback, if any, learns whether a card was sent off.
+	/// </summary>
+	public class MagicActionEvent : BoardChannel
+	{
+		public AtFinish callback { get; private set; }
+
+		public MagicActionEvent(AtFinish callback = null)
+		{
+			this.callback = callback;
+		}
+	}
+
+	public class MagicStateEvent : BoardChannel
+	{
+		public MagicPowerUp.MagicState state { get; private set; }
+
+		public MagicStateEvent(MagicPowerUp.MagicState state)
+		{
+			this.state = state;
+		}
+	}
+
+	/// <summary>
+	/// On an animated board, magic picked this card; the view lifts it and flies it off.
+	/// </summary>
+	public class WhichCardWillMoveWithMagic : BoardChannel
+	{
+		public Card cardToMoveWithMagic { get; private set; }
+		public CardPileModel fromPile { get; private set; }
+		public CardSuit cardsuit { get; private set; }
+
+		public WhichCardWillMoveWithMagic(Card cardToMoveWithMagic, CardPileModel fromPile, CardSuit cardsuit)
+		{
+			this.cardToMoveWithMagic = cardToMoveWithMagic;
+			this.fromPile = fromPile;
+			this.cardsuit = cardsuit;
+		}
+	}
+
+	/// <summary>
+	/// The local player used magic on an animated board: the magic button plays its stars.
+	/// </summary>
+	public class AnimateMagicButton : BoardChannel {}
+
+	/// <summary>
+	/// Adds minutes to the board's narrow-loss timer, starting it if needed.
+	/// </summary>
+	public class StartNarrowLossTimer : BoardChannel
+	{
+		public int minutes { get; private set; }
+
+		public StartNarrowLossTimer(int minutes)
+		{
+			this.minutes = minutes;
+		}
+	}
+}

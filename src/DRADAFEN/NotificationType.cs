@@ -1,0 +1,8 @@
+namespace DRADAFEN
+{
+	public enum NotificationType
+	{
+		CooldownCleared,
+		Debug
+	}
+}

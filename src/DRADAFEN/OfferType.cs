@@ -1,0 +1,7 @@
+namespace DRADAFEN
+{
+	public enum OfferType
+	{
+		none
+	}
+}

@@ -1,0 +1,4 @@
+namespace MagicPowerUp
+{
+	public enum MagicState { Enabled, Disabled }
+}

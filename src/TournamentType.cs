@@ -1,0 +1,1 @@
+public enum TournamentType { Normal, Practice, SinglePlayer, StartAndWin, Tower }
