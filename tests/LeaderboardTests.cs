@@ -131,4 +131,14 @@ public class LeaderboardTests : ServerTest
 		MHPlayerPrefs.SetPref(PrefType.INT, "ldb_last_known_version_GLOBAL_WEEKLY", 5);
 		Assert.Equal(0, Get<int>(ldb, "GetPointsToIncrement", weekly));
 	}
+
+	[Fact]
+	public void TowerSendsNothingBeforeThePlayerDocument()
+	{
+		var ldb = new TowerLeaderboardManager();
+		new UserManager();
+		ldb.SendUserDataToServer();
+		Assert.False(Get<bool>(ldb, "dataRequestInProgress"));
+		Assert.Contains(logs, l => l.Contains("Aborting update - no CIL"));
+	}
 }
