@@ -29,7 +29,26 @@ public static class Program
 		new GameObject("MHModules").AddComponent<MHModulesStarter>();
 		new GameObject("SceneStarter").AddComponent<SceneStarter>();
 		new GameObject("ApplicationPause").AddComponent<ApplicationPause>();
+		new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
 		new GameObject("BackButtonManager").AddComponent<Jalbelio.Navigation.BackButtonManager>();
+		var dashboard = new GameObject("Dashboard");
+		dashboard.AddComponent<Jalbelio.Dashboard.DashboardControllerBase>();
+		dashboard.AddComponent<Jalbelio.Dashboard.EventSystemDashboard>().enabledLogging = false;
+		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("DebugMenu/DebugMenu"));
+		var debug = new GameObject("Debug");
+		debug.AddComponent<DebugConsoleManager>();
+		debug.AddComponent<DebugMagic>();
+		debug.AddComponent<DebugShops>();
+		if (MHModuleBundle.GetModule<TowerTournamentManagerMHModule>() != null)
+		{
+			debug.AddComponent<Jalbelio.Leaderboard.DebugTowerLeaderboard>();
+		}
+		var sound = new GameObject("Sound");
+		sound.AddComponent<SoundManager>();
+		sound.AddComponent<SoundPlayer>();
+		new GameObject("OnlineUsers").AddComponent<AlraVex.OnlineUsersManager>();
+		new GameObject("Version").AddComponent<UnityEngine.UI.Text>().gameObject.AddComponent<VersionNumberDetector>();
+		new GameObject("BugsnagSessionInfo").AddComponent<BugsnagSessionInfo>();
 
 		var clock = Stopwatch.StartNew();
 		while (Time.unscaledTime < seconds)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Jalbelio;
+using Jalbelio.Base;
 using Jalbelio.Events;
 
 /// <summary>

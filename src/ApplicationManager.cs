@@ -3,8 +3,6 @@ using DG.Tweening;
 using Jalbelio.Base;
 using Jalbelio.Events;
 using Jalbelio.Navigation;
-using Jalbelio.UI;
-using MHAdvertising;
 using DRADAFEN;
 using AlraVex;
 using UnityEngine;

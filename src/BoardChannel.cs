@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine.Events;
 using Jalbelio.Events;
 using AlraVex;
 using HintPowerUp;
@@ -211,6 +212,180 @@ public class BoardChannel : GameEvent
 		public StartNarrowLossTimer(int minutes)
 		{
 			this.minutes = minutes;
+		}
+	}
+
+	public class EnableNewGameButton : BoardChannel {}
+
+	/// <summary>
+	/// Starts the end-game countdown on the board; player is the one whose finish started it.
+	/// </summary>
+	public class StartEndGameTimer : BoardChannel
+	{
+		public Player player { get; private set; }
+
+		public StartEndGameTimer(Player player)
+		{
+			this.player = player;
+		}
+	}
+
+	public class Elapsed20SecondsTimer : BoardChannel {}
+
+	public class ElapsedEndGameTimer : BoardChannel {}
+
+	/// <summary>
+	/// Every dealt card has its view.
+	/// </summary>
+	public class BoardGeneratedCards : BoardChannel {}
+
+	public class TouchCard : BoardChannel
+	{
+		public Card card { get; private set; }
+
+		public TouchCard(Card card)
+		{
+			this.card = card;
+		}
+	}
+
+	/// <summary>
+	/// A tapped or dropped card had nowhere to go.
+	/// </summary>
+	public class TouchCardFailed : BoardChannel
+	{
+		public Card card { get; private set; }
+
+		public TouchCardFailed(Card card)
+		{
+			this.card = card;
+		}
+	}
+
+	public class HintActionEventValid : BoardChannel {}
+
+	/// <summary>
+	/// The local player trails the best opponent (or no longer does).
+	/// </summary>
+	public class AnimateBeingBehind : BoardChannel
+	{
+		public bool shouldAnimate { get; private set; }
+
+		public AnimateBeingBehind(bool shouldAnimate)
+		{
+			this.shouldAnimate = shouldAnimate;
+		}
+	}
+
+	/// <summary>
+	/// A moving pile starts flying its cards to their destination.
+	/// </summary>
+	public class MovingPileAnimateTo : BoardChannel {}
+
+	/// <summary>
+	/// Asks the board's views to fly the cards, through a moving pile, to the destination and then
+	/// make the move; the callback learns whether the board took it.
+	/// </summary>
+	public class MoveCardsFromPileToPileWithAnimation : BoardChannel
+	{
+		public List<Card> sentCards { get; private set; }
+		public CardPileModel fromPile { get; private set; }
+		public CardPileModel toPile { get; private set; }
+		public MoveCardSource moveCardSource { get; private set; }
+		public AtFinish callback { get; private set; }
+		public bool canUndo { get; private set; }
+		// The moving pile to fly with instead of the first free one.
+		public MovingPileModel useReservedMovingPile;
+
+		public MoveCardsFromPileToPileWithAnimation(Card card, CardPileModel fromPile, CardPileModel toPile, MoveCardSource moveCardSource, AtFinish callback = null, bool canUndo = true)
+			: this(new List<Card> { card }, fromPile, toPile, moveCardSource, callback, canUndo)
+		{
+		}
+
+		public MoveCardsFromPileToPileWithAnimation(List<Card> sentCards, CardPileModel fromPile, CardPileModel toPile, MoveCardSource moveCardSource, AtFinish callback = null, bool canUndo = true)
+		{
+			this.sentCards = sentCards;
+			this.fromPile = fromPile;
+			this.toPile = toPile;
+			this.moveCardSource = moveCardSource;
+			this.callback = callback;
+			this.canUndo = canUndo;
+		}
+	}
+
+	/// <summary>
+	/// An animated move begins; the board view fills in the views of its piles and cards for the
+	/// listeners after it.
+	/// </summary>
+	public class MoveCardsFromPileToPileStart : BoardChannel
+	{
+		public List<Card> sentCards { get; private set; }
+		public CardPileModel fromPile { get; private set; }
+		public CardPileModel toPile { get; private set; }
+		public CardPileViewModel fromPileVM;
+		public CardPileViewModel toPileVM;
+		public List<CardViewModel> sentCardsVM;
+
+		public MoveCardsFromPileToPileStart(List<Card> sentCards, CardPileModel fromPile, CardPileModel toPile)
+		{
+			this.sentCards = sentCards;
+			this.fromPile = fromPile;
+			this.toPile = toPile;
+		}
+	}
+
+	public class RequestCardHighlight : BoardChannel
+	{
+		public CardViewModel cardView { get; private set; }
+
+		public RequestCardHighlight(CardViewModel cardView)
+		{
+			this.cardView = cardView;
+		}
+	}
+
+	public class RequestCardDehighlight : BoardChannel
+	{
+		public CardViewModel cardView { get; private set; }
+
+		public RequestCardDehighlight(CardViewModel cardView)
+		{
+			this.cardView = cardView;
+		}
+	}
+
+	public class RequestPileHighlight : BoardChannel
+	{
+		public CardPileViewModel pileView { get; private set; }
+
+		public RequestPileHighlight(CardPileViewModel pileView)
+		{
+			this.pileView = pileView;
+		}
+	}
+
+	public class RequestPileDehighlight : BoardChannel
+	{
+		public CardPileViewModel pileView { get; private set; }
+
+		public RequestPileDehighlight(CardPileViewModel pileView)
+		{
+			this.pileView = pileView;
+		}
+	}
+
+	/// <summary>
+	/// The magic star flies to the card's view; the callback goes on once it has arrived.
+	/// </summary>
+	public class CardMovedByMagic : BoardChannel
+	{
+		public CardViewModel cardViewModel { get; private set; }
+		public UnityAction callback { get; private set; }
+
+		public CardMovedByMagic(CardViewModel cardViewModel, UnityAction callback)
+		{
+			this.cardViewModel = cardViewModel;
+			this.callback = callback;
 		}
 	}
 }

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using Jalbelio.Framework;
 using Jalbelio.Framework.Modules;
-using Jalbelio.Framework.MHUI;
-using Jalbelio.Monetization;
 using Jalbelio;
 using Jalbelio.BoardMessages;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
-using MHAdvertising;
 using UnityEngine.UI;
 
 /// <summary>

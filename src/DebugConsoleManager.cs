@@ -2,7 +2,6 @@ using Jalbelio.Base;
 using Jalbelio.Events;
 using Jalbelio.MHSupport;
 using AlraVex;
-using AlraVex.MHTimeServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

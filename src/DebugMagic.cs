@@ -1,9 +1,9 @@
 using UnityEngine;
 using Jalbelio.Currencies;
-using Jalbelio.Currencies.CurrenciesChannel;
+using static Jalbelio.Currencies.CurrenciesChannel;
 using Jalbelio.Events;
-using Jalbelio.Events.DebugChannel;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.DebugChannel;
+using static Jalbelio.Events.StickyChannel;
 
 public class DebugMagic : Jalbelio.Base.MHBehaviour
 {

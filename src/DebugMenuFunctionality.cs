@@ -289,7 +289,7 @@ public class DebugMenuFunctionality : MonoBehaviour
             child.name = "DebugButton recycled";
             // Old listeners must be removed, or a reused button would also run the actions it had
             // before.
-            child.GetComponentInChildren<Button>().onClick.RemoveAllListeners();
+            child.GetComponentInChildren<Button>(true).onClick.RemoveAllListeners();
         }
 
         // create back button (to go back to parent menu)

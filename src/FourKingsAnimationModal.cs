@@ -4,7 +4,6 @@ using DG.Tweening;
 using Jalbelio.Modals;
 using Jalbelio.Events;
 using DG.Tweening.Core;
-using Jalbelio.Events.AsyncUtilChannel;
 using Jalbelio.CardAnimations;
 using Jalbelio.Base;
 

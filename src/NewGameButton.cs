@@ -1,7 +1,6 @@
 using UnityEngine;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
-using Jalbelio.Events.ListenerChannel;
+using static Jalbelio.Events.StickyChannel;
 using UnityEngine.EventSystems;
 
 /// <summary>

@@ -3,11 +3,7 @@ using UnityEngine;
 using Jalbelio.Events;
 using Jalbelio.Currencies;
 using Jalbelio.Base;
-using Jalbelio.Gdpr;
-using Jalbelio.MonoSingleton;
 using Jalbelio.MHResources;
-using Jalbelio.Framework.ExternalNotifications;
-using Jalbelio.Configuration;
 using AlraVex;
 
 /// <summary>

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using AlraVex;
 using Jalbelio.Base;
+using Jalbelio.Events;
 
 /// <summary>
-/// Picks deals from the game's list of known shuffles.
+/// Picks deals from the game's list of known shuffles; provided as ProviderRequestAsync of
+/// ShuffleManager.
 /// </summary>
 public class ShuffleManager : MHModel
 {
@@ -12,6 +14,7 @@ public class ShuffleManager : MHModel
 	public ShuffleManager(List<ShuffleModel> shuffles)
 	{
 		this.shuffles = shuffles;
+		EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<ShuffleManager>(this));
 	}
 
 	public ShuffleModel GetRandomShuffleModel()

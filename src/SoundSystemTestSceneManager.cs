@@ -39,6 +39,7 @@ public class SoundSystemTestSceneManager : MHBehaviour
 		yield return true;
 		yield return true;
 		base.Start();
+		EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<SoundManager>>(this, (ev) => soundManager = ev.instance);
 		if (masterVolumeSlider != null)
 		{
 			// soundManager is never assigned in the shown code, so this line depends on it being

@@ -3,8 +3,6 @@ using UnityEngine;
 using Jalbelio.Base;
 using Jalbelio.Framework.Modules;
 using Jalbelio.Events;
-using Jalbelio.Framework.Utils;
-using Jalbelio.Framework.Api;
 
 [System.Serializable]
 public class OnlineUsersMHModule : MHModule

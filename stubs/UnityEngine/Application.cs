@@ -110,4 +110,10 @@ namespace UnityEngine
     {
         public static void Vibrate() { }
     }
+
+    // Android's JNI helper: only its debug flag.
+    public static class AndroidJNIHelper
+    {
+        public static bool debug;
+    }
 }

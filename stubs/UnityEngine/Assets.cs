@@ -52,6 +52,7 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
+        public Vector2[] uv = new Vector2[0];
         public int[] triangles = new int[0];
         public Bounds bounds;
     }

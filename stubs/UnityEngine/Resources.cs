@@ -30,6 +30,8 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             var asset = LoadAsset(path.Replace('\\', '/'));
+            if (asset == null && artTypes.Contains(systemTypeInstance))
+                return ResolveAsset(path, systemTypeInstance);
             if (systemTypeInstance.IsInstanceOfType(asset))
                 return asset;
             if (asset is GameObject go && typeof(Component).IsAssignableFrom(systemTypeInstance))

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using Jalbelio.Events;
 
@@ -26,6 +27,19 @@ namespace Jalbelio.Base
 		public void Log(string tag, string what)
 		{
 			if (enabledLogging) Logger.Info("[" + tag + "] " + what);
+		}
+
+		public void Log<T>(params T[] some)
+		{
+			Log(string.Join(" ", some));
+		}
+
+		/// <summary>
+		/// A coroutine that waits the seconds (scaled time).
+		/// </summary>
+		public IEnumerator Delay(float seconds)
+		{
+			yield return new WaitForSeconds(seconds);
 		}
 
 		public static T GetMHModule<T>() where T : MHModule

@@ -39,5 +39,25 @@ namespace Jalbelio.Events
 				this.data = data;
 			}
 		}
+
+		public class FacebookIdPropertyUpdate : PlayerPropertiesChannel
+		{
+			public string facebookId;
+
+			public FacebookIdPropertyUpdate(string facebookId)
+			{
+				this.facebookId = facebookId;
+			}
+		}
+
+		public class UserLifetimePropertyUpdate : PlayerPropertiesChannel
+		{
+			public int lifetimeDays;
+
+			public UserLifetimePropertyUpdate(int lifetimeDays)
+			{
+				this.lifetimeDays = lifetimeDays;
+			}
+		}
 	}
 }

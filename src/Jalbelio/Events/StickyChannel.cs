@@ -15,5 +15,12 @@ namespace Jalbelio.Events
 				this.instance = instance;
 			}
 		}
+
+		/// <summary>
+		/// The splash is to wait until SplashFinishedLoading (the ads SDK is loading).
+		/// </summary>
+		public class SplashWaitForLoad : StickyChannel {}
+
+		public class SplashFinishedLoading : StickyChannel {}
 	}
 }

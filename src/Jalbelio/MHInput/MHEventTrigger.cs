@@ -18,11 +18,11 @@ namespace Jalbelio.MHInput {
 	}
 
 	//Interface for each event
-	public interface ISwipeHandler {
+	public interface ISwipeHandler : UnityEngine.EventSystems.IEventSystemHandler {
 		void OnSwipe (SwipeEventData eventData);
 	}
 
-	public interface IButtonHandler {
+	public interface IButtonHandler : UnityEngine.EventSystems.IEventSystemHandler {
 		void OnButton (ButtonEventData eventData);
 	}
 

@@ -16,10 +16,10 @@ public static class GameObjectHelper
 	/// <summary>
 	/// Moves the object under the parent where it is, keeping its local scale.
 	/// </summary>
-	public static void SetParentKeepScale(GameObject go, Transform parent)
+	public static void SetParentKeepScale(GameObject go, GameObject parent)
 	{
 		Vector3 scale = go.transform.localScale;
-		go.transform.SetParent(parent, true);
+		go.transform.SetParent(parent.transform, true);
 		go.transform.localScale = scale;
 	}
 

@@ -121,6 +121,7 @@ namespace Jalbelio.Navigation
 		private void LoadResources(Node node)
 		{
 			NodeResources resources = node.GetResourcePaths();
+			if (resources == null) return;
 			foreach (ResourceOptions option in resources.resources)
 			{
 				GameObject prefab = ResourceLoader.LoadPrefab(option.slugs);

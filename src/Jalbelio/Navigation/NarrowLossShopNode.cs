@@ -2,7 +2,7 @@ using Jalbelio.Navigation;
 using UnityEngine;
 using Jalbelio.MHResources;
 using Jalbelio.Events;
-using Jalbelio.Navigation.Manager;
+using static Jalbelio.Navigation.Manager;
 using DG.Tweening;
 using Jalbelio.Currencies;
 using AlraVex;

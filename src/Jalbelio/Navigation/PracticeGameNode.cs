@@ -2,7 +2,7 @@ using UnityEngine;
 using Jalbelio.Navigation;
 using Jalbelio.Events;
 using Jalbelio.Framework.FTUE;
-using Jalbelio.UserNotification;
+using Jalbelio.MHResources;
 using Jalbelio.Currencies;
 using AlraVex;
 

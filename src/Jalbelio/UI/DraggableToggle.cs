@@ -1,5 +1,5 @@
 using Jalbelio.MHInput;
-using Jalbelio.SoundChannel;
+using static Jalbelio.Events.SoundChannel;
 using UnityEngine.UI;
 
 namespace Jalbelio.UI {

@@ -4,12 +4,12 @@ using Jalbelio.Events;
 namespace Jalbelio.Framework.FTUE
 {
 	/// <summary>
-	/// Keeps the FTUE steps in the player prefs; an FTUE has finished from step 2 on (the practice
-	/// game sets "main" to 2 when it starts).
+	/// Keeps the FTUE steps in the player prefs. An FTUE has finished from step 3 on: the practice
+	/// game sets "main" to 2 while it is played (and replayed after a draw), its end moves it on.
 	/// </summary>
 	public class FtueStorageDefaultMobile : MHModel, IFtueStorage
 	{
-		public const int finishedStep = 2;
+		public const int finishedStep = 3;
 
 		public FtueStorageDefaultMobile()
 		{

@@ -35,6 +35,19 @@ public class MHModuleBundle : ScriptableObject
 		}
 	}
 
+	/// <summary>
+	/// The bundle asset of this build.
+	/// </summary>
+	public static MHModuleBundle GetBuildBundle()
+	{
+		return Resources.Load("ModuleBundles/" + ConfigManager.ConfigMain.configBundle) as MHModuleBundle;
+	}
+
+	public string BundleSlug
+	{
+		get { return name; }
+	}
+
 	private static MHModule CreateModule(ModuleEntry entry)
 	{
 		Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(entry.type)).FirstOrDefault(t => t != null);
