@@ -3,6 +3,7 @@ using DG.Tweening;
 using Jalbelio.Base;
 using Jalbelio.Events;
 using Jalbelio.Navigation;
+using Jalbelio.UI;
 using DRADAFEN;
 using AlraVex;
 using UnityEngine;

@@ -1,5 +1,6 @@
 using Jalbelio.Base;
 using Jalbelio.Events;
+using Jalbelio.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -180,7 +180,6 @@ public class GameModalTests : TournamentTest
 		Run(0.5f);
 		Assert.Same(board.pileFoundations[CardSuit.CLUB], board.cardModelToPileModel[C("AC")]);
 		Assert.Equal(1, User.gameData.score);
-		System.IO.File.WriteAllLines("/tmp/w/logtap.txt", logs);
 		Assert.Equal("1", GameObject.Find("UserScore").GetComponent<Text>().text);
 	}
 
@@ -222,7 +221,6 @@ public class GameModalTests : TournamentTest
 			Assert.Equal(Vector3.one, shaken.transform.localScale);
 		}
 		Assert.Equal(PileHighlight.HIGHLIGHTED, board.pileDraw.highlight);
-		System.IO.File.WriteAllLines("/tmp/w/loghint.txt", logs);
 	}
 
 	[Fact]
@@ -258,7 +256,6 @@ public class GameModalTests : TournamentTest
 			Put(card, board.pileDiscard);
 		Assert.False(magic.GetComponent<Button>().interactable);
 		Assert.Equal("magic_quantity_disabled", magic.magicQuantityBackgroundImage.sprite.name);
-		System.IO.File.WriteAllLines("/tmp/w/logmagic.txt", logs);
 	}
 
 	[Fact]
@@ -294,7 +291,8 @@ public class GameModalTests : TournamentTest
 		Run(180f);
 		Assert.Contains("round end 0 Won4K", heard);
 		Assert.Null(GameObject.Find("EndGameTimer"));
-		System.IO.File.WriteAllLines("/tmp/w/logtimer.txt", logs);
+		Assert.False(view.gameObject.activeInHierarchy);
+		Assert.All(view.pileFoundationsView.Values, pile => Assert.Equal(0, pile.GetCardViewCount()));
 	}
 
 	[Fact]
@@ -329,7 +327,6 @@ public class GameModalTests : TournamentTest
 			Assert.Empty(Object.FindObjectsOfType<Card3D>());
 		}
 		Assert.Equal(2, layouts.Distinct().Count());
-		System.IO.File.WriteAllLines("/tmp/w/log4k.txt", logs);
 	}
 
 	[Fact]

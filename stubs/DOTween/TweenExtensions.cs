@@ -6,7 +6,7 @@ namespace DG.Tweening
 	{
 		private static bool Invalid(Tween t)
 		{
-			if (t == null) UnityEngine.Debug.LogWarning("DOTween: this tween is null" + System.Environment.StackTrace);
+			if (t == null) UnityEngine.Debug.LogWarning("DOTween: this tween is null");
 			return t == null;
 		}
 
