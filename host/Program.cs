@@ -1,5 +1,6 @@
 // The start: creates the scene's start objects, as Unity would from the first scene, and runs frames.
 // Options: --seconds N (default 5), --bundle DEV_CHA1|DEV_SIM1|DEV_TOW1 (the build's module bundle),
+// --screen NAME (the first screen, a MainScreen; Tournament by default), --forfeit-at S (the player closes the game),
 // --pause-at S and --resume-at S (send OnApplicationPause at those seconds), --realtime true (frames keep
 // pace with the real clock, so the game's server has time to answer).
 using System;
@@ -8,6 +9,7 @@ using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 
 public static class Program
@@ -20,6 +22,7 @@ public static class Program
 		float seconds = options.TryGetValue("seconds", out value) ? float.Parse(value) : 5f;
 		float pauseAt = options.TryGetValue("pause-at", out value) ? float.Parse(value) : -1f;
 		float resumeAt = options.TryGetValue("resume-at", out value) ? float.Parse(value) : -1f;
+		float forfeitAt = options.TryGetValue("forfeit-at", out value) ? float.Parse(value) : -1f;
 		bool realtime = options.TryGetValue("realtime", out value) && bool.Parse(value);
 		if (options.TryGetValue("bundle", out value))
 		{
@@ -49,6 +52,11 @@ public static class Program
 		new GameObject("OnlineUsers").AddComponent<AlraVex.OnlineUsersManager>();
 		new GameObject("Version").AddComponent<UnityEngine.UI.Text>().gameObject.AddComponent<VersionNumberDetector>();
 		new GameObject("BugsnagSessionInfo").AddComponent<BugsnagSessionInfo>();
+		var starter = new GameObject("ManagerStarter").AddComponent<Jalbelio.Navigation.ManagerStarter>();
+		if (options.TryGetValue("screen", out value))
+		{
+			starter.screenToStart = (Jalbelio.Navigation.MainScreen)Enum.Parse(typeof(Jalbelio.Navigation.MainScreen), value);
+		}
 
 		var clock = Stopwatch.StartNew();
 		while (Time.unscaledTime < seconds)
@@ -57,6 +65,12 @@ public static class Program
 			if (realtime && Time.unscaledTime > clock.Elapsed.TotalSeconds)
 			{
 				Thread.Sleep(TimeSpan.FromSeconds(Time.unscaledTime - clock.Elapsed.TotalSeconds));
+			}
+			if (forfeitAt >= 0 && Time.unscaledTime >= forfeitAt)
+			{
+				var game = UnityEngine.Object.FindObjectOfType<AlraVex.GameModalKlondike>();
+				if (game != null) ExecuteEvents.Execute(game.GetComponentInParent<Jalbelio.Modals.ModalViewModel>().closeButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+				forfeitAt = -1f;
 			}
 			if (pauseAt >= 0 && Time.unscaledTime >= pauseAt)
 			{

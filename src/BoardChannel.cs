@@ -388,4 +388,11 @@ public class BoardChannel : GameEvent
 			this.callback = callback;
 		}
 	}
+
+	/// <summary>
+	/// A toast message slides over the board, and it has gone again.
+	/// </summary>
+	public class ToastMessageOpened : BoardChannel {}
+
+	public class ToastMessageClosed : BoardChannel {}
 }

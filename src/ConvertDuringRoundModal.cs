@@ -6,7 +6,7 @@ using Jalbelio.Modals;
 using Jalbelio.MHResources;
 using System.Collections.Generic;
 using Jalbelio.Events;
-using Jalbelio.Events.ModalChannel;
+using static Jalbelio.Events.ModalChannel;
 using Jalbelio.Currencies;
 
 /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DRADAFEN;
 using Jalbelio.Currencies;
-using Jalbelio.HMTween;
 using DG.Tweening;
 using Jalbelio.Base;
 using Jalbelio.Events;
@@ -23,7 +22,7 @@ public class DefaultShop : ShopModal
 		EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<UserManager>>(this, delegate(StickyChannel.ProviderRequestAsync<UserManager> ev) {
 			userManager = ev.instance;
 			if (userManager != null)
-				model = new ShopModel(ShopType.defaultShop, OfferType.none, userManager.UserPayingStatus);
+				model = new ShopModel(shopType, OfferType.none, userManager.UserPayingStatus);
 		});
 	}
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Jalbelio.Base;
-using Jalbelio.Administration;
 using Jalbelio.Events;
 using AlraVex;
 

@@ -1,10 +1,8 @@
 using DG.Tweening;
 using Jalbelio.Events;
-using Jalbelio.HMTween;
 using DRADAFEN;
 using UnityEngine;
 using UnityEngine.UI;
-using Jalbelio.BetterResources;
 
 /// <summary>
 /// Narrow loss offer modal: shows the loss margin and a single package combining currency with

@@ -11,6 +11,7 @@ using Jalbelio.Events;
 using Jalbelio.Currencies;
 using Jalbelio.AdsFree;
 using AlraVex;
+using Rewards = Jalbelio.Currencies.Rewards;
 
 /// <summary>
 /// Shows one pooled row per package. The single visible free row and the cheapest paid row take

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using AlraVex;
 using Jalbelio.Events;
-using Jalbelio.Ads;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Jalbelio.Base;
-using Jalbelio.Audio;
 using Currencies = Jalbelio.Currencies;
 
 /// <summary>

@@ -168,7 +168,7 @@ public class NavigationTests : GameTest
 		modal.Finish();
 		Run(0.5f);
 
-		Assert.Equal(new[] { "attach", "show", "in", "enter", "overlay", "close back", "hide", "exit", "out", "detach" }, listener.heard);
+		Assert.Equal(new[] { "attach", "show", "enter", "in", "overlay", "close back", "hide", "exit", "out", "detach" }, listener.heard);
 		Assert.True(listener == null);
 	}
 }

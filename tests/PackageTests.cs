@@ -97,10 +97,13 @@ public class PackageTests : GameTest
 		Assert.True(loaded);
 
 		EventBus.Instance.Publish(new IAPChannel.PurchaseStart(paid));
+		Run(0.1f);
 		Assert.Equal(5, Balance<Currency.Magic>());
 		Assert.Equal(PayingStatus.nonPayer, user.UserPayingStatus);
 		BillingStore.PayNextPurchase("local.solitaire.12_magic_1.99");
 		EventBus.Instance.Publish(new IAPChannel.PurchaseStart(paid));
+		Assert.Equal(5, Balance<Currency.Magic>());
+		Run(0.1f);
 		Assert.Equal(17, Balance<Currency.Magic>());
 		Assert.Equal(PayingStatus.regular, user.UserPayingStatus);
 

@@ -7,14 +7,14 @@ namespace AlraVex
 	/// <summary>
 	/// A player's picture: the default avatar the player was given, if any. Avatar views are pooled.
 	/// </summary>
-	public class AvatarView : MHBehaviour, IPoolRelease
+	public class AvatarView : BaseAvatarView, IPoolRelease
 	{
 		public Image picture;
 		public Sprite[] defaultAvatars = new Sprite[0];
 
 		public Player player { get; private set; }
 
-		public void AttachModel(Player player)
+		public override void AttachModel(Player player)
 		{
 			this.player = player;
 			if (player.defaultPictureAvatarIndex >= 0 && player.defaultPictureAvatarIndex < defaultAvatars.Length)

@@ -19,9 +19,13 @@ namespace AlraVex
 
 		protected Card card;
 
+		/// <summary>
+		/// A pooled view may come back disabled from serving as a hint's clone.
+		/// </summary>
 		public void AttachModel(Card card)
 		{
 			this.card = card;
+			enabled = true;
 			gameObject.name = card.ToString();
 			SetInteractibility(true);
 			ShowModel();

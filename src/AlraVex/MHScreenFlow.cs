@@ -1,8 +1,8 @@
 using Jalbelio.Events;
 using Jalbelio.Navigation;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using System.Collections.Generic;
-using AlraVex.MHNavigationChannel;
+using static AlraVex.MHNavigationChannel;
 using CrossPromo;
 
 namespace AlraVex
@@ -144,6 +144,10 @@ namespace AlraVex
             bus.Publish<RegisterNode>(new RegisterNode(typeof(QuitScreen).Name, new QuitScreenNode()));
 			bus.Publish<RegisterNode>(new RegisterNode(typeof(QuitMenuScreen).Name, new QuitMenuNode()));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(ConvertDuringRoundScreen).Name, new ConvertDuringRoundNode()));
+            // The builds without a tree end their games on their own results: the single-player
+            // end-game popup, the tower's leaderboard.
+            if (MHModuleBundle.GetModule<SinglePlayerTournamentManagerMHModule>() != null) bus.Publish<RegisterNode>(new RegisterNode(typeof(GameResultsScreen).Name, new MenuNavNode()));
+            if (MHModuleBundle.GetModule<TowerTournamentManagerMHModule>() != null) bus.Publish<RegisterNode>(new RegisterNode(typeof(GameResultsScreen).Name, new TowerLeaderboardNode()));
         }
 
         /// <summary>

@@ -2,9 +2,9 @@ using UnityEngine;
 using DG.Tweening;
 using DRADAFEN;
 using Jalbelio.Currencies;
-using Jalbelio.Currencies.CurrenciesChannel;
+using static Jalbelio.Currencies.CurrenciesChannel;
 using Jalbelio.Events;
-using Jalbelio.Events.StickyChannel;
+using static Jalbelio.Events.StickyChannel;
 using CrossPromo;
 
 namespace AlraVex

@@ -1,6 +1,5 @@
 using UnityEngine.Events;
 using Jalbelio.Events;
-using ShopChannel = DRADAFEN.ShopChannel;
 using Jalbelio.Base;
 
 namespace AlraVex

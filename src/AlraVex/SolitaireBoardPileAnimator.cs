@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 using DG.Tweening;
 using Jalbelio.Base;
 using Jalbelio.Events;

@@ -6,7 +6,7 @@ using static Jalbelio.Events.StickyChannel;
 using MHAds.Module;
 using Jalbelio.Events;
 using CrossPromo;
-using CrossPromo.MHxPromo;
+using static CrossPromo.MHxPromo;
 using Jalbelio.AdsFree;
 
 namespace DRADAFEN

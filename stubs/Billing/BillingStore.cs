@@ -36,12 +36,17 @@ namespace Billing
 			return products.TryGetValue(productId, out product) ? product : null;
 		}
 
-		// Calls back with whether the user paid: the user of this store never does, only a test's PayNextPurchase makes the next purchase of that product paid.
+		// Calls back on the next frame, as a store answers later, with whether the user paid: the user of this store never does, only a test's PayNextPurchase makes the next purchase of that product paid.
 		public static void Purchase(string productId, Action<bool> onResult)
 		{
 			bool paid = products.ContainsKey(productId) && paidByTest.Remove(productId);
 			UnityEngine.Debug.Log("BillingStore: purchase of " + productId + (paid ? " paid" : " canceled"));
-			onResult(paid);
+			Action answer = null;
+			answer = () => {
+				UnityEngine.StandIn.Player.Updating -= answer;
+				onResult(paid);
+			};
+			UnityEngine.StandIn.Player.Updating += answer;
 		}
 
 		// For tests: the next purchase of the product is paid.

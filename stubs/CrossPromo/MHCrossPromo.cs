@@ -1,5 +1,5 @@
 // Stand-in for the cross-promotion service: no campaign is ever loaded, so no interstitial is valid in any zone.
-using CrossPromo.MHxPromo;
+using static CrossPromo.MHxPromo;
 
 namespace CrossPromo
 {

@@ -61,8 +61,8 @@ namespace Jalbelio.Modals
 			model.myBus.Publish(new ModalChannel.AtModalAttach(this));
 			model.myBus.Publish(new ModalChannel.AtModalShow());
 			Transition(ignoreEnterTransition, () => {
-				model.myBus.Publish(new ModalChannel.AtModalInAnimationFinished());
 				model.myBus.Publish(new ModalChannel.AtModalEnter());
+				model.myBus.Publish(new ModalChannel.AtModalInAnimationFinished());
 				EventBus.Instance.Publish(new SlotChannel.CurrentModalChanged(this));
 			});
 		}

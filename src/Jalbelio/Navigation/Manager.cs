@@ -67,7 +67,7 @@ namespace Jalbelio.Navigation
 			bus.AddListener<SlotChannel.AttachGameObject>(this, AtAttachGameObject);
 			bus.Publish(new StickyChannel.ProviderRequestAsync<NodeTransitionsViewModel>(transitions));
 
-			screenFlow = flow;
+			screenFlow = flow ?? new AlraVex.MHScreenFlow();
 			if (screenFlow != null) screenFlow.Setup(this, bus);
 		}
 

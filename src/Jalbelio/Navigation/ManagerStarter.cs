@@ -1,9 +1,8 @@
 using UnityEngine;
 
 using AlraVex;
-using AlraVex.MHNavigationChannel;
+using static AlraVex.MHNavigationChannel;
 using Jalbelio.Base;
-using Jalbelio.Administration;
 using Jalbelio.Events;
 
 namespace Jalbelio.Navigation

@@ -1,0 +1,12 @@
+namespace Jalbelio.Navigation
+{
+	// Not valid: the FTUE screen has no view in this project, and no code relies on it.
+	public class FTUENode : Node
+	{
+		public FTUENode(bool afterFtue = false) {}
+		public override bool IsValid(object args) { return false; }
+		public override void Attach(MHScreen screen, object args) {}
+		public override void Deattach(MHScreen screen, object args) {}
+		public override string GetFeatureSlug() { return "FTUE"; }
+	}
+}

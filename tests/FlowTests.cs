@@ -1,0 +1,134 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using AlraVex;
+using Jalbelio.Events;
+using Jalbelio.Framework.FTUE;
+using Jalbelio.Modals;
+using Jalbelio.Navigation;
+using Jalbelio.Tower;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>
+/// The app's flows as ManagerStarter opens them on MHScreenFlow, for each build.
+/// </summary>
+public class FlowTests : TournamentTest
+{
+	void StartApp(ConfigBundles bundle)
+	{
+		StartBuild(bundle);
+		new GameObject("ManagerStarter").AddComponent<ManagerStarter>();
+		Run(1f);
+	}
+
+	int Count(string line)
+	{
+		return logs.Count(l => l.StartsWith(line));
+	}
+
+	static ModalViewModel GameModal()
+	{
+		return UnityEngine.Object.FindObjectsOfType<GameModalKlondike>().Last().GetComponentInParent<ModalViewModel>();
+	}
+
+	static void Tap(GameObject go)
+	{
+		ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+	}
+
+	/// <summary>
+	/// Plays every card to its foundation through the board's bus, which wins the game.
+	/// </summary>
+	void ClearBoard()
+	{
+		SolitaireBoardModel board = Provided<Game>().userSolitaireBoardViewModel.getModel();
+		foreach (Card card in board.cardModelToPileModel.Keys.OrderBy(c => c.Value).ToList())
+			board.myBus.Publish(new BoardChannel.MoveCardsFromPileToPile(card, board.cardModelToPileModel[card], board.pileFoundations[card.Suit], BoardChannel.MoveCardSource.AUTO_END));
+	}
+
+	[Fact]
+	public void ClassicStartsOnThePracticeWhichADrawReplaysAForfeitRestartsAndItsEndLeadsToTheTournament()
+	{
+		StartApp(ConfigBundles.DEV_CHA1);
+		Assert.Equal(new[] { "[Navigation] attach ApplicationRoot", "[Navigation] attach SplashScreenLoaderScreen", "[Navigation] attach PracticeGameScreen" }, logs.Where(l => l.Contains("attach")));
+		Assert.Equal(1, Count("[GameModal] Deal"));
+
+		var practice = (PracticeGameModel)Provided<BaseTournamentManager>().tournamentModel;
+		Finish(practice.GetPracticeMatch().players.Single(p => p != User), 9, 9);
+		Run(1f);
+		Assert.Equal(2, Count("[Navigation] attach PracticeGameScreen"));
+		Assert.Equal(2, Count("[GameModal] Deal"));
+
+		Tap(GameModal().closeButton.gameObject);
+		Run(1f);
+		Assert.Contains("round end 0 Forfeit", heard);
+		Assert.Equal(2, Count("[Navigation] attach SplashScreenLoaderScreen"));
+		Assert.Equal(3, Count("[GameModal] Deal"));
+		Assert.False(Provided<IFtueStorage>().HasFinished("main"));
+
+		ClearBoard();
+		Run(10f);
+		Assert.Contains("round end 0 Won4K", heard);
+		Assert.Equal(1, Count("[Navigation] attach FourKingsAnimationScreen"));
+		Assert.True(Provided<IFtueStorage>().HasFinished("main"));
+		Assert.Equal(new[] { "started Normal", "round start" }, heard.Skip(heard.Count - 2));
+		Assert.Equal(1, Count("[Navigation] attach TournamentRoundScreen"));
+		Assert.Equal(4, Count("[GameModal] Deal"));
+	}
+
+	[Fact]
+	public void SinglePlayerGoesFromTheSplashToAGameItsEndPopupAndTheNextTournament()
+	{
+		StartApp(ConfigBundles.DEV_SIM1);
+		Assert.Equal(new[] { "[Navigation] attach ApplicationRoot", "[Navigation] attach SplashScreenLoaderScreen", "[Navigation] attach TournamentNoTreeMetaScreen", "[Navigation] attach TournamentRoundScreen" }, logs.Where(l => l.Contains("attach")));
+		Assert.Equal(new[] { "started SinglePlayer", "round start" }, heard);
+		Assert.Equal(1, Count("[GameModal] Deal"));
+
+		Tap(GameModal().closeButton.gameObject);
+		Run(1f);
+		Assert.Equal(new[] { "started SinglePlayer", "round start", "round end 1 Forfeit", "ended False" }, heard);
+		NavigationTests.OpenModal("GameResultsScreen").GetComponent<ModalViewModel>().Finish();
+		Run(1f);
+		Assert.Equal(new[] { "started SinglePlayer", "round start" }, heard.Skip(4));
+		Assert.Equal(2, Count("[GameModal] Deal"));
+	}
+
+	[Fact]
+	public void TheTowerGoesFromTheSplashToItsRoundAndAfterAWinToTheNextRound()
+	{
+		StartApp(ConfigBundles.DEV_TOW1);
+		Assert.Equal(new[] { "started Tower", "round start" }, heard);
+		Assert.Equal(1, Count("[GameModal] Deal"));
+
+		ClearBoard();
+		Run(10f);
+		Assert.Equal(new[] { "started Tower", "round start", "round end 1 Won4K", "round start" }, heard);
+		Assert.Equal(2, ((TowerTournamentManager)Provided<BaseTournamentManager>()).modelAsTower.GetRoundNumber());
+		Assert.Equal(2, Count("[GameModal] Deal"));
+	}
+
+	[Fact]
+	public void EachMainScreenOpensItsScreenTheConfigOverridesItAndAnUnknownOneOpensNothing()
+	{
+		StartBuild(ConfigBundles.DEV_CHA1);
+		var opened = new System.Collections.Generic.List<string>();
+		EventBus.Instance.AddListener<NavigationChannel.Open>(this, e => opened.Add(e.screen.GetType().Name));
+		var first = new System.Collections.Generic.List<string>();
+		foreach (MainScreen screen in Enum.GetValues(typeof(MainScreen)).Cast<MainScreen>().Append((MainScreen)99))
+		{
+			opened.Clear();
+			new GameObject("ManagerStarter").AddComponent<ManagerStarter>().screenToStart = screen;
+			Run(0.05f);
+			first.Add(opened.FirstOrDefault() ?? "nothing");
+		}
+		Assert.Equal(new[] { "ApplicationRoot", "MagicShopMetaScreen", "TournamentCooldownScreen", "TournamentWinScreen", "FacebookExampleScreen", "GameResultsScreen", "TournamentNoTreeMetaScreen", "PracticeGameScreen", "nothing" }, first);
+
+		opened.Clear();
+		typeof(ConfigMain).GetField("default_screen_to_start", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ConfigMain, (int)MainScreen.GameResultsModal);
+		new GameObject("ManagerStarter").AddComponent<ManagerStarter>();
+		Run(0.05f);
+		Assert.Equal("GameResultsScreen", opened.First());
+	}
+}
