@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using AlraVex;
@@ -113,9 +114,9 @@ public class FlowTests : TournamentTest
 	public void EachMainScreenOpensItsScreenTheConfigOverridesItAndAnUnknownOneOpensNothing()
 	{
 		StartBuild(ConfigBundles.DEV_CHA1);
-		var opened = new System.Collections.Generic.List<string>();
+		var opened = new List<string>();
 		EventBus.Instance.AddListener<NavigationChannel.Open>(this, e => opened.Add(e.screen.GetType().Name));
-		var first = new System.Collections.Generic.List<string>();
+		var first = new List<string>();
 		foreach (MainScreen screen in Enum.GetValues(typeof(MainScreen)).Cast<MainScreen>().Append((MainScreen)99))
 		{
 			opened.Clear();

@@ -47,7 +47,7 @@ namespace Jalbelio.Navigation
 
 		/// <summary>
 		/// Starts on an empty stack, listens to the navigation and slot events and lets the flow
-		/// register its nodes.
+		/// (the game's MHScreenFlow when none is given) register its nodes.
 		/// </summary>
 		public void Setup(IScreenFlow flow = null)
 		{
