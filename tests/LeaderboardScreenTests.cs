@@ -1,97 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using AlraVex;
-using Jalbelio.Currencies;
 using Jalbelio.Events;
+using Jalbelio.Leaderboard;
+using Jalbelio.MHResources;
 using Jalbelio.Modals;
 using Jalbelio.Navigation;
+using Jalbelio.Tower;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static AlraVex.MHNavigationChannel;
-using static CurrencyTests;
 using static ShopScreenTests;
 
-public class LeaderboardScreenTests : TournamentTest
+public class LeaderboardScreenTests : ServerTest
 {
-	TournamentManager tm;
+	readonly List<LeaderboardRanksServerData> updates = new List<LeaderboardRanksServerData>();
+	TowerTournamentManager tm;
+	PlayerStorageTowerBase storage;
 
 	/// <summary>
-	/// A lost tournament's cooldown with that many seconds left, and the lose screen opened on it.
+	/// The tower build against the server, with five other players on 1000 to 5000 points, and its
+	/// first round started.
 	/// </summary>
-	GameObject OpenLoseScreen(int secondsLeft)
+	void StartTower()
 	{
-		EventBus.Instance.Publish(new TournamentChannel.SetCooldownStartTime(DateTimeUtil.GetUnixTimestamp() - TournamentManager.COOLDOWN_SECONDS + secondsLeft));
-		EventBus.Instance.Publish(new NavigationChannel.Open(new LeaderboardLoseScreen(Manager.ScreenType.Modal)));
-		Run(0.6f);
-		return NavigationTests.OpenModal("LeaderboardLoseScreen");
+		foreach (int points in new[] { 1000, 2000, 3000, 4000, 5000 })
+		{
+			var form = new Dictionary<string, string> { { "game", "editor" }, { "ldb_id", "p" + points }, { "name", "p" + points }, { "type", "tower_daily" }, { "points", points.ToString() } };
+			Post("/leaderboard/v2/UserData", form);
+			Post("/leaderboard/v2/Ranks", form);
+		}
+		ConfigMain.configBundle = ConfigBundles.DEV_TOW1;
+		Manager.Instance.Setup(new NavigationTests.TestFlow());
+		new GameObject("MHModules").AddComponent<MHModulesStarter>();
+		new GameObject("SceneStarter").AddComponent<SceneStarter>();
+		EventBus.Instance.AddListener<LeaderboardChannel.RankUpdate>(this, e => updates.Add(e.ranks));
+		RunUntil(() => updates.Count == 1);
+		tm = (TowerTournamentManager)Provided<BaseTournamentManager>();
+		storage = Provided<PlayerStorageTowerBase>();
+		tm.StartTournamentOrNextRound(Provided<ShuffleManager>());
 	}
 
-	static GameObject Find(GameObject modal, string path)
+	/// <summary>
+	/// Ends the round won or lost on that tower score and waits for the ranks it sends.
+	/// </summary>
+	void EndRound(int score, bool win)
 	{
-		return modal.GetComponent<ModalViewModel>().myContentGO.transform.GetChild(0).Find(path).gameObject;
+		Player user = Provided<UserManager>().userPlayer;
+		storage.ScoreCurrentMemory = score;
+		user.gameData.SetPlayerScore(win ? 52 : 50);
+		int count = updates.Count;
+		EventBus.Instance.Publish(new GameChannel.TheGameHasFinished(new EndGameResultTower(user, tm.modelAsTower.GetRoundNumber())));
+		RunUntil(() => updates.Count > count);
+		if (win) tm.StartTournamentOrNextRound(Provided<ShuffleManager>());
+	}
+
+	static GameObject OpenLeaderboard(object args = null)
+	{
+		EventBus.Instance.Publish(new NavigationChannel.Open(new GameResultsScreen(Manager.ScreenType.Modal), args));
+		Run(0.1f);
+		return GameObject.Find("Navigation").GetComponentsInChildren<ModalViewModel>().LastOrDefault(m => m.name == "Modal GameResultsScreen")?.gameObject;
+	}
+
+	static string Text(GameObject modal, string path)
+	{
+		return modal.GetComponentInChildren<TowerLeaderboardRanksViewModel>().transform.Find(path).GetComponent<Text>().text;
 	}
 
 	[Fact]
-	public void TheLoseScreenCountsTheCooldownDownAndAPassMagicOrDiamondsSkipIt()
+	public void TheTowerLeaderboardShowsItsLayoutsPlaysTheClimbAndHidesItself()
 	{
-		StartBuild(ConfigBundles.DEV_CHA1);
-		tm = (TournamentManager)Provided<BaseTournamentManager>();
-		MHPlayerPrefs.SetPref(PrefType.INT, StatsManager.tournamentsPlayedKey, 2);
+		StartTower();
+		var flow = new NavigationTests.TestFlow();
+		flow.nodes["GameResultsScreen"] = new TowerLeaderboardNode();
+		Manager.Instance.Setup(flow);
+
+		// Asked for before any points: no wins, the first place shown; it stays until closed.
+		GameObject modal = OpenLeaderboard(true);
+		Run(6f);
+		var ranks = modal.GetComponentInChildren<TowerLeaderboardRanksViewModel>();
+		Assert.True(ranks.IsErrorNoWinsActiveOnScreen());
+		Assert.Equal("5000", Text(modal, "ErrorNoWins/FirstPosition/Score"));
+		Text timer = modal.GetComponentInChildren<LeaderboardTimerView>().transform.Find("DaysHoursMinsSecs").GetComponent<Text>();
+		string before = timer.text;
+		Run(61f);
+		Assert.NotEqual(before, timer.text);
+		Tap(modal.GetComponent<ModalViewModel>().closeButton);
+		Run(0.5f);
+		Assert.True(modal == null);
+
+		// A win without a score is not shown; a win on 500 shows the sixth place in the normal
+		// layout, then hides itself.
+		EndRound(0, true);
+		Assert.Null(OpenLeaderboard());
+		EndRound(500, true);
+		modal = OpenLeaderboard();
+		Run(0.5f);
+		Assert.True(modal.transform.Find("Content").GetChild(0).Find("leaderboard_ranks_win").GetChild(0).Find("Elements").gameObject.activeSelf);
+		Assert.Equal(("5000", "6"), (Text(modal, "Elements/Row-1/Score"), Text(modal, "Elements/Row2/Rank")));
+		Run(4.5f);
+		Assert.True(modal == null);
+
+		// Climbing to fourth: the user's row moves up a slot, from 6th on 500 to 4th on 2500.
+		EndRound(2500, true);
+		modal = OpenLeaderboard();
+		Run(0.5f);
+		Assert.Equal(("6", "500"), (Text(modal, "Elements/Row1/Rank"), Text(modal, "Elements/Row1/Score")));
+		Transform userRow = modal.GetComponentInChildren<TowerLeaderboardRanksViewModel>().transform.Find("Elements/Row1");
+		Assert.Equal(-150f, userRow.localPosition.y);
+		Run(2.5f);
+		Assert.Equal(("4", "2500", 0f), (Text(modal, "Elements/Row1/Rank"), Text(modal, "Elements/Row1/Score"), userRow.localPosition.y));
+		Run(4.5f);
+		Assert.True(modal == null);
+
+		// First: the top four layout with the crown; after a loss it shows too.
+		EndRound(6000, false);
+		modal = OpenLeaderboard();
+		Run(4f);
+		Assert.Equal(("1", true), (Text(modal, "ElementsTopFour/Row0/Rank"), modal.GetComponentInChildren<TowerLeaderboardRanksViewModel>().transform.Find("ElementsTopFour/Row0/Crown").gameObject.activeSelf));
+	}
+
+	[Fact]
+	public void TheFloorsClimbARoundTheMultiplierFollowsAndYesterdaysResultShowsOnce()
+	{
+		StartTower();
+		EndRound(700, true);
+		EndRound(900, true);
+		GameObject tower = (GameObject)UnityEngine.Object.Instantiate(ResourceLoader.LoadPrefab("TowerCommonSkin", "Tower"));
+		Run(0.1f);
+		Func<string> floors = () => string.Join(" ", tower.GetComponentsInChildren<TowerFloorVM>(true).OrderBy(f => f.transform.parent.localPosition.y).Select(f => (f.gameObject.activeSelf ? "" : "-") + f.floorNumber + f.blueprintLayout.myStairPosition));
+		string built = floors();
+		Assert.Matches("^2[ABC] 3[ABC] 4[ABC]$", built);
+		Assert.Equal("x3", tower.transform.Find("Multiplier").GetComponent<Text>().text);
+
+		bool climbed = false;
+		EventBus.Instance.AddListener<TowerChannel.ElevatorUpFinished>(this, e => climbed = true);
+		EventBus.Instance.Publish(new TowerChannel.StartElevatorUp());
+		Run(1.1f);
+		Assert.True(climbed);
+		Assert.StartsWith(built.Substring(3), floors());
+		Assert.Matches(" 5[ABC]$", floors());
+		foreach (TowerFloorVM floor in tower.GetComponentsInChildren<TowerFloorVM>())
+		{
+			Assert.Equal(0f, floor.transform.localPosition.y);
+		}
+
+		// A day later the last result shows once.
+		server.clockOffset = TimeSpan.FromDays(1);
+		EndRound(100, true);
+		var toasts = new List<string>();
+		var board = new EventBus();
+		board.AddListener<BoardChannel.ToastMessageOpened>(this, e => toasts.Add("opened"));
+		board.AddListener<BoardChannel.ToastMessageClosed>(this, e => toasts.Add("closed"));
+		var toast = ((GameObject)UnityEngine.Object.Instantiate(ResourceLoader.LoadPrefab("TowerLeaderboard", "LastResult"))).GetComponent<TowerLeaderboardLastResult>();
+		Assert.True(toast.Init(board));
+		Assert.Equal("Yesterday: #6 with 900 points", toast.text.text);
+		Run(2f);
+		Assert.Equal(0f, toast.GetComponent<RectTransform>().anchoredPosition.y);
+		Run(3.5f);
+		Assert.True(toast == null);
+		toast = ((GameObject)UnityEngine.Object.Instantiate(ResourceLoader.LoadPrefab("TowerLeaderboard", "LastResult"))).GetComponent<TowerLeaderboardLastResult>();
+		Assert.False(toast.Init(board));
+		Assert.Equal(new[] { "opened", "closed", "closed" }, toasts);
+	}
+
+	[Fact]
+	public void TheLoseScreenSlidesInLastWeeksResultWhenThisWeekHasNoWins()
+	{
+		ConfigMain.configBundle = ConfigBundles.DEV_CHA1;
 		var flow = new NavigationTests.TestFlow();
 		flow.nodes["LeaderboardLoseScreen"] = new LeaderboardLoseNode();
 		Manager.Instance.Setup(flow);
+		new GameObject("MHModules").AddComponent<MHModulesStarter>();
+		new GameObject("SceneStarter").AddComponent<SceneStarter>();
+		EventBus.Instance.AddListener<LeaderboardChannel.RankUpdate>(this, e => updates.Add(e.ranks));
+		LeaderboardBase ldb = Provided<LeaderboardBase>();
+		RunUntil(() => updates.Count == 1 && !ldb.rankRequestInprogress);
+		EventBus.Instance.Publish(new TournamentChannel.TournamentEnded(true));
+		RunUntil(() => updates.Count == 2 && !ldb.rankRequestInprogress);
+		server.clockOffset = TimeSpan.FromDays(7);
+		EventBus.Instance.Publish(new TournamentChannel.TournamentEnded(false));
+		RunUntil(() => updates.Count == 3);
 
-		// Without ranks: the no-data panel, the cost slide and the countdown.
-		GameObject modal = OpenLoseScreen(600);
-		Assert.True(Find(modal, "RanksSlot/LeaderboardSlotsAndTimer/ErrorNoData").activeSelf);
-		Assert.Equal((false, true, false), (Find(modal, "Reset/Slide1").activeSelf, Find(modal, "Reset/Slide2").activeSelf, Find(modal, "Reset/Slide2TWNCD").activeSelf));
-		Assert.Equal(("Costs 1", "Costs 10"), (Find(modal, "Reset/Slide2/CostText").GetComponent<Text>().text, Find(modal, "Reset/Slide2/DiamondsButton/CostText").GetComponent<Text>().text));
-		Text clock = Find(modal, "Reset/Slide2/TimeToNext/CooldownText").GetComponent<Text>();
-		string before = clock.text;
-		Run(2f);
-		Assert.NotEqual(before, clock.text);
-
-		// Magic skips it, and the balance drops at once.
-		int magic = Balance<Currency.Magic>();
-		Text balance = modal.GetComponentInChildren<MagicBalanceVM>().amount;
-		Tap(Find(modal, "Reset/Slide2/MagicButton").transform);
-		Assert.Equal((magic - 1, (magic - 1).ToString(), 0), (Balance<Currency.Magic>(), balance.text, tm.GetCooldownSecondsRemained()));
-		Run(0.5f);
-		Assert.True(modal == null);
-
-		// A pass goes first, on its own slide.
-		Add<Currency.TournamentWithoutCooldown>(1);
-		modal = OpenLoseScreen(600);
-		Assert.Equal((false, true), (Find(modal, "Reset/Slide2").activeSelf, Find(modal, "Reset/Slide2TWNCD").activeSelf));
-		Assert.Equal("1 X", Find(modal, "Reset/Slide2TWNCD/balance_twncd/Balance").GetComponent<Text>().text);
-		Tap(Find(modal, "Reset/Slide2TWNCD/PassButton").transform);
-		Assert.Equal((0, magic - 1), (Balance<Currency.TournamentWithoutCooldown>(), Balance<Currency.Magic>()));
-		Run(0.5f);
-		Assert.True(modal == null);
-
-		// Diamonds: not enough keeps the screen, enough skips it.
-		modal = OpenLoseScreen(600);
-		Add<Currency.Diamonds>(9 - Balance<Currency.Diamonds>());
-		Tap(Find(modal, "Reset/Slide2/DiamondsButton").transform);
-		Run(1.1f);
-		Assert.NotNull(modal);
-		Add<Currency.Diamonds>(1);
-		Tap(Find(modal, "Reset/Slide2/DiamondsButton").transform);
-		Assert.Equal(0, Balance<Currency.Diamonds>());
-		Run(0.5f);
-		Assert.True(modal == null);
-
-		// At zero the costs hide; a close during the in animation is ignored, a later one resets
-		// navigation.
-		EventBus.Instance.Publish(new TournamentChannel.SetCooldownStartTime(DateTimeUtil.GetUnixTimestamp() - TournamentManager.COOLDOWN_SECONDS + 2));
+		EventBus.Instance.Publish(new TournamentChannel.SetCooldownStartTime(DateTimeUtil.GetUnixTimestamp()));
 		EventBus.Instance.Publish(new NavigationChannel.Open(new LeaderboardLoseScreen(Manager.ScreenType.Modal)));
-		modal = NavigationTests.OpenModal("LeaderboardLoseScreen");
-		Tap(modal.GetComponent<ModalViewModel>().closeButton);
-		Run(3f);
-		Assert.Equal((false, false), (Find(modal, "Reset/Slide2/CostText").activeSelf, Find(modal, "Reset/Slide2/TimeToNext").activeSelf));
-		bool reset = false;
-		EventBus.Instance.AddListener<NavigationChannel.ResetStack>(this, e => reset = true);
-		Tap(modal.GetComponent<ModalViewModel>().closeButton);
-		Run(0.1f);
-		Assert.True(reset && modal == null);
+		Run(0.6f);
+		Transform modal = NavigationTests.OpenModal("LeaderboardLoseScreen").GetComponent<ModalViewModel>().myContentGO.transform.GetChild(0);
+		Assert.Equal((true, false), (modal.Find("Reset/Slide1").gameObject.activeSelf, modal.Find("Reset/Slide2").gameObject.activeSelf));
+		Assert.Equal("Last week you won 1 tournaments and finished #1", modal.Find("Reset/Slide1/ResetPanel/Text").GetComponent<Text>().text);
+		Assert.True(modal.GetComponentInChildren<LeaderboardRanksViewModel>().IsErrorNoWinsActiveOnScreen());
+		Assert.Equal(170f, modal.Find("Reset/TimerSlot").localPosition.y);
+		Assert.Matches(@"^\d+[dh] \d+[hm]$", modal.GetComponentInChildren<LeaderboardTimerView>().transform.Find("DaysHoursMinsSecs").GetComponent<Text>().text);
 	}
 }

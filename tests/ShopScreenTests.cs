@@ -5,6 +5,7 @@ using Billing;
 using DRADAFEN;
 using Jalbelio.Currencies;
 using Jalbelio.Events;
+using Jalbelio.MHResources;
 using Jalbelio.Modals;
 using Jalbelio.Navigation;
 using UnityEngine;
@@ -24,12 +25,12 @@ public class ShopScreenTests : GameTest
 		EventBus.Instance.AddListener<ShopChannel.ShopModalFinished>(this, e => finished.Add(e.shopModel.GetShopType() + " " + e.userPurchased));
 	}
 
-	public static void Tap(Component target)
+	internal static void Tap(Component target)
 	{
 		ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 	}
 
-	public static T Provided<T>()
+	internal static T Provided<T>()
 	{
 		T found = default(T);
 		EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<T>>(new object(), e => found = e.instance);
@@ -63,6 +64,7 @@ public class ShopScreenTests : GameTest
 		Assert.Equal(new[] { "25_magic_0.99" }, Rows(shop, true));
 		Tap(shop.closeButton);
 		Run(0.5f);
+		// With the daily free claimed, the cheapest paid row shows; while it is free, it does not.
 		Provided<MagicManager>().GetDailyCooldown().SetLastClaim(DateTimeUtil.GetUnixTimestamp());
 		shop = OpenShop(ShopType.zeroShop);
 		Assert.Equal(new[] { "5_magic_0.99", "12_magic_1.99", "35_magic_4.99", "80_magic_9.99" }, Rows(shop, true));
@@ -71,7 +73,6 @@ public class ShopScreenTests : GameTest
 		Provided<MagicManager>().GetDailyCooldown().SetLastClaim(0);
 
 		shop = OpenShop();
-		System.IO.File.WriteAllLines("/tmp/i10/log.txt", logs);
 		Assert.Equal(new[] { "magic_free", "50_diamonds_0.99", "12_magic_1.99", "35_magic_4.99", "300_diamonds_4.99", "80_magic_9.99" }, Rows(shop, true));
 		Assert.Equal(new[] { "5_diamonds_0_free", "5_magic_0.99" }, Rows(shop, false));
 		var row = shop.GetComponentsInChildren<CurrencyPackageVM>().Single(r => r.name.EndsWith("12_magic_1.99"));
@@ -93,8 +94,107 @@ public class ShopScreenTests : GameTest
 		Assert.Contains(shop.GetComponentsInChildren<TweenPositionAnimator>(), icon => icon.isRunning);
 		Run(3f);
 		Assert.Equal("17", amount.text);
-		System.IO.File.WriteAllLines("/tmp/i10/log.txt", logs);
 		Assert.Equal("defaultShop True", finished.Last());
 		Assert.True(shop == null);
+	}
+
+	[Fact]
+	public void ConvertingDuringARoundSpendsDiamondsForMagicAndTheModalClosesOnTheAnimationOnStopOrOnClose()
+	{
+		StartStore();
+		Start<Jalbelio.Framework.Modules.CurrencyConverterMHModule>();
+		Add<Currency.Diamonds>(50);
+		var flow = new NavigationTests.TestFlow();
+		flow.nodes["ConvertDuringRoundScreen"] = new ConvertDuringRoundNode();
+		Manager.Instance.Setup(flow);
+		int closed = 0;
+		EventBus.Instance.AddListener<ShopChannel.ConvertDuringRoundFinished>(this, e => closed++);
+		System.Func<GameObject> open = () => {
+			EventBus.Instance.Publish(new NavigationChannel.Open(new ConvertDuringRoundScreen(Manager.ScreenType.Modal)));
+			Run(0.5f);
+			return NavigationTests.OpenModal("ConvertDuringRoundScreen");
+		};
+
+		GameObject modal = open();
+		var slider = modal.GetComponentInChildren<ConversionSliderVM>();
+		Assert.Equal((10f, 50f), (slider.slider.minValue, slider.slider.maxValue));
+		slider.slider.value = 30;
+		Assert.Equal(("30", "3"), (slider.diamondsText.text, slider.magicText.text));
+		Tap(slider.convertButton);
+		Assert.Equal((20, 8), (Balance<Currency.Diamonds>(), Balance<Currency.Magic>()));
+		Run(2f);
+		Assert.Equal("8", modal.GetComponentInChildren<MagicBalanceVM>().amount.text);
+		Run(1f);
+		Assert.True(modal == null);
+
+		modal = open();
+		EventBus.Instance.Publish(new GameChannel.StopGame());
+		Run(0.5f);
+		Assert.True(modal == null);
+		modal = open();
+		Tap(modal.GetComponent<ModalViewModel>().closeButton);
+		Run(0.5f);
+		Assert.True(modal == null);
+		Assert.Equal(3, closed);
+	}
+
+	[Fact]
+	public void ABalanceCountsUpWithFlyingIconsAndDropsAtOnceAndMoveMyselfInShopFollowsItsShops()
+	{
+		StartStore();
+		new MagicShopManager();
+		var balance = ((GameObject)Object.Instantiate(ResourceLoader.LoadPrefab("MagicBalance", "MagicBalancePrefab"))).GetComponentInChildren<MagicBalanceVM>();
+		var mover = new GameObject("Mover").AddComponent<MoveMyselfInShop>();
+		mover.shopTypes = new[] { ShopType.zeroShop };
+		Transform home = new GameObject("Home").transform;
+		mover.transform.SetParent(home);
+		Run(0.1f);
+		Assert.Equal("5", balance.amount.text);
+
+		Add<Currency.Magic>(20);
+		Run(0.5f);
+		Assert.InRange(int.Parse(balance.amount.text), 6, 24);
+		Assert.Contains(balance.GetComponentsInChildren<TweenPositionAnimator>(), icon => icon.isRunning);
+		Run(1f);
+		Assert.Equal("25", balance.amount.text);
+		Add<Currency.Magic>(-7);
+		Assert.Equal("18", balance.amount.text);
+
+		ModalViewModel shop = OpenShop();
+		Assert.Same(home, mover.transform.parent);
+		Tap(shop.closeButton);
+		Run(0.5f);
+		shop = OpenShop(ShopType.zeroShop);
+		Assert.Same(shop.myContentGO.transform, mover.transform.parent);
+		Tap(shop.closeButton);
+		Run(0.5f);
+		Assert.Same(home, mover.transform.parent);
+	}
+
+	[Fact]
+	public void TheExtrasButtonMarksFreePackagesAndOpensTheShopThrottled()
+	{
+		StartStore();
+		new MagicShopManager();
+		var opened = new List<MHScreen>();
+		EventBus.Instance.AddListener<NavigationChannel.Open>(this, e => opened.Add(e.screen));
+		var button = ((GameObject)Object.Instantiate(ResourceLoader.LoadPrefab("MainMenuExtras", "ExtrasBtn"))).GetComponent<ExtrasButton>();
+		Run(0.1f);
+		GameObject marker = button.transform.Find("DailyFreeIcon").gameObject;
+		Assert.True(marker.activeSelf);
+
+		Tap(button);
+		Tap(button);
+		Run(1.1f);
+		Tap(button);
+		Assert.Equal(2, opened.Count(screen => screen is MagicShopMetaScreen));
+		button.GetComponent<Button>().interactable = false;
+		Tap(button);
+		Assert.Equal(2, opened.Count);
+
+		// With no magic left the welcome shop, which has no free package, is the one to open.
+		Add<Currency.Magic>(-5);
+		Run(5f);
+		Assert.False(marker.activeSelf);
 	}
 }

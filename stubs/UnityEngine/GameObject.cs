@@ -85,6 +85,10 @@ namespace UnityEngine
                 return MakeRectTransform();
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
+            // As Unity's serializer does, a UnityEvent field is never left null.
+            foreach (var f in Serializer.Fields(type))
+                if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null)
+                    f.SetValue(c, Activator.CreateInstance(f.FieldType, true));
             components.Add(c);
             return c;
         }

@@ -3,8 +3,10 @@ using Jalbelio.Modals;
 namespace Jalbelio.Events
 {
 	/// <summary>
-	/// A modal's lifecycle, published on the modal's own bus in this order: attach, show, in-animation
-	/// finished, enter, (click overlay, touch close), hide, exit, out-animation finished, detach.
+	/// A modal's lifecycle, published on the modal's own bus in this order: attach, show, enter,
+	/// in-animation finished, (click overlay, touch close), hide, exit, out-animation finished, detach.
+	/// Enter and exit open their animations, as ShopModal expects: its enter drops all its listeners,
+	/// then its in-animation-finished adds the ones it needs.
 	/// </summary>
 	public class ModalChannel : GameEvent
 	{
