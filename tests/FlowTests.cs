@@ -123,6 +123,7 @@ public class FlowTests : TournamentTest
 			new GameObject("ManagerStarter").AddComponent<ManagerStarter>().screenToStart = screen;
 			Run(0.05f);
 			first.Add(opened.FirstOrDefault() ?? "nothing");
+			if (screen == MainScreen.TournamentCooldownModal) Assert.NotNull(NavigationTests.Content<LeaderboardLoseModal>("TournamentCooldownScreen"));
 		}
 		Assert.Equal(new[] { "ApplicationRoot", "MagicShopMetaScreen", "TournamentCooldownScreen", "TournamentWinScreen", "FacebookExampleScreen", "GameResultsScreen", "TournamentNoTreeMetaScreen", "PracticeGameScreen", "nothing" }, first);
 

@@ -124,6 +124,7 @@ namespace AlraVex
             bus.Publish<RegisterNode>(new RegisterNode(typeof(TournamentWinTransitionScreen).Name, new TournamentWinTransitionNode()));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(LeaderboardWinScreen).Name, new LeaderboardWinNode()));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(LeaderboardLoseScreen).Name, new LeaderboardLoseNode()));
+            bus.Publish<RegisterNode>(new RegisterNode(typeof(TournamentCooldownScreen).Name, new LeaderboardLoseNode()));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(MagicShopScreen).Name, new MagicShopNode()));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(NarrowLossShopScreen).Name, new NarrowLossShopNode()));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(GameStartScreen).Name, new GameStartNode()));
