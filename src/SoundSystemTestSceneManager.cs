@@ -42,8 +42,6 @@ public class SoundSystemTestSceneManager : MHBehaviour
 		EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<SoundManager>>(this, (ev) => soundManager = ev.instance);
 		if (masterVolumeSlider != null)
 		{
-			// soundManager is never assigned in the shown code, so this line depends on it being
-			// set.
 			masterVolumeSlider.value = soundManager.GetMasterVolumeSetting();
 			masterVolumeSlider.onValueChanged.AddListener(SetMasterVolume);
 		}
