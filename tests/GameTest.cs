@@ -42,6 +42,16 @@ public abstract class GameTest : ConfigManager, IDisposable
 		Console.SetOut(consoleOut);
 	}
 
+	/// <summary>
+	/// The instance provided sticky for T, or its default when none is.
+	/// </summary>
+	protected static T Provided<T>()
+	{
+		T found = default(T);
+		Jalbelio.Events.EventBus.Instance.AddListener<Jalbelio.Events.StickyChannel.ProviderRequestAsync<T>>(new object(), e => found = e.instance);
+		return found;
+	}
+
 	protected static void Run(float seconds)
 	{
 		UnityEngine.StandIn.Player.Run(seconds);

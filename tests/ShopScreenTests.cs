@@ -30,13 +30,6 @@ public class ShopScreenTests : GameTest
 		ExecuteEvents.Execute(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 	}
 
-	internal static T Provided<T>()
-	{
-		T found = default(T);
-		EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<T>>(new object(), e => found = e.instance);
-		return found;
-	}
-
 	/// <summary>
 	/// The shop screen opened as the program does, with its node, and its rows once all are built.
 	/// </summary>

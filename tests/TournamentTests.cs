@@ -35,13 +35,6 @@ public abstract class TournamentTest : GameTest
 		EventBus.Instance.AddListener<TournamentChannel.TournamentEnded>(this, e => heard.Add("ended " + e.userWon));
 	}
 
-	protected T Provided<T>()
-	{
-		T found = default(T);
-		EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<T>>(this, e => found = e.instance);
-		return found;
-	}
-
 	protected Player User
 	{
 		get { return Provided<UserManager>().userPlayer; }
