@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// Each test starts on an empty scene, a fresh global event bus, the build's default configs and
-/// modules, and a clock at zero; the game's files go to a temp folder.
+/// modules, a clock at zero and the engine's random numbers from one seed; the game's files go to a temp folder.
 /// </summary>
 public abstract class GameTest : ConfigManager, IDisposable
 {
@@ -25,6 +25,7 @@ public abstract class GameTest : ConfigManager, IDisposable
 	protected GameTest()
 	{
 		UnityEngine.StandIn.Player.Reset();
+		UnityEngine.Random.InitState(1);
 		UnityEngine.PlayerPrefs.DeleteAll();
 		DG.Tweening.DOTween.KillAll();
 		typeof(Jalbelio.Events.EventBus).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

@@ -94,8 +94,10 @@ namespace UnityEngine.StandIn
         // Empties the scene and restarts the clock (player prefs stay); loaded assets are loaded afresh.
         public static void Reset()
         {
-            foreach (var go in objects.ToArray())
-                if (!go.destroyed && go.transform.parent == null)
+            // OnDestroy may create objects; they go too.
+            GameObject[] roots;
+            while ((roots = RootObjects()).Length > 0)
+                foreach (var go in roots)
                     go.DestroyNow();
             objects.Clear();
             behaviours.Clear();
