@@ -2,7 +2,9 @@
 // Options: --seconds N (default 5), --bundle DEV_CHA1|DEV_SIM1|DEV_TOW1 (the build's module bundle),
 // --screen NAME (the first screen, a MainScreen; Tournament by default), --forfeit-at S (the player closes the game),
 // --pause-at S and --resume-at S (send OnApplicationPause at those seconds), --realtime true (frames keep
-// pace with the real clock, so the game's server has time to answer).
+// pace with the real clock, so the game's server has time to answer), --tap NAME@S,... (taps the active object of that
+// name, or the one labelled so, at S seconds; NAME=V@S sets that slider to V), --sound-test true (the sound test scene
+// instead of the game).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -24,6 +26,24 @@ public static class Program
 		float resumeAt = options.TryGetValue("resume-at", out value) ? float.Parse(value) : -1f;
 		float forfeitAt = options.TryGetValue("forfeit-at", out value) ? float.Parse(value) : -1f;
 		bool realtime = options.TryGetValue("realtime", out value) && bool.Parse(value);
+		var taps = new List<string>(options.TryGetValue("tap", out value) ? value.Split(',') : new string[0]);
+		if (options.TryGetValue("sound-test", out value) && bool.Parse(value))
+		{
+			// Its scene holds the test screen; the sound manager and player it plays through are made beside it.
+			var soundTest = new GameObject("Sound");
+			soundTest.AddComponent<SoundManager>();
+			soundTest.AddComponent<SoundPlayer>();
+			var screen = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("SoundSystemTest/SoundSystemTestScene"))).GetComponent<SoundSystemTestSceneManager>();
+			string shown = "";
+			while (Time.unscaledTime < seconds)
+			{
+				Player.Frame();
+				Tap(taps);
+				string labels = screen.soundEffectsLabel.text + ", " + screen.musicLabel.text + ", " + screen.masterVolumeLabel.text;
+				if (!string.IsNullOrEmpty(screen.soundEffectsLabel.text) && labels != shown) Debug.Log("Labels: " + (shown = labels));
+			}
+			return;
+		}
 		if (options.TryGetValue("bundle", out value))
 		{
 			ConfigManager.ConfigMain.configBundle = (ConfigManager.ConfigBundles)Enum.Parse(typeof(ConfigManager.ConfigBundles), value);
@@ -62,6 +82,7 @@ public static class Program
 		while (Time.unscaledTime < seconds)
 		{
 			Player.Frame();
+			Tap(taps);
 			if (realtime && Time.unscaledTime > clock.Elapsed.TotalSeconds)
 			{
 				Thread.Sleep(TimeSpan.FromSeconds(Time.unscaledTime - clock.Elapsed.TotalSeconds));
@@ -84,5 +105,21 @@ public static class Program
 			}
 		}
 		Debug.Log("Ran " + Time.frameCount + " frames");
+	}
+
+	// Each tap that is due is done once, on the object of that name or else on the parent of a label showing it.
+	static void Tap(List<string> taps)
+	{
+		taps.RemoveAll(tap =>
+		{
+			string[] at = tap.Split('@'), name = at[0].Split('=');
+			if (Time.unscaledTime < float.Parse(at[1])) return false;
+			GameObject go = GameObject.Find(name[0]);
+			foreach (var label in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()) if (go == null && label.text == name[0]) go = label.transform.parent.gameObject;
+			Debug.Log("Tap " + tap + (go == null ? ": nothing there" : ""));
+			if (go != null && name.Length > 1) go.GetComponent<UnityEngine.UI.Slider>().value = float.Parse(name[1]);
+			else if (go != null) ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			return true;
+		});
 	}
 }

@@ -193,5 +193,12 @@ public class LeaderboardScreenTests : ServerTest
 		Assert.True(modal.GetComponentInChildren<LeaderboardRanksViewModel>().IsErrorNoWinsActiveOnScreen());
 		Assert.Equal(170f, modal.Find("Reset/TimerSlot").localPosition.y);
 		Assert.Matches(@"^\d+[dh] \d+[hm]$", modal.GetComponentInChildren<LeaderboardTimerView>().transform.Find("DaysHoursMinsSecs").GetComponent<Text>().text);
+
+		// Next slides last week's result out; only its end shows the cost slide.
+		Tap(modal.Find("Reset/Slide1/NextButton"));
+		Run(0.1f);
+		Assert.False(modal.Find("Reset/Slide2").gameObject.activeSelf);
+		Run(0.3f);
+		Assert.Equal((-1200f, true), (modal.Find("Reset/Slide1").localPosition.x, modal.Find("Reset/Slide2").gameObject.activeSelf));
 	}
 }

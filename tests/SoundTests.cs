@@ -3,9 +3,9 @@ using System.Linq;
 using AlraVex;
 using Jalbelio.Events;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static ShopScreenTests;
 
 public class SoundTests : GameTest
 {
@@ -62,22 +62,25 @@ public class SoundTests : GameTest
 	public void TheSoundTestScreenBuildsItsButtonsAndLabels()
 	{
 		NewSoundPlayer();
-		var canvas = new GameObject("Canvas");
-		var screen = new GameObject("SoundTest").AddComponent<SoundSystemTestSceneManager>();
-		screen.buttonPrefab = Resources.Load<Button>("DebugMenu/DebugButton");
-		screen.soundEffectsLabel = new GameObject("Sound").AddComponent<Text>();
-		screen.masterVolumeSlider = new GameObject("Volume").AddComponent<Slider>();
+		var screen = ((GameObject)Object.Instantiate(Resources.Load("SoundSystemTest/SoundSystemTestScene"))).GetComponent<SoundSystemTestSceneManager>();
+		Transform canvas = screen.transform.Find("Canvas");
 		Run(0.1f);
 
-		Assert.Equal(System.Enum.GetValues(typeof(SoundPlayer.SoundName)).Length + 1, canvas.transform.childCount);
-		Assert.Equal("Play123Sequence", canvas.transform.GetChild(canvas.transform.childCount - 1).GetComponentInChildren<Text>().text);
-		Assert.Equal(new Vector2(-105, -30), canvas.transform.Find("FlipDeck").GetComponent<RectTransform>().anchoredPosition);
-		screen.ToggleSound();
-		screen.masterVolumeSlider.value = 0.5f;
+		Assert.Equal(10 + System.Enum.GetValues(typeof(SoundPlayer.SoundName)).Length + 1, canvas.childCount);
+		Assert.Equal("Play123Sequence", canvas.GetChild(canvas.childCount - 1).GetComponentInChildren<Text>().text);
+		Assert.Equal(new Vector2(-105, -30), canvas.Find("FlipDeck").GetComponent<RectTransform>().anchoredPosition);
+		foreach (var (taps, shown) in new[] { ("ToggleSound DisableMusic", "Sound : False Music : False"), ("EnableSound ToggleMusic", "Sound : True Music : True"), ("DisableSound EnableMusic", "Sound : False Music : True") })
+		{
+			foreach (string button in taps.Split(' '))
+				Tap(canvas.Find(button));
+			Run(0.05f);
+			Assert.Equal(shown, screen.soundEffectsLabel.text + " " + screen.musicLabel.text);
+		}
+		canvas.Find("MasterVolumeSlider").GetComponent<Slider>().value = 0.5f;
 		Run(0.05f);
-		Assert.Equal("Sound : False", screen.soundEffectsLabel.text);
+		Assert.EndsWith(": 0.5", screen.masterVolumeLabel.text);
 		Assert.Equal(0.5f, manager.GetMasterVolumeSetting());
-		ExecuteEvents.Execute(canvas.transform.GetChild(canvas.transform.childCount - 1).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+		Tap(canvas.GetChild(canvas.childCount - 1));
 		Run(9f);
 		Assert.Contains("CountdownGo", played);
 	}

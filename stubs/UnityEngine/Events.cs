@@ -1,6 +1,7 @@
-// Part of the Unity engine stand-in: UnityEvent and UnityAction (runtime listeners only; no persistent calls).
+// Part of the Unity engine stand-in: UnityEvent and UnityAction (runtime listeners, and the persistent calls a prefab names).
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -9,10 +10,33 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
+    // A call wired in the prefab: the public parameterless method of that name on a component of the target object.
+    [Serializable]
+    public class PersistentCall
+    {
+        public GameObject target;
+        public string method;
+
+        internal void Invoke()
+        {
+            foreach (var c in target.GetComponents<Component>())
+            {
+                var m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+                if (m != null)
+                {
+                    ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), c, m))();
+                    return;
+                }
+            }
+            Debug.LogWarning("UnityEvent: no method " + method + " on " + target.name);
+        }
+    }
+
     [Serializable]
     public abstract class UnityEventBase
     {
         [NonSerialized] readonly List<Delegate> listeners = new List<Delegate>();
+        [SerializeField] List<PersistentCall> calls = new List<PersistentCall>();
 
         protected void Add(Delegate call) => listeners.Add(call);
         protected void Remove(Delegate call) => listeners.RemoveAll(d => d.Equals(call));
@@ -21,7 +45,14 @@ namespace UnityEngine.Events
         protected Delegate[] Listeners() => listeners.ToArray();
 
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => 0;
+        public int GetPersistentEventCount() => calls.Count;
+
+        // Like Unity, the persistent calls run before the runtime listeners.
+        protected void InvokePersistent()
+        {
+            foreach (var call in calls.ToArray())
+                call.Invoke();
+        }
     }
 
     [Serializable]
@@ -32,6 +63,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (UnityAction call in Listeners())
                 call();
         }

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
-using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -190,7 +189,6 @@ namespace UnityEngine
                 case null: return null;
                 case Object o: return map.TryGetValue(o, out var copy) ? copy : o;
                 case string _: return value;
-                case UnityEventBase _: return Activator.CreateInstance(value.GetType(), true);
                 case Array array:
                     var newArray = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
                     for (int i = 0; i < array.Length; i++)
