@@ -2,10 +2,12 @@
 // Options: --seconds N (default 5), --bundle DEV_CHA1|DEV_SIM1|DEV_TOW1 (the build's module bundle),
 // --screen NAME (the first screen, a MainScreen; Tournament by default), --forfeit-at S (the player closes the game),
 // --pause-at S and --resume-at S (send OnApplicationPause at those seconds), --realtime true (frames keep
-// pace with the real clock, so the game's server has time to answer).
+// pace with the real clock, so the game's server has time to answer), --tap "S=PATH,..." (a tap at second S on the
+// object at PATH, as GameObject.Find reads it), --win-at S,... (all the user's cards go to their foundations: a won game).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
@@ -24,6 +26,8 @@ public static class Program
 		float resumeAt = options.TryGetValue("resume-at", out value) ? float.Parse(value) : -1f;
 		float forfeitAt = options.TryGetValue("forfeit-at", out value) ? float.Parse(value) : -1f;
 		bool realtime = options.TryGetValue("realtime", out value) && bool.Parse(value);
+		var taps = new Queue<string[]>(options.TryGetValue("tap", out value) ? value.Split(',').Select(tap => tap.Split('=', 2)) : new string[0][]);
+		var wins = new Queue<float>(options.TryGetValue("win-at", out value) ? value.Split(',').Select(float.Parse) : new float[0]);
 		if (options.TryGetValue("bundle", out value))
 		{
 			ConfigManager.ConfigMain.configBundle = (ConfigManager.ConfigBundles)Enum.Parse(typeof(ConfigManager.ConfigBundles), value);
@@ -72,6 +76,17 @@ public static class Program
 				if (game != null) ExecuteEvents.Execute(game.GetComponentInParent<Jalbelio.Modals.ModalViewModel>().closeButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 				forfeitAt = -1f;
 			}
+			while (taps.Count > 0 && Time.unscaledTime >= float.Parse(taps.Peek()[0]))
+			{
+				var target = GameObject.Find(taps.Dequeue()[1]);
+				if (target != null) ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			}
+			if (wins.Count > 0 && Time.unscaledTime >= wins.Peek())
+			{
+				wins.Dequeue();
+				Jalbelio.Events.EventBus.Instance.AddListener<Jalbelio.Events.StickyChannel.ProviderRequestAsync<AlraVex.Game>>(wins, e => PlayAllToFoundations(e.instance.userSolitaireBoardViewModel.getModel()));
+				Jalbelio.Events.EventBus.Instance.RemoveAllListeners(wins);
+			}
 			if (pauseAt >= 0 && Time.unscaledTime >= pauseAt)
 			{
 				Player.Pause(true);
@@ -84,5 +99,13 @@ public static class Program
 			}
 		}
 		Debug.Log("Ran " + Time.frameCount + " frames");
+	}
+
+	static void PlayAllToFoundations(AlraVex.SolitaireBoardModel board)
+	{
+		foreach (var card in board.cardModelToPileModel.Keys.OrderBy(c => c.Value).ToList())
+		{
+			board.myBus.Publish(new BoardChannel.MoveCardsFromPileToPile(card, board.cardModelToPileModel[card], board.pileFoundations[card.Suit], BoardChannel.MoveCardSource.AUTO_END));
+		}
 	}
 }

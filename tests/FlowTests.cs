@@ -90,8 +90,7 @@ public class FlowTests : TournamentTest
 		Tap(GameModal().closeButton.gameObject);
 		Run(1f);
 		Assert.Equal(new[] { "started SinglePlayer", "round start", "round end 1 Forfeit", "ended False" }, heard);
-		NavigationTests.OpenModal("GameResultsScreen").GetComponent<ModalViewModel>().Finish();
-		Run(1f);
+		TapClose("GameResultsScreen");
 		Assert.Equal(new[] { "started SinglePlayer", "round start" }, heard.Skip(4));
 		Assert.Equal(2, Count("[GameModal] Deal"));
 	}
@@ -132,5 +131,65 @@ public class FlowTests : TournamentTest
 		new GameObject("ManagerStarter").AddComponent<ManagerStarter>();
 		Run(0.05f);
 		Assert.Equal("GameResultsScreen", opened.First());
+	}
+
+	static void TapClose(string screen)
+	{
+		Tap(NavigationTests.OpenModal(screen).GetComponent<ModalViewModel>().closeButton.gameObject);
+		Run(2f);
+	}
+
+	[Fact]
+	public void AfterALostTournamentTheMainMenuWithItsExtrasLeadsToANewOneAndOnALaterStartToTheCooldown()
+	{
+		StartApp(ConfigBundles.DEV_CHA1);
+		ClearBoard();
+		Run(10f);
+		heard.Clear();
+		Tap(GameModal().closeButton.gameObject);
+		Run(2f);
+		TapClose("LeaderboardLoseScreen");
+		Assert.NotNull(NavigationTests.Content<MenuModal>("MainMenuScreen").GetComponentInChildren<ExtrasButton>());
+		TapClose("MainMenuScreen");
+		Assert.Equal(new[] { "round end 0 Forfeit", "ended False", "started Normal", "round start" }, heard);
+
+		// The second lost tournament starts a cooldown, which a later start shows after the menu.
+		Tap(GameModal().closeButton.gameObject);
+		Run(2f);
+		UnityEngine.StandIn.Player.Reset();
+		typeof(EventBus).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		MHModuleBundle.Unload();
+		StartApp(ConfigBundles.DEV_CHA1);
+		TapClose("MainMenuScreen");
+		Assert.True(((TournamentManager)Provided<BaseTournamentManager>()).GetCooldownSecondsRemained() > 0);
+		Assert.NotNull(NavigationTests.Content<LeaderboardLoseModal>("LeaderboardLoseScreen"));
+	}
+
+	[Fact]
+	public void TheMainMenusExtrasButtonMarksTheDailyFreePackageAndATapOpensTheShop()
+	{
+		StartBuild(ConfigBundles.DEV_CHA1);
+		Provided<IFtueStorage>().SetStepFor(3, "main");
+		new GameObject("ManagerStarter").AddComponent<ManagerStarter>();
+		Run(1f);
+		var extras = NavigationTests.Content<ExtrasButton>("MainMenuScreen");
+		Assert.True(extras.transform.Find("DailyFreeIcon").gameObject.activeSelf);
+		Tap(extras.gameObject);
+		Run(1f);
+		Assert.NotNull(NavigationTests.Content<ShopModal>("MagicShopScreen"));
+	}
+
+	[Fact]
+	public void ATournamentWonInAllItsRoundsShowsTheWinnerPopupThenTheNextTournament()
+	{
+		StartApp(ConfigBundles.DEV_CHA1);
+		for (int game = 0; game < 4; game++)
+		{
+			ClearBoard();
+			Run(10f);
+		}
+		Assert.Equal(new[] { "ended True", "started Normal", "round start" }, heard.Skip(heard.Count - 3));
+		Assert.Equal(1, Count("[Navigation] attach TournamentWinScreen"));
+		Assert.Contains("[WinLocalTournamentVM] Show winner " + User.name, logs);
 	}
 }

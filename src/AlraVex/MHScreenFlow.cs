@@ -123,6 +123,7 @@ namespace AlraVex
 			bus.Publish<RegisterNode>(new RegisterNode(typeof(TournamentTreeEndTransitionScreen).Name, new TournamentTreeNode(true)));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(TournamentWinTransitionScreen).Name, new TournamentWinTransitionNode()));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(LeaderboardWinScreen).Name, new LeaderboardWinNode()));
+            bus.Publish<RegisterNode>(new RegisterNode(typeof(TournamentWinScreen).Name, new TournamentWinNode()));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(LeaderboardLoseScreen).Name, new LeaderboardLoseNode()));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(TournamentCooldownScreen).Name, new LeaderboardLoseNode()));
             bus.Publish<RegisterNode>(new RegisterNode(typeof(MagicShopScreen).Name, new MagicShopNode()));

@@ -81,5 +81,13 @@ namespace AlraVex
 		{
 			this.photoPath = photoPath;
 		}
+
+		/// <summary>
+		/// The player's name, as the winner popup logs it.
+		/// </summary>
+		public override string ToString()
+		{
+			return name;
+		}
 	}
 }

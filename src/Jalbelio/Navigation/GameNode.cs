@@ -53,7 +53,10 @@ namespace Jalbelio.Navigation
 		private void AtRoundEnd(NavigationChannelTournament.TournamentRoundEnd e)
 		{
 			eventBus.RemoveListener<NavigationChannelTournament.TournamentRoundEnd>(this, AtRoundEnd);
-			eventBus.Publish(new NavigationChannel.Continue(NextFlow(e.gameResult)));
+			MHScreen next = NextFlow(e.gameResult);
+			eventBus.Publish(new NavigationChannel.Continue(next));
+			// A won tournament shows its winner before the next one.
+			if (next is AfterWinTournamentMetaScreen) eventBus.Publish(new NavigationChannel.Continue(new TournamentAfterMetaScreen()));
 			eventBus.Publish(new NavigationChannel.Open(new GameEndMetaScreen(), e.gameResult));
 			eventBus.Publish(new NavigationChannel.Close(screen));
 			eventBus.Publish(new CurrenciesChannel.CheckAvailableCurrency<Currency.Magic>());
