@@ -4,10 +4,11 @@
 // --pause-at S and --resume-at S (send OnApplicationPause at those seconds), --realtime true (frames keep
 // pace with the real clock, so the game's server has time to answer), --tap NAME@S,... (taps the active object of that
 // name, or the one labelled so, at S seconds; NAME=V@S sets that slider to V), --sound-test true (the sound test scene
-// instead of the game).
+// instead of the game), --win-at S,... (all the user's cards go to their foundations: a won game).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
@@ -27,6 +28,7 @@ public static class Program
 		float forfeitAt = options.TryGetValue("forfeit-at", out value) ? float.Parse(value) : -1f;
 		bool realtime = options.TryGetValue("realtime", out value) && bool.Parse(value);
 		var taps = new List<string>(options.TryGetValue("tap", out value) ? value.Split(',') : new string[0]);
+		var wins = new Queue<float>(options.TryGetValue("win-at", out value) ? value.Split(',').Select(float.Parse) : new float[0]);
 		if (options.TryGetValue("sound-test", out value) && bool.Parse(value))
 		{
 			// Its scene holds the test screen; the sound manager and player it plays through are made beside it.
@@ -93,6 +95,12 @@ public static class Program
 				if (game != null) ExecuteEvents.Execute(game.GetComponentInParent<Jalbelio.Modals.ModalViewModel>().closeButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 				forfeitAt = -1f;
 			}
+			if (wins.Count > 0 && Time.unscaledTime >= wins.Peek())
+			{
+				wins.Dequeue();
+				Jalbelio.Events.EventBus.Instance.AddListener<Jalbelio.Events.StickyChannel.ProviderRequestAsync<AlraVex.Game>>(wins, e => PlayAllToFoundations(e.instance.userSolitaireBoardViewModel.getModel()));
+				Jalbelio.Events.EventBus.Instance.RemoveAllListeners(wins);
+			}
 			if (pauseAt >= 0 && Time.unscaledTime >= pauseAt)
 			{
 				Player.Pause(true);
@@ -121,5 +129,13 @@ public static class Program
 			else if (go != null) ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 			return true;
 		});
+	}
+
+	static void PlayAllToFoundations(AlraVex.SolitaireBoardModel board)
+	{
+		foreach (var card in board.cardModelToPileModel.Keys.OrderBy(c => c.Value).ToList())
+		{
+			board.myBus.Publish(new BoardChannel.MoveCardsFromPileToPile(card, board.cardModelToPileModel[card], board.pileFoundations[card.Suit], BoardChannel.MoveCardSource.AUTO_END));
+		}
 	}
 }
