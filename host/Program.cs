@@ -2,7 +2,8 @@
 // Options: --seconds N (default 5), --bundle DEV_CHA1|DEV_SIM1|DEV_TOW1 (the build's module bundle),
 // --screen NAME (the first screen, a MainScreen; Tournament by default), --forfeit-at S (the player closes the game),
 // --pause-at S and --resume-at S (send OnApplicationPause at those seconds), --realtime true (frames keep
-// pace with the real clock, so the game's server has time to answer).
+// pace with the real clock, so the game's server has time to answer), --keys KEY@S,... (taps each key, a KeyCode
+// such as Escape, RightArrow, Return or Backspace, at S seconds: pressed for one frame, then released).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -24,6 +25,8 @@ public static class Program
 		float resumeAt = options.TryGetValue("resume-at", out value) ? float.Parse(value) : -1f;
 		float forfeitAt = options.TryGetValue("forfeit-at", out value) ? float.Parse(value) : -1f;
 		bool realtime = options.TryGetValue("realtime", out value) && bool.Parse(value);
+		var keys = new List<string>(options.TryGetValue("keys", out value) ? value.Split(',') : new string[0]);
+		KeyCode held = KeyCode.None;
 		if (options.TryGetValue("bundle", out value))
 		{
 			ConfigManager.ConfigMain.configBundle = (ConfigManager.ConfigBundles)Enum.Parse(typeof(ConfigManager.ConfigBundles), value);
@@ -71,6 +74,17 @@ public static class Program
 				var game = UnityEngine.Object.FindObjectOfType<AlraVex.GameModalKlondike>();
 				if (game != null) ExecuteEvents.Execute(game.GetComponentInParent<Jalbelio.Modals.ModalViewModel>().closeButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 				forfeitAt = -1f;
+			}
+			if (held != KeyCode.None)
+			{
+				Input.Release(held);
+				held = KeyCode.None;
+			}
+			else if (keys.Count > 0 && Time.unscaledTime >= float.Parse(keys[0].Split('@')[1]))
+			{
+				held = (KeyCode)Enum.Parse(typeof(KeyCode), keys[0].Split('@')[0]);
+				Input.Press(held);
+				keys.RemoveAt(0);
 			}
 			if (pauseAt >= 0 && Time.unscaledTime >= pauseAt)
 			{

@@ -1,3 +1,5 @@
+using System.Linq;
+using AlraVex;
 using Jalbelio.Events;
 using Jalbelio.Navigation;
 using UnityEngine;
@@ -45,5 +47,40 @@ public class BackButtonTests : GameTest
 		var manager = new GameObject("BackButtonManager").AddComponent<BackButtonManager>();
 		Run(0.1f);
 		Assert.False(manager.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AsTheHostStartsItEscapeClosesTheShopThenForfeitsTheGame()
+	{
+		var finished = new System.Collections.Generic.List<bool>();
+		EventBus.Instance.AddListener<ShopChannel.ShopModalFinished>(this, e => finished.Add(e.userPurchased));
+		Program.Main(new[] { "--seconds", "3" });
+		ShopScreenTests.Tap(Object.FindObjectOfType<AddMagicButton>());
+		Run(1f);
+		Assert.NotNull(NavigationTests.Content<ShopModal>("MagicShopScreen"));
+
+		PressBack();
+		Run(1f);
+		Assert.Equal(new[] { false }, finished);
+		Assert.DoesNotContain(logs, l => l.StartsWith("[GameModal] Game finished"));
+		Run(0.5f);
+		PressBack();
+		Assert.Contains("[GameModal] Game finished Forfeit with 0 points", logs);
+	}
+
+	[Fact]
+	public void AsTheHostStartsItEscapeOnTheLoseScreenResetsTheFlowAsItsCloseDoes()
+	{
+		PlayerPrefs.SetInt("ftue_step_main", 3);
+		PlayerPrefs.SetInt(TournamentManager.cooldownStartKey, DateTimeUtil.GetUnixTimestamp());
+		Program.Main(new[] { "--seconds", "3" });
+		NavigationTests.OpenModal("MainMenuScreen").GetComponent<Jalbelio.Modals.ModalViewModel>().Finish();
+		Run(2f);
+		Assert.NotNull(NavigationTests.Content<LeaderboardLoseModal>("LeaderboardLoseScreen"));
+
+		PressBack();
+		Run(1f);
+		Assert.Equal(2, logs.Count(l => l == "[Navigation] attach SplashScreenLoaderScreen"));
+		Assert.Null(Object.FindObjectOfType<LeaderboardLoseModal>());
 	}
 }

@@ -50,6 +50,7 @@ public class DashboardTests : GameTest
 		var content = NavigationTests.Content<NavigationTests.RecordingListener>("QuestsScreen").transform;
 		GameObject a = content.Find("A").gameObject, b = content.Find("B").gameObject;
 		b.transform.localPosition = new Vector3(100, 0, 0);
+		NavigationTests.OpenModal("QuestsScreen").GetComponent<Jalbelio.Modals.ModalViewModel>().HideCloseButton();
 		var clicks = new List<string>();
 		b.GetComponent<Button>().onClick.AddListener(() => clicks.Add("B"));
 		var trigger = a.GetComponent<MHEventTrigger>();
@@ -114,5 +115,34 @@ public class DashboardTests : GameTest
 		Assert.Equal(new[] { false, false, true, false, true }, values);
 		Assert.True(toggle.toggleImageON.enabled);
 		Assert.False(toggle.toggleImageOFF.enabled);
+	}
+
+	[Fact]
+	public void AsTheHostStartsItTheArrowsWalkTheGameButtonsAShopsBuyStartsAPurchaseAndBackspaceClosesIt()
+	{
+		var finished = new List<bool>();
+		EventBus.Instance.AddListener<ShopChannel.ShopModalFinished>(this, e => finished.Add(e.userPurchased));
+		Program.Main(new[] { "--seconds", "3" });
+		EventSystemDashboard dashboard = EventSystemDashboard.instancesByTag["mainDashboard"];
+		Func<string> selected = () => dashboard.currentSelectedGameObject.transform.parent.name + "/" + dashboard.currentSelectedGameObject.name;
+		Assert.Equal("Modal PracticeGameScreen/CloseButton", selected());
+		Tap(KeyCode.DownArrow);
+		Assert.Equal("PowerUps/AddMagicButton", selected());
+		Tap(KeyCode.LeftArrow);
+		Assert.Equal("PowerUps/MagicButton", selected());
+		Tap(KeyCode.RightArrow);
+		Tap(KeyCode.Return);
+		Run(1f);
+		Assert.Equal("Modal MagicShopScreen/CloseButton", selected());
+
+		Tap(KeyCode.DownArrow);
+		Assert.Equal("BuyButton", dashboard.currentSelectedGameObject.name);
+		Tap(KeyCode.Return);
+		Assert.Contains(logs, l => l.StartsWith("BillingStore: purchase of"));
+		Run(0.5f);
+		Tap(KeyCode.Backspace);
+		Run(1f);
+		Assert.Equal(new[] { false }, finished);
+		Assert.Equal("Modal PracticeGameScreen/CloseButton", selected());
 	}
 }

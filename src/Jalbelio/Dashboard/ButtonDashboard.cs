@@ -8,7 +8,8 @@ namespace Jalbelio.Dashboard
 {
   /// <summary>
   /// A button the dashboard can select. From Start until destroyed it is listed under its container
-  /// tag, which is, unless set, the first label of the modal content it sits in.
+  /// tag, which is, unless set, the first label of the modal content it sits in (for a modal frame's
+  /// button, of the content in that frame).
   /// </summary>
   public class ButtonDashboard : UIBehaviour
   {
@@ -21,6 +22,12 @@ namespace Jalbelio.Dashboard
       if ( string.IsNullOrEmpty( containerTag ) )
       {
         ModalInsertable insertable = GetComponentInParent<ModalInsertable>();
+        // The modal frame's own buttons (its close) belong to the content shown in that frame.
+        ModalViewModel frame = GetComponentInParent<ModalViewModel>();
+        if ( insertable == null && frame != null )
+        {
+          insertable = frame.myContentGO.GetComponentInChildren<ModalInsertable>();
+        }
         containerTag = insertable != null && insertable.labels.Length > 0 ? insertable.labels[0] : string.Empty;
       }
       if ( !selectableContainers.ContainsKey( containerTag ) )
