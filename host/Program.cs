@@ -4,7 +4,9 @@
 // --pause-at S and --resume-at S (send OnApplicationPause at those seconds), --realtime true (frames keep
 // pace with the real clock, so the game's server has time to answer), --tap NAME@S,... (taps the active object of that
 // name, or the one labelled so, at S seconds; NAME=V@S sets that slider to V), --sound-test true (the sound test scene
-// instead of the game), --win-at S,... (all the user's cards go to their foundations: a won game).
+// instead of the game), --win-at S,... (all the user's cards go to their foundations: a won game),
+// --keys KEY@S,... (taps each key, a KeyCode such as Escape, RightArrow, Return or Backspace, at S seconds: pressed
+// for one frame, then released).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -46,6 +48,8 @@ public static class Program
 			}
 			return;
 		}
+		var keys = new List<string>(options.TryGetValue("keys", out value) ? value.Split(',') : new string[0]);
+		KeyCode held = KeyCode.None;
 		if (options.TryGetValue("bundle", out value))
 		{
 			ConfigManager.ConfigMain.configBundle = (ConfigManager.ConfigBundles)Enum.Parse(typeof(ConfigManager.ConfigBundles), value);
@@ -100,6 +104,17 @@ public static class Program
 				wins.Dequeue();
 				Jalbelio.Events.EventBus.Instance.AddListener<Jalbelio.Events.StickyChannel.ProviderRequestAsync<AlraVex.Game>>(wins, e => PlayAllToFoundations(e.instance.userSolitaireBoardViewModel.getModel()));
 				Jalbelio.Events.EventBus.Instance.RemoveAllListeners(wins);
+			}
+			if (held != KeyCode.None)
+			{
+				Input.Release(held);
+				held = KeyCode.None;
+			}
+			else if (keys.Count > 0 && Time.unscaledTime >= float.Parse(keys[0].Split('@')[1]))
+			{
+				held = (KeyCode)Enum.Parse(typeof(KeyCode), keys[0].Split('@')[0]);
+				Input.Press(held);
+				keys.RemoveAt(0);
 			}
 			if (pauseAt >= 0 && Time.unscaledTime >= pauseAt)
 			{
