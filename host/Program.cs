@@ -2,7 +2,8 @@
 // Options: --seconds N (default 5), --bundle DEV_CHA1|DEV_SIM1|DEV_TOW1 (the build's module bundle),
 // --screen NAME (the first screen, a MainScreen; Tournament by default), --forfeit-at S (the player closes the game),
 // --pause-at S and --resume-at S (send OnApplicationPause at those seconds), --realtime true (frames keep
-// pace with the real clock, so the game's server has time to answer).
+// pace with the real clock, so the game's server has time to answer), --taps "S:PATH;S:PATH" (the player taps, at
+// second S, the topmost active object at PATH, a name and optionally child names after '/').
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -58,6 +59,7 @@ public static class Program
 			starter.screenToStart = (Jalbelio.Navigation.MainScreen)Enum.Parse(typeof(Jalbelio.Navigation.MainScreen), value);
 		}
 
+		var taps = new List<string>(options.TryGetValue("taps", out value) ? value.Split(';') : new string[0]);
 		var clock = Stopwatch.StartNew();
 		while (Time.unscaledTime < seconds)
 		{
@@ -72,6 +74,11 @@ public static class Program
 				if (game != null) ExecuteEvents.Execute(game.GetComponentInParent<Jalbelio.Modals.ModalViewModel>().closeButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 				forfeitAt = -1f;
 			}
+			while (taps.Count > 0 && Time.unscaledTime >= float.Parse(taps[0].Substring(0, taps[0].IndexOf(':'))))
+			{
+				Tap(taps[0].Substring(taps[0].IndexOf(':') + 1));
+				taps.RemoveAt(0);
+			}
 			if (pauseAt >= 0 && Time.unscaledTime >= pauseAt)
 			{
 				Player.Pause(true);
@@ -84,5 +91,23 @@ public static class Program
 			}
 		}
 		Debug.Log("Ran " + Time.frameCount + " frames");
+	}
+
+	// A tap as the input module makes it: on the object, or the first of its parents that handles clicks.
+	static void Tap(string path)
+	{
+		string[] names = path.Split(new[] { '/' }, 2);
+		Transform[] all = UnityEngine.Object.FindObjectsOfType<Transform>();
+		for (int i = all.Length - 1; i >= 0; i--)
+		{
+			Transform target = all[i].name != names[0] ? null : names.Length == 1 ? all[i] : all[i].Find(names[1]);
+			if (target != null && target.gameObject.activeInHierarchy)
+			{
+				Debug.Log("[Host] tap " + path);
+				ExecuteEvents.ExecuteHierarchy(target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+				return;
+			}
+		}
+		Debug.Log("[Host] nothing to tap at " + path);
 	}
 }

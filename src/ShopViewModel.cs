@@ -167,10 +167,10 @@ public class ShopViewModel : MHBehaviour, IShopListVM
 			// Only Magic and Diamonds rows publish a position for the currency fly animation.
 			switch (e.package.currencyType) {
 			case Jalbelio.Currencies.CurrencyName.Magic:
-				SetCurrencyAnimationPositionForItem<Currency.Magic>(go);			
+				SetCurrencyAnimationPositionForItem<Currency.Magic>(go, !e.package.IsStorePackage());			
 				break;
 			case Jalbelio.Currencies.CurrencyName.Diamonds:
-				SetCurrencyAnimationPositionForItem<Currency.Diamonds>(go);
+				SetCurrencyAnimationPositionForItem<Currency.Diamonds>(go, !e.package.IsStorePackage());
 				break;
 			default:
 		        Debug.LogError("Currency not implemented in ShopViewModel!");

@@ -134,6 +134,7 @@ public class CurrencyTests : GameTest
 
 		Assert.True(cooldown.CanBeClaimed());
 		EventBus.Instance.Publish(new IAPChannel.PurchaseStart(free));
+		Run(0.1f);
 		Assert.Equal(10, Balance<Currency.Coins>());
 		Assert.Equal(1, claims);
 		Assert.False(cooldown.CanBeClaimed());

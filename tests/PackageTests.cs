@@ -90,7 +90,7 @@ public class PackageTests : GameTest
 		EventBus.Instance.AddListener<IAPChannel.PurchaseEnd>(this, e => ends.Add(e.package.GetSku() + " " + e.result));
 		var packages = SoomlaCurrencyAssets.Instance.GetValidPackages(ShopType.defaultShop, PayingStatus.nonPayer, OfferType.none);
 		CurrencyPackage paid = packages.Single(p => p.GetSku() == "12_magic_1.99");
-		CurrencyPackage free = packages.Single(p => p.GetSku() == "magic_free");
+		CurrencyPackage free = packages.Single(p => p.GetSku() == "1_magic_0_free");
 		Assert.Equal("$1.99", paid.displayPrice);
 		bool loaded = false;
 		EventBus.Instance.Publish(new IAPChannel.PackagesStatus(this, () => loaded = true));
@@ -108,9 +108,10 @@ public class PackageTests : GameTest
 		Assert.Equal(PayingStatus.regular, user.UserPayingStatus);
 
 		EventBus.Instance.Publish(new IAPChannel.PurchaseStart(free));
+		Run(0.1f);
 		Assert.Equal(18, Balance<Currency.Magic>());
 		Assert.False(free.IsValid());
 		Assert.DoesNotContain(free, SoomlaCurrencyAssets.Instance.GetValidPackages(ShopType.defaultShop, PayingStatus.nonPayer, OfferType.none));
-		Assert.Equal(new[] { "12_magic_1.99 canceled", "12_magic_1.99 success", "magic_free skippedFlow" }, ends);
+		Assert.Equal(new[] { "12_magic_1.99 canceled", "12_magic_1.99 success", "1_magic_0_free skippedFlow" }, ends);
 	}
 }

@@ -66,7 +66,7 @@ public class ShopScreenTests : GameTest
 		Provided<MagicManager>().GetDailyCooldown().SetLastClaim(0);
 
 		shop = OpenShop();
-		Assert.Equal(new[] { "magic_free", "50_diamonds_0.99", "12_magic_1.99", "35_magic_4.99", "300_diamonds_4.99", "80_magic_9.99" }, Rows(shop, true));
+		Assert.Equal(new[] { "1_magic_0_free", "50_diamonds_0.99", "12_magic_1.99", "35_magic_4.99", "300_diamonds_4.99", "80_magic_9.99" }, Rows(shop, true));
 		Assert.Equal(new[] { "5_diamonds_0_free", "5_magic_0.99" }, Rows(shop, false));
 		var row = shop.GetComponentsInChildren<CurrencyPackageVM>().Single(r => r.name.EndsWith("12_magic_1.99"));
 		Assert.Equal(("12", "$1.99"), (row.quantityText.text, row.priceText.text));
@@ -189,5 +189,72 @@ public class ShopScreenTests : GameTest
 		Add<Currency.Magic>(-5);
 		Run(5f);
 		Assert.False(marker.activeSelf);
+	}
+
+	static CurrencyPackageVM Row(ModalViewModel shop, string sku)
+	{
+		return shop.GetComponentsInChildren<CurrencyPackageVM>(true).Single(r => r.name.EndsWith(" " + sku));
+	}
+
+	[Fact]
+	public void ADiamondsPurchaseCountsUpAndClosesTheDefaultShopUnpaidItCreditsNothing()
+	{
+		StartStore();
+		new MagicShopManager();
+		ModalViewModel shop = OpenShop();
+		Tap(Row(shop, "300_diamonds_4.99").buyButton);
+		Run(0.1f);
+		Assert.True(shop.closeButton.gameObject.activeSelf);
+		Assert.Equal(0, Balance<Currency.Diamonds>());
+
+		BillingStore.PayNextPurchase("local.solitaire.300_diamonds_4.99");
+		Tap(Row(shop, "300_diamonds_4.99").buyButton);
+		Run(0.5f);
+		Text amount = shop.GetComponentInChildren<DiamondsBalanceVM>().amount;
+		Assert.InRange(int.Parse(amount.text), 1, 299);
+		Assert.False(shop.closeButton.gameObject.activeSelf);
+		Run(3f);
+		Assert.Equal("300", amount.text);
+		Assert.Equal(new[] { "defaultShop True" }, finished);
+		Assert.True(shop == null);
+
+		// The free diamonds, shown once the free magic is claimed, close it as well.
+		Provided<MagicManager>().GetDailyCooldown().SetLastClaim(DateTimeUtil.GetUnixTimestamp());
+		shop = OpenShop();
+		Tap(Row(shop, "5_diamonds_0_free").buyButton);
+		Run(3.5f);
+		Assert.Equal(305, Balance<Currency.Diamonds>());
+		Assert.True(shop == null);
+	}
+
+	[Fact]
+	public void ADailyFreeClaimCountsUpOnceAndLeavesTheShopOpenWithoutItsRow()
+	{
+		StartStore();
+		new MagicShopManager();
+		ModalViewModel shop = OpenShop();
+		CurrencyPackageVM free = Row(shop, "1_magic_0_free");
+		Tap(free.buyButton);
+		Run(0.5f);
+		Assert.False(free.gameObject.activeSelf);
+		Tap(free.buyButton);
+		Run(3f);
+		Assert.Equal("6", shop.GetComponentInChildren<MagicBalanceVM>().amount.text);
+		Assert.Equal(6, Balance<Currency.Magic>());
+		Assert.True(shop.closeButton.gameObject.activeSelf);
+		Assert.Empty(finished);
+	}
+
+	[Fact]
+	public void ANonPayerAtZeroMagicSeesTheWelcomeShopOnceThenTheZeroShop()
+	{
+		StartStore();
+		new MagicShopManager();
+		Add<Currency.Magic>(-5);
+		Tap(OpenShop().closeButton);
+		Run(0.5f);
+		Tap(OpenShop().closeButton);
+		Run(0.5f);
+		Assert.Equal(new[] { "welcomeShop False", "zeroShop False" }, finished);
 	}
 }

@@ -24,13 +24,13 @@ public class ShopTests : GameTest
 	{
 		StartStore();
 		var model = new ShopModel(ShopType.defaultShop, OfferType.none, PayingStatus.nonPayer);
-		Assert.Equal(new[] { "magic_free", "5_diamonds_0_free", "5_magic_0.99", "50_diamonds_0.99", "12_magic_1.99", "35_magic_4.99", "300_diamonds_4.99", "80_magic_9.99" }, Skus(model.GetPackages()));
+		Assert.Equal(new[] { "1_magic_0_free", "5_diamonds_0_free", "5_magic_0.99", "50_diamonds_0.99", "12_magic_1.99", "35_magic_4.99", "300_diamonds_4.99", "80_magic_9.99" }, Skus(model.GetPackages()));
 		Assert.Equal("5_magic_0.99", model.GetLowestPricePackage().GetSku());
-		Assert.Equal(new[] { "magic_free", "5_diamonds_0_free" }, Skus(model.GetFreePackages()));
+		Assert.Equal(new[] { "1_magic_0_free", "5_diamonds_0_free" }, Skus(model.GetFreePackages()));
 		Assert.Equal(new[] { CurrencyName.Magic, CurrencyName.Diamonds }, model.GetCurrenciesInShop());
 
 		var dolphin = new ShopModel(ShopType.zeroShop, OfferType.none, PayingStatus.dolphin);
-		Assert.Equal(new[] { "180_magic_19.99", "80_magic_9.99", "35_magic_4.99", "12_magic_1.99", "magic_free" }, Skus(dolphin.GetPackages()));
+		Assert.Equal(new[] { "180_magic_19.99", "80_magic_9.99", "35_magic_4.99", "12_magic_1.99", "1_magic_0_free" }, Skus(dolphin.GetPackages()));
 		Assert.Equal(new[] { "5_magic_0.99_time_3" }, Skus(new ShopModel(ShopType.narrowLoss, OfferType.none, PayingStatus.any).GetPackages()));
 
 		var convert = new ShopModel(ShopType.convertDuringRound, OfferType.none, PayingStatus.regular, CurrencyName.Diamonds);

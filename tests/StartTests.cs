@@ -12,6 +12,7 @@ public class StartTests : GameTest
 		Assert.Contains(logs, l => l.Contains("DB table OpponentsSchema ready for OpponentsTable"));
 		Assert.Equal(1, MHDBManager.GetHelper().connection.ExecuteScalar<int>("select count(*) from sqlite_master where name = 'OpponentsSchema'"));
 		Assert.Contains(logs, l => l.Contains("Session id " + MHSessionID.Get()));
+		Assert.DoesNotContain(logs, l => l.Contains("Could not parse"));
 	}
 
 	[Fact]

@@ -77,6 +77,10 @@ namespace AlraVex
         private void AtShopOpened(ShopChannel.ShopModalOpened e)
         {
             lastOpenedShop = e.shopModel;
+            // The welcome shop is offered once: from now on an empty balance opens the zero shop.
+            if (e.shopModel.GetShopType() == ShopType.welcomeShop) {
+                WelcomePackageShop.SetWelcomeShopModalShown(true);
+            }
         }
 
         private void AtShopFinished(ShopChannel.ShopModalFinished e)

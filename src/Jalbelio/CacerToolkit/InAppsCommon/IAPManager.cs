@@ -1,3 +1,4 @@
+using System.Collections;
 using Billing;
 using DRADAFEN;
 using Jalbelio.Base;
@@ -6,10 +7,10 @@ using Jalbelio.Events;
 namespace Jalbelio.CacerToolkit.InAppsCommon
 {
 	/// <summary>
-	/// Handles the purchases of the catalogue's packages. A free package is consumed at once, as
-	/// skippedFlow (credited, paying status untouched); a store package is bought through the
-	/// billing store, whose answer becomes success or canceled. The package consumes the result,
-	/// then PurchaseEnd announces it.
+	/// Handles the purchases of the catalogue's packages. A free package is consumed on the next
+	/// frame, as skippedFlow (credited, paying status untouched); a store package is bought through
+	/// the billing store, whose answer becomes success or canceled. The package consumes the
+	/// result, then PurchaseEnd announces it.
 	/// </summary>
 	public class IAPManager : MHModel
 	{
@@ -48,12 +49,20 @@ namespace Jalbelio.CacerToolkit.InAppsCommon
 			CurrencyPackage package = e.package;
 			if (package.IsFree())
 			{
-				EndPurchase(package, PurchaseResult.skippedFlow);
+				// Ends on the next frame, as the store answers, so that the start has reached
+				// every listener (the shop hides its close button, the balance waits) before it ends.
+				mono.StartCoroutine(EndFreePurchase(package));
 				return;
 			}
 			BillingStore.Purchase(GetProductId(package), delegate(bool paid) {
 				EndPurchase(package, paid ? PurchaseResult.success : PurchaseResult.canceled);
 			});
+		}
+
+		private IEnumerator EndFreePurchase(CurrencyPackage package)
+		{
+			yield return null;
+			EndPurchase(package, PurchaseResult.skippedFlow);
 		}
 
 		private void EndPurchase(CurrencyPackage package, PurchaseResult result)

@@ -29,7 +29,7 @@ namespace Jalbelio.CacerToolkit.InAppsCommon
 				new DiamondPackage("300_diamonds_4.99", PayingStatus.any, OfferType.none, new List<ShopType> { ShopType.defaultShop }),
 				new MagicPackage("25_magic_0.99", PayingStatus.nonPayer, OfferType.none, new List<ShopType> { ShopType.welcomeShop }, false, new[] { TagType.BestValue }),
 				new MagicPackage("5_magic_0.99_time_3", PayingStatus.any, OfferType.none, new List<ShopType> { ShopType.narrowLoss }),
-				new DailyFreeMagicPackage("magic_free", PayingStatus.any, shops),
+				new DailyFreeMagicPackage("1_magic_0_free", PayingStatus.any, shops),
 				new DailyFreeDiamondPackage("5_diamonds_0_free", PayingStatus.any, new List<ShopType> { ShopType.defaultShop })
 			};
 			if (MHModel.GetMHModule<RewardedAdMHModule>() != null)
