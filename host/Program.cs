@@ -2,8 +2,8 @@
 // Options: --seconds N (default 5), --bundle DEV_CHA1|DEV_SIM1|DEV_TOW1 (the build's module bundle),
 // --screen NAME (the first screen, a MainScreen; Tournament by default), --forfeit-at S (the player closes the game),
 // --pause-at S and --resume-at S (send OnApplicationPause at those seconds), --realtime true (frames keep
-// pace with the real clock, so the game's server has time to answer), --tap NAME@S,... (taps the active object of that
-// name, or the one labelled so, at S seconds; NAME=V@S sets that slider to V), --sound-test true (the sound test scene
+// pace with the real clock, so the game's server has time to answer), --tap NAME@S,... (taps the topmost active object
+// at that path, or the one labelled so, at S seconds; NAME=V@S sets that slider to V), --sound-test true (the sound test scene
 // instead of the game), --win-at S,... (all the user's cards go to their foundations: a won game),
 // --keys KEY@S,... (taps each key, a KeyCode such as Escape, RightArrow, Return or Backspace, at S seconds: pressed
 // for one frame, then released).
@@ -130,18 +130,26 @@ public static class Program
 		Debug.Log("Ran " + Time.frameCount + " frames");
 	}
 
-	// Each tap that is due is done once, on the object of that name or else on the parent of a label showing it.
+	// Each tap that is due is done once, as the input module makes it (on the object, or the first of its parents that
+	// handles clicks): on the topmost active object at that path (a name, then child names after '/'), or else on the
+	// parent of a label showing it.
 	static void Tap(List<string> taps)
 	{
 		taps.RemoveAll(tap =>
 		{
-			string[] at = tap.Split('@'), name = at[0].Split('=');
+			string[] at = tap.Split('@'), name = at[0].Split('='), names = name[0].Split(new[] { '/' }, 2);
 			if (Time.unscaledTime < float.Parse(at[1])) return false;
-			GameObject go = GameObject.Find(name[0]);
+			GameObject go = null;
+			Transform[] all = UnityEngine.Object.FindObjectsOfType<Transform>();
+			for (int i = all.Length - 1; i >= 0 && go == null; i--)
+			{
+				Transform target = all[i].name != names[0] ? null : names.Length == 1 ? all[i] : all[i].Find(names[1]);
+				if (target != null && target.gameObject.activeInHierarchy) go = target.gameObject;
+			}
 			foreach (var label in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()) if (go == null && label.text == name[0]) go = label.transform.parent.gameObject;
 			Debug.Log("Tap " + tap + (go == null ? ": nothing there" : ""));
 			if (go != null && name.Length > 1) go.GetComponent<UnityEngine.UI.Slider>().value = float.Parse(name[1]);
-			else if (go != null) ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			else if (go != null) ExecuteEvents.ExecuteHierarchy(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 			return true;
 		});
 	}
