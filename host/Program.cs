@@ -3,6 +3,8 @@
 // --screen NAME (the first screen, a MainScreen; Tournament by default), --forfeit-at S (the player closes the game),
 // --pause-at S and --resume-at S (send OnApplicationPause at those seconds), --realtime true (frames keep
 // pace with the real clock, so the game's server has time to answer).
+// --debug-menu-at S (a swipe opens the debug menu at S seconds, --debug-entry A/B then taps those entries, e.g.
+// "Various/Send Debug Notification", and the menu's info panel is logged).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -10,6 +12,7 @@ using System.Threading;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.StandIn;
 
 public static class Program
@@ -24,6 +27,8 @@ public static class Program
 		float resumeAt = options.TryGetValue("resume-at", out value) ? float.Parse(value) : -1f;
 		float forfeitAt = options.TryGetValue("forfeit-at", out value) ? float.Parse(value) : -1f;
 		bool realtime = options.TryGetValue("realtime", out value) && bool.Parse(value);
+		float debugMenuAt = options.TryGetValue("debug-menu-at", out value) ? float.Parse(value) : -1f;
+		string debugEntry = options.TryGetValue("debug-entry", out value) ? value : "";
 		if (options.TryGetValue("bundle", out value))
 		{
 			ConfigManager.ConfigMain.configBundle = (ConfigManager.ConfigBundles)Enum.Parse(typeof(ConfigManager.ConfigBundles), value);
@@ -33,6 +38,7 @@ public static class Program
 		new GameObject("SceneStarter").AddComponent<SceneStarter>();
 		new GameObject("ApplicationPause").AddComponent<ApplicationPause>();
 		new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
+		ConfigManager.LoadGoogleAnalyticsSettingsForCurrentProject(new GameObject("MHManagersTournament").AddComponent<GoogleAnalyticsV4>());
 		new GameObject("BackButtonManager").AddComponent<Jalbelio.Navigation.BackButtonManager>();
 		var dashboard = new GameObject("Dashboard");
 		dashboard.AddComponent<Jalbelio.Dashboard.DashboardControllerBase>();
@@ -72,6 +78,11 @@ public static class Program
 				if (game != null) ExecuteEvents.Execute(game.GetComponentInParent<Jalbelio.Modals.ModalViewModel>().closeButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 				forfeitAt = -1f;
 			}
+			if (debugMenuAt >= 0 && Time.unscaledTime >= debugMenuAt)
+			{
+				OpenDebugMenu(debugEntry);
+				debugMenuAt = -1f;
+			}
 			if (pauseAt >= 0 && Time.unscaledTime >= pauseAt)
 			{
 				Player.Pause(true);
@@ -84,5 +95,20 @@ public static class Program
 			}
 		}
 		Debug.Log("Ran " + Time.frameCount + " frames");
+	}
+
+	static void OpenDebugMenu(string entries)
+	{
+		Transform menu = UnityEngine.Object.FindObjectOfType<DebugMenuFunctionality>().transform;
+		ExecuteEvents.Execute(menu.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.beginDragHandler);
+		ExecuteEvents.Execute(menu.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.endDragHandler);
+		Player.Frame();
+		foreach (string entry in entries.Split('/', StringSplitOptions.RemoveEmptyEntries))
+		{
+			Text label = Array.Find(menu.Find("Panel/Content/Functions").GetComponentsInChildren<Text>(), t => t.text == entry);
+			ExecuteEvents.Execute(label.GetComponentInParent<Button>().gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			Player.Frame();
+		}
+		Debug.Log("Debug menu info:\n" + menu.Find("Panel/Content/InfoPanel/InfoText").GetComponent<Text>().text);
 	}
 }

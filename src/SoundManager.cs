@@ -17,6 +17,12 @@ public class SoundManager : MHBehaviour
 
 	public IEventBus soundBus = new EventBus();
 
+	/// <summary>
+	/// Clips the manager holds from the start under their own names: the sounds SoundPlayer plays by
+	/// name only.
+	/// </summary>
+	public string[] presetClips = { "MagicAttractAnimation", "Popup", "PurchaseSuccessful" };
+
 	private Dictionary<string, AudioSource> sources = new Dictionary<string, AudioSource>();
 
 	private void Awake()
@@ -24,6 +30,10 @@ public class SoundManager : MHBehaviour
 		soundBus.AddListener<SoundChannel.RegisterSoundClip>(this, AtRegisterSoundClip);
 		soundBus.AddListener<SoundChannel.PlayAudioClip>(this, AtPlayAudioClip);
 		soundBus.AddListener<SoundChannel.StopAudioClip>(this, AtStopAudioClip);
+		foreach (string preset in presetClips)
+		{
+			AtRegisterSoundClip(new SoundChannel.RegisterSoundClip(preset, preset));
+		}
 		EventBus.Instance.AddListener<SoundChannel.SetSoundEffectsSetting>(this, (e) => SetSetting(soundEffectsKey, e.enabled));
 		EventBus.Instance.AddListener<SoundChannel.ToggleSoundEffects>(this, (e) => SetSetting(soundEffectsKey, !GetSoundEffectsSetting()));
 		EventBus.Instance.AddListener<SoundChannel.SetBackgroundMusicSetting>(this, (e) => SetSetting(backgroundMusicKey, e.enabled));

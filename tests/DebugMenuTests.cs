@@ -161,4 +161,24 @@ public class DebugMenuTests : GameTest
 		Click(menu, "LDB set score 1100");
 		Assert.Equal(1100, storage.ScoreCurrentMemory);
 	}
+
+	[Fact]
+	public void TheInfoPanelOpenedDuringAGameShowsTheGamesValuesAndAMagicUse()
+	{
+		MHPlayerPrefs.SetPref(PrefType.INT, AlraVex.UserManager.firstStartKey, DateTimeUtil.GetUnixTimestamp() - 3 * 86400 - 60);
+		MHPlayerPrefs.SetPref(PrefType.INT, AlraVex.StatsManager.gamesPlayedKey, 9);
+		MHPlayerPrefs.SetPref(PrefType.INT, AlraVex.StatsManager.tournamentsWonKey, 1);
+		MHPlayerPrefs.SetPref(PrefType.INT, AlraVex.StatsManager.tournamentsPlayedKey, 4);
+		MHPlayerPrefs.SetPref(PrefType.INT, "ppKeyFreeMagicLastClaim", DateTimeUtil.GetUnixTimestamp() - 355);
+		Program.Main(new[] { "--seconds", "2", "--debug-menu-at", "1.5" });
+		int shuffle = Provided<AlraVex.BaseTournamentManager>().tournamentModel.GetCurrentShuffle().GetValue();
+		Text info = Object.FindObjectOfType<DebugMenuFunctionality>().transform.Find("Panel/Content/InfoPanel/InfoText").GetComponent<Text>();
+
+		Assert.StartsWith("ShuffleID = " + shuffle + "\n", info.text);
+		Assert.Matches("MagicBalance = 5\nDailyCooldown = 860[0-4][0-9]\n", info.text);
+		Assert.EndsWith("Lifetime = 3\nNumPlayedGames = 9\nFTUEStep = main 2\nTournamentWins = 1\nTournamentsPlayed = 4\n", info.text);
+		ExecuteEvents.Execute(Object.FindObjectOfType<MagicButton>().gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+		Run(2f);
+		Assert.Contains("MagicBalance = 4\n", info.text);
+	}
 }

@@ -81,4 +81,21 @@ public class SoundTests : GameTest
 		Run(9f);
 		Assert.Contains("CountdownGo", played);
 	}
+
+	[Fact]
+	public void WhileTheMagicButtonCallsForAttentionItsAttractSoundLoops()
+	{
+		Program.Main(new[] { "--seconds", "2" });
+		List<Player> players = ((PracticeGameModel)Provided<BaseTournamentManager>().tournamentModel).GetPracticeMatch().players;
+		AudioSource attract = Object.FindObjectOfType<SoundManager>().GetComponents<AudioSource>().Single(s => s.clip.name == "MagicAttractAnimation");
+
+		foreach (int score in new[] { 0, 6 })
+		{
+			players[0].gameData.SetPlayerScore(score);
+			players[1].gameData.SetPlayerScore(5);
+			players[1].gameData.board.myBus.Publish(new BoardChannel.ScoreUpdateEvent(5, 5, players[1]));
+			Run(0.1f);
+			Assert.Equal(score == 0, attract.isPlaying && attract.loop);
+		}
+	}
 }

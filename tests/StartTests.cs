@@ -26,4 +26,23 @@ public class StartTests : GameTest
 		var e = Assert.Throws<UnityEngine.UnityException>(() => MHModel.GetMHModule<BackButtonMHModule>());
 		Assert.Contains("missing from build", e.Message);
 	}
+
+	[Fact]
+	public void TheCrashReportsSessionHoldsTheLifetimeInDays()
+	{
+		MHPlayerPrefs.SetPref(PrefType.INT, AlraVex.UserManager.firstStartKey, DateTimeUtil.GetUnixTimestamp() - 2 * 86400 - 60);
+		Program.Main(new[] { "--seconds", "0.2" });
+
+		Assert.Single(logs, "Bugsnag session.lifetime = 2");
+	}
+
+	[Fact]
+	public void AtStartTheAnalyticsHoldTheConfigsTrackingCodeAndHaveStarted()
+	{
+		Program.Main(new[] { "--seconds", "0.2" });
+
+		var ga = UnityEngine.Object.FindObjectOfType<GoogleAnalyticsV4>();
+		Assert.Equal(("MHManagersTournament", "UA-LOCAL-1", "Solitaire", "local.solitaire", "1.0.local"), (ga.name, ga.otherTrackingCode, ga.productName, ga.bundleIdentifier, ga.bundleVersion));
+		Assert.True(ga.started);
+	}
 }

@@ -159,4 +159,23 @@ public class TournamentScreenTests : TournamentTest
 		Assert.Contains("[WinLocalTournamentVM] Show winner " + User, logs);
 		Assert.True(popup == null);
 	}
+
+	[Fact]
+	public void ALostTournamentsCooldownSchedulesItsNotificationASkipCancelsItAndTheDebugEntryDeliversOne()
+	{
+		MHPlayerPrefs.SetPref(PrefType.INT, StatsManager.tournamentsPlayedKey, 2);
+		Program.Main(new[] { "--seconds", "1", "--screen", "TournamentCooldownModal" });
+		string scheduled = logs.Single(l => l.StartsWith("LocalNotifications: CooldownCleared scheduled in "));
+		Assert.InRange(int.Parse(scheduled.Split(' ')[4]), 899, 900);
+
+		Tap(Find(NavigationTests.OpenModal("TournamentCooldownScreen"), "Reset/Slide2/MagicButton").transform);
+		Run(0.1f);
+		Assert.Contains("LocalNotifications: CooldownCleared cancelled", logs);
+		GameObject menu = Object.FindObjectOfType<DebugMenuFunctionality>().gameObject;
+		DebugMenuTests.Swipe(menu);
+		Run(0.05f);
+		DebugMenuTests.Click(menu, "Various");
+		DebugMenuTests.Click(menu, "Send Debug Notification");
+		Assert.Equal(new[] { "LocalNotifications: Debug scheduled in 0 s", "LocalNotifications: Debug delivered" }, logs.Where(l => l.Contains(": Debug")));
+	}
 }

@@ -89,6 +89,8 @@ namespace AlraVex
 			players = PlayersOf(tournament);
 			ShuffleModel shuffle = tournament.GetCurrentShuffle();
 			Log("GameModal", "Deal " + shuffle.GetValue() + " to " + players.Count + " players");
+			EventBus.Instance.Publish(new DebugChannel.ShuffleID(shuffle.GetValue()));
+			EventBus.Instance.AddListener<DebugChannel.EnabledMenu>(this, e => EventBus.Instance.Publish(new DebugChannel.ShuffleID(shuffle.GetValue())));
 			foreach (Player player in players)
 			{
 				player.gameData.SetPlayerScore(0);

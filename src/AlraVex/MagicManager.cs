@@ -64,6 +64,10 @@ namespace AlraVex
 
 			// Add listener to get magic amount
 			EventBus.Instance.AddListener<GetAvailableCurrencyByName>(this, AtGetMagicByName);
+
+			// The debug menu's info panel shows the balance and the daily free cooldown
+			EventBus.Instance.AddListener<DebugChannel.EnabledMenu>(this, AtDebugMenuEnabled);
+			EventBus.Instance.AddListener<RewardWasClaimed<FreeMagicCooldown>>(this, (e) => AtDebugMenuEnabled(null));
 		}
 
 		// -- LISTENERS --
@@ -103,6 +107,15 @@ namespace AlraVex
 				{
 					ev.callback(GetAvailableMagic());
 				}
+			}
+		}
+
+		private void AtDebugMenuEnabled(DebugChannel.EnabledMenu e)
+		{
+			EventBus.Instance.Publish(new DebugChannel.MagicBalance(GetAvailableMagic()));
+			if (GetDailyCooldown() != null)
+			{
+				EventBus.Instance.Publish(new DebugChannel.DailyCooldown(GetDailyCooldown().GetSecondsLeft()));
 			}
 		}
 
@@ -214,6 +227,7 @@ namespace AlraVex
 
 			// set the quantity in playerprefs
 			MHPlayerPrefs.SetPref(PrefType.INT, magicQuantityKey, currentMagic);
+			EventBus.Instance.Publish(new DebugChannel.MagicBalance(currentMagic));
 
 			// trigger event that magic has been updated
 			try

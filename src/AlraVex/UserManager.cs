@@ -1,3 +1,4 @@
+using System.Collections;
 using DRADAFEN;
 using Jalbelio.Base;
 using Jalbelio.Events;
@@ -5,11 +6,13 @@ using Jalbelio.Events;
 namespace AlraVex
 {
 	/// <summary>
-	/// The user of this device: the local player and the paying status kept in player prefs.
+	/// The user of this device: the local player, and the paying status and the time of the first
+	/// start kept in player prefs.
 	/// </summary>
 	public class UserManager : MHModel
 	{
 		public const string payingStatusKey = "ppKeyPayingStatus";
+		public const string firstStartKey = "ppKeyFirstStart";
 
 		public Player userPlayer;
 
@@ -17,8 +20,32 @@ namespace AlraVex
 		{
 			userPlayer = new Player("You");
 			userPlayer.isLocalPlayer = true;
+			if ((int)MHPlayerPrefs.GetPref(PrefType.INT, firstStartKey, 0) == 0)
+			{
+				MHPlayerPrefs.SetPref(PrefType.INT, firstStartKey, DateTimeUtil.GetUnixTimestamp());
+			}
+			EventBus.Instance.AddListener<DebugChannel.EnabledMenu>(this, e => EventBus.Instance.Publish(new DebugChannel.Lifetime(GetLifetimeDays())));
+			mono.StartCoroutine(PublishLifetimeAtStart());
 
 			EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<UserManager>(this));
+		}
+
+		/// <summary>
+		/// Whole days since the user's first start.
+		/// </summary>
+		private int GetLifetimeDays()
+		{
+			return (DateTimeUtil.GetUnixTimestamp() - (int)MHPlayerPrefs.GetPref(PrefType.INT, firstStartKey, 0)) / (60 * 60 * 24);
+		}
+
+		/// <summary>
+		/// Waits a frame, so that the scene's objects have started and listen.
+		/// </summary>
+		private IEnumerator PublishLifetimeAtStart()
+		{
+			yield return null;
+			EventBus.Instance.Publish(new PlayerPropertiesChannel.UserLifetimePropertyUpdate(GetLifetimeDays()));
+			EventBus.Instance.Publish(new DebugChannel.Lifetime(GetLifetimeDays()));
 		}
 
 		/// <summary>

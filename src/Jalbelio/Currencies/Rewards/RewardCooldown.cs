@@ -26,7 +26,7 @@ namespace Jalbelio.Currencies.Rewards
 			return quantity;
 		}
 
-		private int GetSecondsLeft()
+		public int GetSecondsLeft()
 		{
 			int lastClaim = (int)MHPlayerPrefs.GetPref(PrefType.INT, lastClaimKey, 0);
 			return System.Math.Max(0, lastClaim + periodSeconds - DateTimeUtil.GetUnixTimestamp());

@@ -13,6 +13,7 @@ namespace Jalbelio.Framework.FTUE
 
 		public FtueStorageDefaultMobile()
 		{
+			EventBus.Instance.AddListener<DebugChannel.EnabledMenu>(this, e => PublishDebugStep("main"));
 			EventBus.Instance.Publish(new StickyChannel.ProviderRequestAsync<IFtueStorage>(this));
 		}
 
@@ -24,6 +25,15 @@ namespace Jalbelio.Framework.FTUE
 		public void SetStepFor(int step, string ftue)
 		{
 			MHPlayerPrefs.SetPref(PrefType.INT, "ftue_step_" + ftue, step);
+			PublishDebugStep(ftue);
+		}
+
+		/// <summary>
+		/// The debug menu's info panel shows the FTUE's name and step.
+		/// </summary>
+		private void PublishDebugStep(string ftue)
+		{
+			EventBus.Instance.Publish(new DebugChannel.FTUEStep(ftue + " " + MHPlayerPrefs.GetPref(PrefType.INT, "ftue_step_" + ftue, 0)));
 		}
 	}
 }

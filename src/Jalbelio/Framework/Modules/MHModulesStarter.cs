@@ -6,7 +6,8 @@ using AlraVex;
 
 /// <summary>
 /// The first object of the scene: starts the build's modules and provides the FTUE storage, the
-/// user, the tournament passes, the shop manager, the store, the stats and the shuffles.
+/// user, the tournament passes, the shop manager, the store, the stats, the shuffles and the
+/// notifications.
 /// </summary>
 public class MHModulesStarter : MonoBehaviour
 {
@@ -21,6 +22,7 @@ public class MHModulesStarter : MonoBehaviour
 		new IAPManager();
 		new StatsManager();
 		new ShuffleManager(KnownShuffles());
+		new NotificationsManager();
 	}
 
 	/// <summary>
