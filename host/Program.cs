@@ -6,7 +6,9 @@
 // at that path, or the one labelled so, at S seconds; NAME=V@S sets that slider to V), --sound-test true (the sound test scene
 // instead of the game), --win-at S,... (all the user's cards go to their foundations: a won game),
 // --keys KEY@S,... (taps each key, a KeyCode such as Escape, RightArrow, Return or Backspace, at S seconds: pressed
-// for one frame, then released).
+// for one frame, then released),
+// --debug-menu-at S (a swipe opens the debug menu at S seconds, --debug-entry A/B then taps those entries, e.g.
+// "Various/Send Debug Notification", and the menu's info panel is logged).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -15,6 +17,7 @@ using System.Threading;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using UnityEngine.StandIn;
 
 public static class Program
@@ -50,6 +53,8 @@ public static class Program
 		}
 		var keys = new List<string>(options.TryGetValue("keys", out value) ? value.Split(',') : new string[0]);
 		KeyCode held = KeyCode.None;
+		float debugMenuAt = options.TryGetValue("debug-menu-at", out value) ? float.Parse(value) : -1f;
+		string debugEntry = options.TryGetValue("debug-entry", out value) ? value : "";
 		if (options.TryGetValue("bundle", out value))
 		{
 			ConfigManager.ConfigMain.configBundle = (ConfigManager.ConfigBundles)Enum.Parse(typeof(ConfigManager.ConfigBundles), value);
@@ -59,6 +64,7 @@ public static class Program
 		new GameObject("SceneStarter").AddComponent<SceneStarter>();
 		new GameObject("ApplicationPause").AddComponent<ApplicationPause>();
 		new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
+		ConfigManager.LoadGoogleAnalyticsSettingsForCurrentProject(new GameObject("MHManagersTournament").AddComponent<GoogleAnalyticsV4>());
 		new GameObject("BackButtonManager").AddComponent<Jalbelio.Navigation.BackButtonManager>();
 		var dashboard = new GameObject("Dashboard");
 		dashboard.AddComponent<Jalbelio.Dashboard.DashboardControllerBase>();
@@ -116,6 +122,11 @@ public static class Program
 				Input.Press(held);
 				keys.RemoveAt(0);
 			}
+			if (debugMenuAt >= 0 && Time.unscaledTime >= debugMenuAt)
+			{
+				OpenDebugMenu(debugEntry);
+				debugMenuAt = -1f;
+			}
 			if (pauseAt >= 0 && Time.unscaledTime >= pauseAt)
 			{
 				Player.Pause(true);
@@ -160,5 +171,20 @@ public static class Program
 		{
 			board.myBus.Publish(new BoardChannel.MoveCardsFromPileToPile(card, board.cardModelToPileModel[card], board.pileFoundations[card.Suit], BoardChannel.MoveCardSource.AUTO_END));
 		}
+	}
+
+	static void OpenDebugMenu(string entries)
+	{
+		Transform menu = UnityEngine.Object.FindObjectOfType<DebugMenuFunctionality>().transform;
+		ExecuteEvents.Execute(menu.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.beginDragHandler);
+		ExecuteEvents.Execute(menu.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.endDragHandler);
+		Player.Frame();
+		foreach (string entry in entries.Split('/', StringSplitOptions.RemoveEmptyEntries))
+		{
+			Text label = Array.Find(menu.Find("Panel/Content/Functions").GetComponentsInChildren<Text>(), t => t.text == entry);
+			ExecuteEvents.Execute(label.GetComponentInParent<Button>().gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			Player.Frame();
+		}
+		Debug.Log("Debug menu info:\n" + menu.Find("Panel/Content/InfoPanel/InfoText").GetComponent<Text>().text);
 	}
 }
