@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
@@ -14,6 +15,17 @@ using UnityEngine.StandIn;
 
 public static class Program
 {
+	// --texts-at S,...: what the screen shows at those seconds, each active text with its object's path.
+	static void PrintTexts()
+	{
+		foreach (var text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>().Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)))
+		{
+			string path = text.name;
+			for (Transform parent = text.transform.parent; parent != null; parent = parent.parent) path = parent.name + "/" + path;
+			Debug.Log("[Texts] " + path + ": " + text.text);
+		}
+	}
+
 	public static void Main(string[] args)
 	{
 		var options = new Dictionary<string, string>();
@@ -23,6 +35,7 @@ public static class Program
 		float pauseAt = options.TryGetValue("pause-at", out value) ? float.Parse(value) : -1f;
 		float resumeAt = options.TryGetValue("resume-at", out value) ? float.Parse(value) : -1f;
 		float forfeitAt = options.TryGetValue("forfeit-at", out value) ? float.Parse(value) : -1f;
+		var textsAt = new Queue<float>(options.TryGetValue("texts-at", out value) ? value.Split(',').Select(float.Parse) : new float[0]);
 		bool realtime = options.TryGetValue("realtime", out value) && bool.Parse(value);
 		if (options.TryGetValue("bundle", out value))
 		{
@@ -81,6 +94,11 @@ public static class Program
 			{
 				Player.Pause(false);
 				resumeAt = -1f;
+			}
+			if (textsAt.Count > 0 && Time.unscaledTime >= textsAt.Peek())
+			{
+				textsAt.Dequeue();
+				PrintTexts();
 			}
 		}
 		Debug.Log("Ran " + Time.frameCount + " frames");

@@ -10,6 +10,7 @@ using Jalbelio.Navigation;
 using Jalbelio.Tower;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -132,5 +133,42 @@ public class FlowTests : TournamentTest
 		new GameObject("ManagerStarter").AddComponent<ManagerStarter>();
 		Run(0.05f);
 		Assert.Equal("GameResultsScreen", opened.First());
+	}
+
+	/// <summary>
+	/// The game screen's tower: its floors bottom to top (a hidden one marked "-") and the multiplier.
+	/// </summary>
+	static string Tower()
+	{
+		TowerVM tower = GameModal().GetComponentInChildren<TowerVM>();
+		return string.Join(" ", tower.GetComponentsInChildren<TowerFloorVM>(true).OrderBy(f => f.transform.parent.localPosition.y).Select(f => (f.gameObject.activeSelf ? "" : "-") + f.floorNumber)) + " " + tower.transform.Find("Multiplier").GetComponent<Text>().text;
+	}
+
+	[Fact]
+	public void TheTowerGameShowsTheFloorsOfItsRoundAndItsMultiplier()
+	{
+		StartApp(ConfigBundles.DEV_TOW1);
+		var tm = (TowerTournamentManager)Provided<BaseTournamentManager>();
+		Assert.Equal("-0 1 2 x1", Tower());
+		Assert.Equal(tm.modelAsTower.GetTowerSeed(), GameModal().GetComponentInChildren<TowerVM>().towerSeed);
+	}
+
+	[Fact]
+	public void AWonTowerRoundClimbsAFloorAndALostOneStartsANewTower()
+	{
+		StartApp(ConfigBundles.DEV_TOW1);
+		var tm = (TowerTournamentManager)Provided<BaseTournamentManager>();
+		int seed = tm.modelAsTower.GetTowerSeed();
+		Transform floor = GameModal().GetComponentInChildren<TowerFloorVM>().transform;
+		ClearBoard();
+		Run(0.2f);
+		Assert.True(floor.localPosition.y < 0);
+		Run(10f);
+		Assert.Equal("1 2 3 x2", Tower());
+
+		Tap(GameModal().closeButton.gameObject);
+		Run(10f);
+		Assert.Equal("-0 1 2 x1", Tower());
+		Assert.NotEqual(seed, GameModal().GetComponentInChildren<TowerVM>().towerSeed);
 	}
 }

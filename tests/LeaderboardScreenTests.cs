@@ -194,4 +194,40 @@ public class LeaderboardScreenTests : ServerTest
 		Assert.Equal(170f, modal.Find("Reset/TimerSlot").localPosition.y);
 		Assert.Matches(@"^\d+[dh] \d+[hm]$", modal.GetComponentInChildren<LeaderboardTimerView>().transform.Find("DaysHoursMinsSecs").GetComponent<Text>().text);
 	}
+
+	/// <summary>
+	/// Closes the tower game on that score, a loss, and runs until its ranks are back and the next game has started.
+	/// </summary>
+	void ForfeitOn(int score)
+	{
+		storage.ScoreCurrentMemory = score;
+		int count = updates.Count, deals = logs.Count(l => l.StartsWith("[GameModal] Deal"));
+		Tap(UnityEngine.Object.FindObjectOfType<GameModalKlondike>().GetComponentInParent<ModalViewModel>().closeButton);
+		RunUntil(() => updates.Count > count && logs.Count(l => l.StartsWith("[GameModal] Deal")) > deals);
+		Run(0.5f);
+	}
+
+	[Fact]
+	public void ATowerGameStartsWithYesterdaysResultOnce()
+	{
+		ConfigMain.configBundle = ConfigBundles.DEV_TOW1;
+		new GameObject("MHModules").AddComponent<MHModulesStarter>();
+		new GameObject("SceneStarter").AddComponent<SceneStarter>();
+		EventBus.Instance.AddListener<LeaderboardChannel.RankUpdate>(this, e => updates.Add(e.ranks));
+		new GameObject("ManagerStarter").AddComponent<ManagerStarter>();
+		RunUntil(() => updates.Count == 1);
+		storage = Provided<PlayerStorageTowerBase>();
+		ForfeitOn(900);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<TowerLeaderboardLastResult>());
+
+		// The next day's first game shows yesterday's result, then it goes; the game after doesn't.
+		server.clockOffset = TimeSpan.FromDays(1);
+		ForfeitOn(0);
+		var toast = UnityEngine.Object.FindObjectOfType<TowerLeaderboardLastResult>();
+		Assert.Equal("Yesterday: #1 with 900 points", toast.text.text);
+		Run(5.5f);
+		Assert.True(toast == null);
+		ForfeitOn(0);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<TowerLeaderboardLastResult>());
+	}
 }

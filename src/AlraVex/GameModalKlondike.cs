@@ -130,6 +130,10 @@ namespace AlraVex
 			ConnectPowerUps<GameBoardInsertable.UseUndo>();
 			ConnectPowerUps<GameBoardInsertable.BuyMagic>();
 			board.myBus.Publish(new SolitaireChannel.StartDeal());
+			if (tournament.GetTournamentType() == TournamentType.Tower)
+			{
+				AttachTowerViews();
+			}
 		}
 
 		/// <summary>
@@ -163,6 +167,16 @@ namespace AlraVex
 			{
 				board.myBus.Publish(new SolitaireChannel.ConnectPowerUpToBoardBus<T>(part.gameObject));
 			}
+		}
+
+		/// <summary>
+		/// The tower's floors and multiplier for the current round, and the last finished period's
+		/// result, which the toast shows once on this board or drops by itself.
+		/// </summary>
+		private void AttachTowerViews()
+		{
+			EventBus.Instance.Publish(new SlotChannel.AttachPrefab("TowerCommonSkin", "Tower", "slot_tower", null, gameObject, false));
+			EventBus.Instance.Publish(new SlotChannel.AttachPrefab("TowerLeaderboard", "LastResult", "slot_tower_last_result", go => go.GetComponent<Jalbelio.Leaderboard.TowerLeaderboardLastResult>().Init(board.myBus), gameObject, false));
 		}
 
 		private void AtBoardGeneratedCards(BoardChannel.BoardGeneratedCards e)

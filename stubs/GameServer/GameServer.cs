@@ -47,6 +47,13 @@ public class GameServer
 		var server = new GameServer(new Uri((string)JsonNode.Parse(config)["fields"]["mhapi_base"]).Port);
 		server.Start();
 		Console.WriteLine("Game server on " + server.url);
+		// --next-day-at S: S seconds after the start the clock moves a day ahead, which finishes the tower's day.
+		if (args.Length == 2 && args[0] == "--next-day-at")
+		{
+			Thread.Sleep(TimeSpan.FromSeconds(double.Parse(args[1])));
+			server.clockOffset = TimeSpan.FromDays(1);
+			Console.WriteLine("Game server moved a day ahead");
+		}
 		Thread.Sleep(Timeout.Infinite);
 	}
 

@@ -112,6 +112,7 @@ namespace Jalbelio.Tower
 			if (endGameResult.IsAnyWin())
 			{
                 PlayerAILevelHelper.UpdatePlayerRealLevelAtWon(localPlayer);
+                EventBus.Instance.Publish<TowerChannel.StartElevatorUp>(new TowerChannel.StartElevatorUp());
             }
 
 			// A loss resets score and the level, ends the tournament as lost and clears
