@@ -27,14 +27,22 @@ public class GameModalTests : TournamentTest
 
 	void OpenPractice(Action<NavigationTests.TestFlow> moreScreens = null)
 	{
+		OpenGame(new PracticeGameScreen(Manager.ScreenType.Screen), new PracticeGameNode(), moreScreens);
+	}
+
+	/// <summary>
+	/// The game modal opened by its screen's node, as the flow opens it.
+	/// </summary>
+	void OpenGame(MHScreen screen, Node node, Action<NavigationTests.TestFlow> moreScreens = null)
+	{
 		StartBuild(ConfigManager.ConfigBundles.DEV_CHA1);
 		var flow = new NavigationTests.TestFlow();
-		flow.nodes["PracticeGameScreen"] = new PracticeGameNode();
+		flow.nodes[screen.GetType().Name] = node;
 		if (moreScreens != null) moreScreens(flow);
 		Manager.Instance.Setup(flow);
-		EventBus.Instance.Publish(new NavigationChannel.Open(new PracticeGameScreen(Manager.ScreenType.Screen)));
+		EventBus.Instance.Publish(new NavigationChannel.Open(screen));
 		Run(1f);
-		game = NavigationTests.Content<GameModalKlondike>("PracticeGameScreen");
+		game = NavigationTests.Content<GameModalKlondike>(screen.GetType().Name);
 		view = game.boardViewModel;
 		board = view.getModel();
 	}
@@ -338,5 +346,106 @@ public class GameModalTests : TournamentTest
 		Run(12f);
 		Assert.Contains("[AUTO PLAY] Moving " + first + " to foundation", logs);
 		Assert.Equal(3, logs.Count(l => l == "[AUTO PLAY] Deck"));
+	}
+
+	Player RoundOpponent()
+	{
+		return ((TournamentModel)Provided<BaseTournamentManager>().tournamentModel).GetLocalMatch().players.Single(p => !p.isLocalPlayer);
+	}
+
+	[Fact]
+	public void OpponentsPlayTheirBoardsAndTheFinishOfOneStartsTheTimerThatEndsTheRound()
+	{
+		OpenGame(new TournamentRoundScreen(Manager.ScreenType.Screen), new GameNode());
+		Player opponent = RoundOpponent();
+		User.SetLevel(6, false);
+		Tap(view.pileDrawView.gameObject);
+		Run(30f);
+		Assert.True(opponent.gameData.score > 0);
+		Assert.Null(GameObject.Find("EndGameTimer"));
+		while (!opponent.gameData.isStuck && opponent.gameData.score < 52)
+			Run(5f);
+		Run(0.6f);
+		Assert.True(GameObject.Find("EndGameTimer").activeInHierarchy);
+		Run(180f);
+		var result = (EndGameResult)Provided<BaseTournamentManager>().GetGameResult();
+		Assert.Equal(ResultType.Lost, result.GetResult());
+		Assert.Equal(opponent.gameData.score - User.gameData.score, result.GetLossPointDifference());
+		Assert.Contains("round end 0 Lost", heard);
+	}
+
+	[Fact]
+	public void AnOpenBoardWithAnEmptyDeckFinishesByItselfOneSilentCardAtATime()
+	{
+		OpenPractice();
+		// Ace to ten on the foundations, each suit's king, queen and jack on a pile of its own.
+		foreach (Card card in board.cardModelToPileModel.Keys.OrderBy(c => c.Value > CardValue.TEN ? 100 - (int)c.Value : (int)c.Value).ToList())
+			Put(card, card.Value > CardValue.TEN ? board.pilesTableau[(int)card.Suit] : board.pileFoundations[card.Suit]);
+		var sources = new List<BoardChannel.MoveCardSource>();
+		board.myBus.AddListener<BoardChannel.MoveCardsFromPileToPile>(this, e => sources.Add(e.moveCardSource));
+		Run(0.1f);
+		Assert.Equal(1, board.cardModelToPileModel.Keys.Count(c => c.hasViewInTransit));
+		Run(5f);
+		Assert.Equal(Enumerable.Repeat(BoardChannel.MoveCardSource.AUTO_END, 12), sources);
+		Assert.Equal(52, User.gameData.score);
+		Assert.Contains("round end 0 Won4K", heard);
+	}
+
+	[Fact]
+	public void AHintIsDarkWhileACardFliesToItsFoundation()
+	{
+		new SplitTestsManager(SimpleJSON.JSON.Parse("{\"hint_button_always_highlighted\": \"FALSE\"}").AsObject);
+		OpenPractice();
+		HintButton hint = game.GetComponentInChildren<HintButton>();
+		Put(C("AC"), board.pilesTableau[2]);
+		Put(C("AD"), board.pilesTableau[3]);
+		Tap(V("AC").gameObject);
+		Run(0.1f);
+		Assert.False(hint.lighted);
+		Run(0.4f);
+		Assert.Same(board.pileFoundations[CardSuit.CLUB], board.cardModelToPileModel[C("AC")]);
+		Assert.True(hint.lighted);
+	}
+
+	/// <summary>
+	/// With no magic left, the debug menu's narrow loss: the opponent 20, the user 19, and the user
+	/// gives up.
+	/// </summary>
+	void LoseNarrowly(GameObject menu)
+	{
+		CurrencyTests.Add<Jalbelio.Currencies.Currency.Magic>(-CurrencyTests.Balance<Jalbelio.Currencies.Currency.Magic>());
+		DebugMenuTests.Click(menu, "Open narrow loss shop");
+		Run(1f);
+	}
+
+	[Fact]
+	public void ANarrowLossWithoutMagicOpensTheShopWhichUnpaidEndsTheGameAndPaidLetsItGoOn()
+	{
+		GameObject menu = DebugMenuTests.NewMenu();
+		new GameObject("Debug").AddComponent<DebugShops>();
+		OpenGame(new TournamentRoundScreen(Manager.ScreenType.Screen), new GameNode(), flow => flow.nodes["NarrowLossShopScreen"] = new NarrowLossShopNode());
+		DebugMenuTests.Swipe(menu);
+		DebugMenuTests.Click(menu, "Shops");
+		LoseNarrowly(menu);
+		Assert.DoesNotContain("round end 0 Lost", heard);
+		var shop = NavigationTests.Content<NarrowLossShopModal>("NarrowLossShopScreen");
+		Tap(shop.buyButton);
+		Run(0.5f);
+		Assert.Contains("round end 0 Lost", heard);
+
+		EventBus.Instance.Publish(new NavigationChannel.Open(new TournamentRoundScreen(Manager.ScreenType.Screen)));
+		Run(1f);
+		LoseNarrowly(menu);
+		shop = NavigationTests.Content<NarrowLossShopModal>("NarrowLossShopScreen");
+		Billing.BillingStore.PayNextPurchase("local.solitaire.5_magic_0.99_time_3");
+		Tap(shop.buyButton);
+		Run(0.5f);
+		Assert.True(shop == null);
+		Assert.Equal(5, CurrencyTests.Balance<Jalbelio.Currencies.Currency.Magic>());
+		Assert.Equal("3:00", TimerText());
+		Assert.False(User.gameData.isStuck);
+		Run(10f);
+		Assert.Equal("2:50", TimerText());
+		Assert.Single(heard, "round end 0 Lost");
 	}
 }

@@ -4,6 +4,7 @@ using Jalbelio.Base;
 using Jalbelio.Events;
 using Jalbelio.Modals;
 using Jalbelio.MHResources;
+using Jalbelio.Navigation;
 using Jalbelio.SinglePlayer;
 using HintPowerUp;
 
@@ -16,11 +17,19 @@ namespace AlraVex
 	/// local player's game ends when the board is cleared, when the player gives up with the
 	/// new-game button (shown once the board is stuck), when the end-game timer that an opponent's
 	/// finish starts runs out, or as a forfeit when the modal is closed. The game is paused while
-	/// another modal is on top of it.
+	/// another modal is on top of it. The opponents play their own boards meanwhile, one move at a
+	/// time at a pace set by the local player's level. Once the local board is all face up with an
+	/// empty deck, its cards go to their foundations by themselves. A classic game that would end
+	/// lost first opens the narrow-loss offer; bought, the game goes on.
 	/// </summary>
 	public class GameModalKlondike : MHBehaviour, IModalEventListener
 	{
 		private const int CARDS_PER_SUIT = 13;
+		// Seconds between two moves of an opponent: level 0 plays every 4 seconds, level 6 and up
+		// every second.
+		private const float OPPONENT_MOVE_SECONDS = 4f;
+		private const float OPPONENT_MOVE_SECONDS_PER_LEVEL = 0.5f;
+		private const float OPPONENT_MOVE_SECONDS_MIN = 1f;
 
 		public GameObject boardSlot;
 		public GameObject avatarSlot;
@@ -36,12 +45,16 @@ namespace AlraVex
 		private ModalViewModel myModalView;
 		private ModalViewModel topModal;
 		private ITournament tournament;
+		private TournamentManager classicManager;
 		private Player localPlayer;
 		private List<Player> players;
 		private SolitaireBoardModel board;
 		private HintStrategy hintStrategy;
+		private Dictionary<Player, HintStrategy> opponentStrategies = new Dictionary<Player, HintStrategy>();
+		private float opponentMoveWait;
 		private IEventBus endGameManagerBus = new EventBus();
 		private bool running, stopped, destroyed, paused, stuck, behind, boardChanged, endGameTimerStarted;
+		private bool autoEnding, offeringNarrowLoss, narrowLossBought;
 
 		public void AtModalAttach(ModalChannel.AtModalAttach e)
 		{
@@ -81,7 +94,10 @@ namespace AlraVex
 		private void DealGame()
 		{
 			EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<UserManager>>(this, ev => localPlayer = ev.instance.userPlayer);
-			EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<BaseTournamentManager>>(this, ev => tournament = ev.instance.tournamentModel);
+			EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<BaseTournamentManager>>(this, ev => {
+				tournament = ev.instance.tournamentModel;
+				classicManager = ev.instance as TournamentManager;
+			});
 			EventBus.Instance.AddListener<SlotChannel.CurrentModalChanged>(this, AtCurrentModalChanged);
 			EventBus.Instance.AddListener<GameChannel.StopGame>(this, AtStopGame);
 			topModal = myModalView;
@@ -98,14 +114,17 @@ namespace AlraVex
 				if (!player.isLocalPlayer)
 				{
 					playerBoard.StartDeal();
+					opponentStrategies[player] = new HintStrategy(playerBoard);
 				}
 			}
+			opponentMoveWait = OpponentMoveSeconds();
 
 			board = localPlayer.gameData.board;
 			board.endGameManagerBus = endGameManagerBus;
 			board.myBus.AddListener<BoardChannel.BoardGeneratedCards>(this, AtBoardGeneratedCards);
 			board.myBus.AddListener<BoardChannel.AfterCardsReachedDestination>(this, e => boardChanged = true);
 			board.myBus.AddListener<BoardChannel.DeckReset>(this, e => boardChanged = true);
+			board.myBus.AddListener<BoardChannel.StartNarrowLossTimer>(this, e => narrowLossBought = offeringNarrowLoss);
 			endGameManagerBus.AddListener<BoardChannel.ElapsedEndGameTimer>(this, e => EndGame(false));
 			hintStrategy = new HintStrategy(board);
 			new HintManager(board.myBus, hintStrategy);
@@ -188,12 +207,17 @@ namespace AlraVex
 			if (boardChanged)
 			{
 				boardChanged = false;
-				if (!stuck && IsStuck())
+				if (!autoEnding && IsAllFaceUp())
+				{
+					autoEnding = SendNextCardToFoundation();
+				}
+				if (!stuck && !autoEnding && IsStuck(board, hintStrategy))
 				{
 					stuck = true;
 					board.myBus.Publish(new BoardChannel.EnableNewGameButton());
 				}
 			}
+			PlayOpponents();
 			foreach (Player player in players)
 			{
 				if (!endGameTimerStarted && player != localPlayer && (player.gameData.isStuck || IsCleared(player.gameData.board)))
@@ -219,7 +243,7 @@ namespace AlraVex
 		/// <summary>
 		/// No card move is left on the board, and no card of the deck fits anywhere.
 		/// </summary>
-		private bool IsStuck()
+		private static bool IsStuck(SolitaireBoardModel board, HintStrategy hintStrategy)
 		{
 			if (hintStrategy.getAvailableCardMove() != null)
 			{
@@ -244,6 +268,102 @@ namespace AlraVex
 			return true;
 		}
 
+		private float OpponentMoveSeconds()
+		{
+			return Mathf.Max(OPPONENT_MOVE_SECONDS_MIN, OPPONENT_MOVE_SECONDS - OPPONENT_MOVE_SECONDS_PER_LEVEL * localPlayer.GetLevel());
+		}
+
+		/// <summary>
+		/// While the game is not paused, each opponent that is not stuck makes one move when its
+		/// time comes, as the rules let the user: the hint's card move, else a draw or the deck
+		/// reset. With none of them left it is stuck.
+		/// </summary>
+		private void PlayOpponents()
+		{
+			if (paused)
+			{
+				return;
+			}
+			opponentMoveWait -= Time.deltaTime;
+			if (opponentMoveWait > 0)
+			{
+				return;
+			}
+			opponentMoveWait += OpponentMoveSeconds();
+			foreach (KeyValuePair<Player, HintStrategy> opponent in opponentStrategies)
+			{
+				SolitaireBoardModel opponentBoard = opponent.Key.gameData.board;
+				if (opponent.Key.gameData.isStuck)
+				{
+					continue;
+				}
+				Hint hint = opponent.Value.getAvailableCardMove();
+				if (hint != null)
+				{
+					CardPileModel from = hint.GetSource();
+					int index = from.cards.IndexOf(hint.GetCard());
+					opponentBoard.myBus.Publish(new BoardChannel.MoveCardsFromPileToPile(from.cards.GetRange(index, from.cards.Count - index), from, hint.GetDestination(), BoardChannel.MoveCardSource.PLAYER_INPUT));
+				}
+				else if (IsStuck(opponentBoard, opponent.Value))
+				{
+					Log("GameModal", opponent.Key.name + " is stuck with " + opponent.Key.gameData.score + " points");
+					opponent.Key.gameData.SetStuck(true);
+				}
+				else if (opponentBoard.pileDraw.GetCardsCount() > 0)
+				{
+					opponentBoard.myBus.Publish(new BoardChannel.MoveCardsFromPileToPile(opponentBoard.pileDraw.GetLastCard(), opponentBoard.pileDraw, opponentBoard.pileDiscard, BoardChannel.MoveCardSource.PLAYER_INPUT));
+				}
+				else
+				{
+					opponentBoard.myBus.Publish(new BoardChannel.DeckReset(BoardChannel.MoveCardSource.PLAYER_INPUT, true));
+				}
+			}
+		}
+
+		/// <summary>
+		/// Every card of the local board lies face up on the tableau or a foundation.
+		/// </summary>
+		private bool IsAllFaceUp()
+		{
+			if (board.pileDraw.GetCardsCount() > 0 || board.pileDiscard.GetCardsCount() > 0)
+			{
+				return false;
+			}
+			foreach (CardPileModel pile in board.pilesTableau)
+			{
+				foreach (Card card in pile.cards)
+				{
+					if (card.IsFaceDown())
+					{
+						return false;
+					}
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Flies a tableau card that its foundation takes there, and the next one when it has landed,
+		/// until the board is cleared; false when no card could go.
+		/// </summary>
+		private bool SendNextCardToFoundation()
+		{
+			if (!running)
+			{
+				return false;
+			}
+			foreach (CardPileModel pile in board.pilesTableau)
+			{
+				Card card = pile.GetLastCard();
+				if (card != null && !card.hasViewInTransit && board.cardRules.CanAddCards(card, board.pileFoundations[card.Suit]))
+				{
+					board.myBus.Publish(new BoardChannel.MoveCardsFromPileToPileWithAnimation(card, pile, board.pileFoundations[card.Suit], BoardChannel.MoveCardSource.AUTO_END, moved => SendNextCardToFoundation(), false));
+					return true;
+				}
+			}
+			return false;
+		}
+
 		/// <summary>
 		/// The local player trailing the best opponent makes the magic button call for attention.
 		/// </summary>
@@ -261,10 +381,27 @@ namespace AlraVex
 			}
 		}
 
+		/// <summary>
+		/// Back on top after the narrow-loss offer (shown or not), the game goes on if its time was
+		/// bought, and otherwise ends as it would have.
+		/// </summary>
 		private void AtCurrentModalChanged(SlotChannel.CurrentModalChanged e)
 		{
 			topModal = e.modalVM;
 			UpdatePause();
+			if (offeringNarrowLoss && topModal == myModalView)
+			{
+				offeringNarrowLoss = false;
+				classicManager.SetGameResultBeforeEnd(null);
+				if (narrowLossBought)
+				{
+					localPlayer.gameData.SetStuck(false);
+				}
+				else
+				{
+					FinishGame(CreateResult(false));
+				}
+			}
 		}
 
 		private void UpdatePause()
@@ -282,12 +419,26 @@ namespace AlraVex
 
 		private void EndGame(bool forfeit)
 		{
-			if (!running)
+			if (!running || offeringNarrowLoss)
 			{
 				return;
 			}
-			running = false;
 			IEndGameResult result = CreateResult(forfeit);
+			if (!forfeit && classicManager != null && result.IsAnyLose())
+			{
+				// Its node decides whether the offer shows, from the result the game would end with.
+				offeringNarrowLoss = true;
+				narrowLossBought = false;
+				classicManager.SetGameResultBeforeEnd(result);
+				EventBus.Instance.Publish(new NavigationChannel.Open(new MHNavigationChannel.NarrowLossShopScreen(Manager.ScreenType.Modal)));
+				return;
+			}
+			FinishGame(result);
+		}
+
+		private void FinishGame(IEndGameResult result)
+		{
+			running = false;
 			Log("GameModal", "Game finished " + result.GetResult() + " with " + localPlayer.gameData.score + " points");
 			EventBus.Instance.Publish(new GameChannel.TheGameHasFinished(result));
 			StopGame();

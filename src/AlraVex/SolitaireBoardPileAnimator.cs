@@ -8,7 +8,8 @@ namespace AlraVex
 	/// <summary>
 	/// Plays the local board's animated moves: the card views leave their pile for a moving pile,
 	/// which flies to the place the cards take on the destination pile; on landing the move is made
-	/// on the board, which accepts it or sends the views back.
+	/// on the board, which accepts it or sends the views back. A flight to a foundation is told on
+	/// the board's bus when it starts and when it has landed.
 	/// </summary>
 	public class SolitaireBoardPileAnimator : MHBehaviour
 	{
@@ -56,6 +57,11 @@ namespace AlraVex
 			movingView.AddCardViews(views);
 
 			solitaireBoardBus.Publish(new BoardChannel.MovingPileAnimateTo());
+			bool toFoundation = e.toPile.pileType == CardPileType.Foundation;
+			if (toFoundation)
+			{
+				solitaireBoardBus.Publish(new BoardChannel.SendToFoundationAnimationStarted());
+			}
 			Tween flight = null;
 			flight = movingView.transform.DOMove(boardViewModel.pileModelToViewModel[e.toPile].GetNextVisibleCardPosition(), moveDuration)
 				.SetEase(Ease.OutQuad)
@@ -63,15 +69,16 @@ namespace AlraVex
 					flights.Remove(flight);
 					movingView.RemoveCardViews(views);
 					boardViewModel.pileModelToViewModel[e.fromPile].AddCardViews(views);
-					Land(e);
+					Land(e, toFoundation);
 				});
 			flights.Add(flight);
 		}
 
 		/// <summary>
-		/// The move is made on the board; the callback learns whether the cards got there.
+		/// The move is made on the board, a flight to a foundation has landed, and the callback
+		/// learns whether the cards got there.
 		/// </summary>
-		private void Land(BoardChannel.MoveCardsFromPileToPileWithAnimation e)
+		private void Land(BoardChannel.MoveCardsFromPileToPileWithAnimation e, bool flewToFoundation = false)
 		{
 			SolitaireBoardModel board = boardViewModel.getModel();
 			foreach (Card card in e.sentCards)
@@ -83,6 +90,10 @@ namespace AlraVex
 			if (!moved)
 			{
 				solitaireBoardBus.Publish(new BoardChannel.TouchCardFailed(e.sentCards[0]));
+			}
+			if (flewToFoundation)
+			{
+				solitaireBoardBus.Publish(new BoardChannel.SendToFoundationAnimationFinished());
 			}
 			if (e.callback != null)
 			{

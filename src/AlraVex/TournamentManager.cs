@@ -80,6 +80,15 @@ namespace AlraVex
 			return lastGameResult;
 		}
 
+		/// <summary>
+		/// The result the running game would end with, for the narrow-loss offer that opens before
+		/// the result is final; null again when the game goes on.
+		/// </summary>
+		public void SetGameResultBeforeEnd(IEndGameResult result)
+		{
+			lastGameResult = result;
+		}
+
 		public int GetCooldownSecondsRemained()
 		{
 			int cooldownStart = (int)MHPlayerPrefs.GetPref(PrefType.INT, cooldownStartKey, 0);
