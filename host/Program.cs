@@ -8,7 +8,10 @@
 // --keys KEY@S,... (taps each key, a KeyCode such as Escape, RightArrow, Return or Backspace, at S seconds: pressed
 // for one frame, then released),
 // --debug-menu-at S (a swipe opens the debug menu at S seconds, --debug-entry A/B then taps those entries, e.g.
-// "Various/Send Debug Notification", and the menu's info panel is logged).
+// "Various/Send Debug Notification", and the menu's info panel is logged),
+// --play S (from S seconds on, the user plays the game's board, a tap a second on the card the hint points at or on the
+// draw pile, giving up when stuck; the hint's changes of state are logged), --seed N (the engine's random numbers start
+// from N, so the deals repeat).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -46,6 +49,11 @@ public static class Program
 		bool realtime = options.TryGetValue("realtime", out value) && bool.Parse(value);
 		var taps = new List<string>(options.TryGetValue("tap", out value) ? value.Split(',') : new string[0]);
 		var wins = new Queue<float>(options.TryGetValue("win-at", out value) ? value.Split(',').Select(float.Parse) : new float[0]);
+		float playAt = options.TryGetValue("play", out value) ? float.Parse(value) : -1f;
+		if (options.TryGetValue("seed", out value))
+		{
+			UnityEngine.Random.InitState(int.Parse(value));
+		}
 		if (options.TryGetValue("sound-test", out value) && bool.Parse(value))
 		{
 			// Its scene holds the test screen; the sound manager and player it plays through are made beside it.
@@ -149,6 +157,11 @@ public static class Program
 				Player.Pause(false);
 				resumeAt = -1f;
 			}
+			if (playAt >= 0 && Time.unscaledTime >= playAt)
+			{
+				PlayAsTheUser();
+				playAt += 1f;
+			}
 			if (textsAt.Count > 0 && Time.unscaledTime >= textsAt.Peek())
 			{
 				textsAt.Dequeue();
@@ -203,5 +216,42 @@ public static class Program
 			Player.Frame();
 		}
 		Debug.Log("Debug menu info:\n" + menu.Find("Panel/Content/InfoPanel/InfoText").GetComponent<Text>().text);
+	}
+
+	static AlraVex.SolitaireBoardModel played;
+	static HintPowerUp.HintStrategy playedHints;
+
+	/// <summary>
+	/// One tap of the user, when no card is in flight: the hint's card, else the draw pile, else the
+	/// new-game button.
+	/// </summary>
+	static void PlayAsTheUser()
+	{
+		var game = UnityEngine.Object.FindObjectOfType<AlraVex.GameModalKlondike>();
+		if (game == null || game.boardViewModel == null || game.boardViewModel.cardModelToViewModel.Count < 52) return;
+		AlraVex.SolitaireBoardModel board = game.boardViewModel.getModel();
+		if (board != played)
+		{
+			played = board;
+			playedHints = new HintPowerUp.HintStrategy(board);
+			string shown = null;
+			board.myBus.AddListener<BoardChannel.HintStateEvent>(board, e => {
+				if (e.state.ToString() != shown) Debug.Log("[Host] hint " + (shown = e.state.ToString()));
+			});
+		}
+		if (board.IsBoardBusyWithAnimation()) return;
+		HintPowerUp.Hint hint = playedHints.getAvailableHint();
+		GameObject target = null;
+		if (hint != null && hint.GetHintType() == HintPowerUp.HintType.CardMove)
+			target = game.boardViewModel.cardModelToViewModel[hint.GetCard()].gameObject;
+		else if (hint != null && hint.GetHintType() != HintPowerUp.HintType.Magic)
+			target = game.boardViewModel.pileDrawView.gameObject;
+		else
+			target = GameObject.Find("NewGameButton");
+		if (target != null)
+		{
+			Debug.Log("[Host] tap " + target.name);
+			ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+		}
 	}
 }
