@@ -228,7 +228,7 @@ public static class Program
 	static void PlayAsTheUser()
 	{
 		var game = UnityEngine.Object.FindObjectOfType<AlraVex.GameModalKlondike>();
-		if (game == null || game.boardViewModel == null || game.boardViewModel.cardModelToViewModel.Count < 52) return;
+		if (game == null || game.boardViewModel == null || game.boardViewModel.cardModelToViewModel == null || game.boardViewModel.cardModelToViewModel.Count < 52) return;
 		AlraVex.SolitaireBoardModel board = game.boardViewModel.getModel();
 		if (board != played)
 		{
