@@ -72,6 +72,8 @@ public class LeaderboardScreenTests : ServerTest
 	[Fact]
 	public void TheTowerLeaderboardShowsItsLayoutsPlaysTheClimbAndHidesItself()
 	{
+		// Half past noon on the server, so the timer shows minutes, which change within a minute.
+		server.clockOffset = DateTime.UtcNow.Date.AddHours(12.5) - DateTime.UtcNow;
 		StartTower();
 		var flow = new NavigationTests.TestFlow();
 		flow.nodes["GameResultsScreen"] = new TowerLeaderboardNode();
