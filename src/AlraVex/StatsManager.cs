@@ -23,7 +23,7 @@ namespace AlraVex
 
 		public int GetTournamentsPlayed()
 		{
-			return (int)MHPlayerPrefs.GetPref(PrefType.INT, tournamentsPlayedKey, 0);
+			return Get(tournamentsPlayedKey);
 		}
 
 		private int Get(string key)

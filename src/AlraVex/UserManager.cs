@@ -44,8 +44,9 @@ namespace AlraVex
 		private IEnumerator PublishLifetimeAtStart()
 		{
 			yield return null;
-			EventBus.Instance.Publish(new PlayerPropertiesChannel.UserLifetimePropertyUpdate(GetLifetimeDays()));
-			EventBus.Instance.Publish(new DebugChannel.Lifetime(GetLifetimeDays()));
+			int lifetimeDays = GetLifetimeDays();
+			EventBus.Instance.Publish(new PlayerPropertiesChannel.UserLifetimePropertyUpdate(lifetimeDays));
+			EventBus.Instance.Publish(new DebugChannel.Lifetime(lifetimeDays));
 		}
 
 		/// <summary>
