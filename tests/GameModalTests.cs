@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using AlraVex;
 using HintPowerUp;
 using Jalbelio.CardAnimations;
@@ -125,9 +126,11 @@ public class GameModalTests : TournamentTest
 		Assert.All(Ys(board.pileDraw), y => Assert.Equal(0, y));
 		Assert.True(view.cardModelToViewModel[board.pileDraw.GetLastCard()].back.activeSelf);
 
-		// Blocked face-up cards (two of a suit that do not stack) take a blocked step each.
+		// Blocked face-up cards (two of a suit that do not stack) take a blocked step each, as the
+		// tableau's own layout sets it (not left from the moving pile's).
 		Tap(view.pileDrawView.gameObject);
 		Run(0.5f);
+		typeof(CardPileViewBehaviourPile).GetField("cardUpBlockedYOffsetPX", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
 		List<Card> sameSuit = board.pileDraw.cards.GroupBy(c => c.Suit).First(g => g.Count() >= 2).Take(2).ToList();
 		sameSuit.ForEach(c => Put(c, board.pilesTableau[1]));
 		Assert.Equal(new float[] { 0, -20, -80, -140 }, Ys(board.pilesTableau[1]));
@@ -296,6 +299,10 @@ public class GameModalTests : TournamentTest
 		board.myBus.Publish(new BoardChannel.StartNarrowLossTimer(1));
 		Run(0.6f);
 		Assert.Equal("3:00", TimerText());
+		Run(100f);
+		board.myBus.Publish(new BoardChannel.StartNarrowLossTimer(1));
+		Run(0.6f);
+		Assert.Equal("2:20", TimerText());
 		Run(180f);
 		Assert.Contains("round end 0 Won4K", heard);
 		Assert.Null(GameObject.Find("EndGameTimer"));

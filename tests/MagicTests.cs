@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using AlraVex;
-using UnityEngine;
 using Xunit;
 using static TestBoard;
 
@@ -40,7 +39,9 @@ public class MagicTests : GameTest
 		Assert.Equal(CardSuit.HEART, picked.cardsuit);
 		Assert.True(hidden[0].hasViewInTransit);
 		Assert.Same(rival.pilesTableau[0], rival.cardModelToPileModel[hidden[0]]);
-		Assert.Throws<UnityException>(() => rival.myBus.Publish(new BoardChannel.MagicActionEvent()));
+		// Its only blocked card is in flight: the press is answered, nothing sent.
+		rival.myBus.Publish(new BoardChannel.MagicActionEvent(answer));
+		Assert.False(answers[5]);
 
 		var bonus = new BonusManager();
 		bonus.Init(new List<Player> { board.player, rival.player });

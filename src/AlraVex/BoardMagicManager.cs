@@ -55,9 +55,9 @@ namespace AlraVex
 		{
 			foreach (CardPileModel pile in board.pilesTableau)
 			{
-				// Magic is usable as long as any tableau pile has a blocked card; it does not
-				// check whether that card is already in transit.
-				if (pile.GetBlockedCards().Count > 0)
+				// Magic is usable as long as any tableau pile has a blocked card that is not
+				// already in transit.
+				if (pile.GetBlockedCards().Exists(card => !card.hasViewInTransit))
 				{
 					return true;
 				}
@@ -70,8 +70,7 @@ namespace AlraVex
 			Card card = GetNextCardForMagic();
 			if (card == null)
 			{
-				// Reachable when every blocked card is already in transit, because CanUseMagic
-				// does not exclude those cards.
+				// Reachable only when UseMagic is called without CanUseMagic reporting true.
 				throw new UnityException("Either no available card to use at magic button press");
 			}
 			CardPileModel fromPile = board.cardModelToPileModel[card];

@@ -229,6 +229,7 @@ namespace AlraVex
 
             CardPileViewBehaviourPile.cardDownYOffsetPX = -(cardHeight * 0.1f);
             CardPileViewBehaviourPile.cardUpYOffsetPX = -(cardHeight * 0.3f);
+            CardPileViewBehaviourPile.cardUpBlockedYOffsetPX = -(cardHeight * 0.3f);
 			CardPileViewBehaviourPile.secondUpCardYOffsetPX = -(cardHeight * divForSelected);
 
             facedownCardsForCalculations = pileVM.GetModel().GetBlockedCardsCount();
@@ -255,9 +256,12 @@ namespace AlraVex
                 heightReservedForSelected = Mathf.Abs(CardPileViewBehaviourPile.secondUpCardYOffsetPX);
 
                 // Face-up cards share what is left after the card, face-down gaps and selected
-                // gap; with 0 or 1 unblocked card the divisor is 0 or negative.
+                // gap; with 0 or 1 unblocked card there is nothing to share and the step stays.
                 heightReservedForAllFaceUpNotSelected = maxHeightForTableau - heightReservedForFaceDown - heightReservedForSelected - cardHeight;
-                CardPileViewBehaviourPile.cardUpYOffsetPX = - heightReservedForAllFaceUpNotSelected / (notBlockedCardsForCalculations);
+                if (notBlockedCardsForCalculations > 0)
+                {
+                    CardPileViewBehaviourPile.cardUpYOffsetPX = - heightReservedForAllFaceUpNotSelected / (notBlockedCardsForCalculations);
+                }
             }
         }
     }

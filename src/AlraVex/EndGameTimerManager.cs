@@ -36,9 +36,9 @@ namespace AlraVex
 
         public void AddMinutesToCounter(int minutes, bool isFromNarrowLoss = false)
         {
-            // Remaining seconds are folded into the total before adding, so extending 30 s left by
+            // The new total is what remains plus the added minutes, so extending 30 s left by
             // 2 minutes gives 150 s; the cap below keeps it at most 180.
-            totalTime += remainingSeconds + (minutes * 60);
+            totalTime = remainingSeconds + (minutes * 60);
 
             if (totalTime > END_GAME_TIMER_DURATION)
             {
