@@ -43,9 +43,12 @@ namespace AlraVex
             UserManager userManager = null;
             // Relies on the user manager being delivered synchronously here; if it is not,
             // userManager stays null and the welcome shop check throws when currency is zero.
-            EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<UserManager>>(this, delegate(StickyChannel.ProviderRequestAsync<UserManager> ev) {
+            // The listener is removed at once, so calls do not pile up listeners.
+            System.Action<StickyChannel.ProviderRequestAsync<UserManager>> atUserManager = delegate(StickyChannel.ProviderRequestAsync<UserManager> ev) {
                 userManager = ev.instance;
-            });
+            };
+            EventBus.Instance.AddListener(this, atUserManager);
+            EventBus.Instance.RemoveListener(this, atUserManager);
 
             // Stays 0 if no currency handler answers, which routes the player to the zero or
             // welcome shop.

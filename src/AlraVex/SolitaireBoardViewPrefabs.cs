@@ -29,13 +29,12 @@ namespace AlraVex
         }
 
         /// <summary>
-        /// Spawns the draw pile from the pool under the "Draw" child. It spawns from the tableau
-        /// prefab, not pileDrawPrefab.
+        /// Spawns the draw pile from the pool under the "Draw" child.
         /// </summary>
         public CardPileViewModel FillPileDraw(GameObject drawAndDiscardInsertableGO)
         {
-            GameObject pileGO = PoolManager.SpawnObject(pileTableauPrefab.gameObject);
-            GameObject attachTo = drawAndDiscardInsertableGO.transform.Find("Draw").gameObject;
+            GameObject pileGO = PoolManager.SpawnObject(pileDrawPrefab.gameObject);
+            GameObject attachTo = drawAndDiscardInsertableGO.transform.Find("Draw")?.gameObject;
             if (attachTo == null)
                 throw new UnityException("Cannot find Draw child in drawAndDiscardInsertableGO");
             pileGO.transform.SetParent(attachTo.transform);
@@ -48,9 +47,9 @@ namespace AlraVex
         public CardPileViewModel FillPileDiscard(GameObject drawAndDiscardInsertableGO)
         {
             GameObject pileGO = PoolManager.SpawnObject(pileDiscardPrefab.gameObject);
-            GameObject attachTo = drawAndDiscardInsertableGO.transform.Find("Discard").gameObject;
+            GameObject attachTo = drawAndDiscardInsertableGO.transform.Find("Discard")?.gameObject;
             if (attachTo == null)
-                throw new UnityException("Cannot find Draw child in drawAndDiscardInsertableGO");
+                throw new UnityException("Cannot find Discard child in drawAndDiscardInsertableGO");
             pileGO.transform.SetParent(attachTo.transform);
             GameObjectHelper.ResetLocalPositionScaleRotation(pileGO, false);
             return pileGO.GetComponent<CardPileViewModel>();
@@ -72,7 +71,7 @@ namespace AlraVex
             // of SPADE.
             String pileName = "Pile_" + CardDebug.CardSuitVerbose[foundationSuit];
             GameObject pileGO = PoolManager.SpawnObject(pileFoundationPrefab.gameObject);
-            GameObject attachTo = AttachedFoundationInsertableGO.transform.Find(pileName).gameObject;
+            GameObject attachTo = AttachedFoundationInsertableGO.transform.Find(pileName)?.gameObject;
             if (attachTo == null)
                 throw new UnityException("Cannot find " + pileName + " child in AttachedFoundationInsertableGO");
             pileGO.transform.SetParent(attachTo.transform);
@@ -86,7 +85,7 @@ namespace AlraVex
             // index 3.
             String pileName = "Pile" + pileIndex;
             GameObject pileGO = PoolManager.SpawnObject(pileTableauPrefab.gameObject);
-            GameObject attachTo = AttachedTableauInsertableGO.transform.Find(pileName).gameObject;
+            GameObject attachTo = AttachedTableauInsertableGO.transform.Find(pileName)?.gameObject;
             if (attachTo == null)
                 throw new UnityException("Cannot find " + pileName + " child in AttachedTableauInsertableGO");
             pileGO.transform.SetParent(attachTo.transform);
@@ -99,7 +98,7 @@ namespace AlraVex
         /// </summary>
         public CardPileViewModel FillPileMoving(GameObject movingPileInsertableGO)
         {
-            GameObject pileGO = PoolManager.SpawnObject(pileTableauPrefab.gameObject);
+            GameObject pileGO = PoolManager.SpawnObject(pileMovingPrefab.gameObject);
             GameObject attachTo = movingPileInsertableGO;
             pileGO.transform.SetParent(attachTo.transform);
             GameObjectHelper.ResetLocalPositionScaleRotation(pileGO, false);

@@ -49,11 +49,13 @@ namespace AlraVex
 
                 // Reads the shop manager through an async provider request; if the reply does not
                 // come back before the check below, shopManager stays null and the currency check
-                // path runs.
-                EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<IShopManager>>(this, (StickyChannel.ProviderRequestAsync<IShopManager> ev) =>
+                // path runs. The listener is removed at once, so presses do not pile up listeners.
+                System.Action<StickyChannel.ProviderRequestAsync<IShopManager>> atShopManager = (StickyChannel.ProviderRequestAsync<IShopManager> ev) =>
                 {
                     shopManager = ev.instance;
-                });
+                };
+                EventBus.Instance.AddListener(this, atShopManager);
+                EventBus.Instance.RemoveListener(this, atShopManager);
 
                 // if convert button is enabled, open convert shop screen
                 if (shopManager != null && shopManager.CanOpenConvertShopDuringRound())
