@@ -123,6 +123,8 @@ public class CurrencyTests : GameTest
 	[Fact]
 	public void ADailyFreeGrantsItsQuantityOncePerPeriod()
 	{
+		new DailyFreeCoinPackage("coins_free", PayingStatus.any, new List<ShopType>()).Consume(PurchaseResult.skippedFlow);
+		Assert.Contains("cannot be used because missing", string.Join("\n", logs));
 		Start<CoinsMHModule>();
 		CoinManager coins = null;
 		EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<CoinManager>>(this, e => coins = e.instance);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using AlraVex;
 using Billing;
@@ -63,6 +64,23 @@ public class PackageTests : GameTest
 		Assert.Equal(1350, Balance<Currency.Diamonds>());
 		Assert.Equal(new[] { PayingStatus.dolphin }, statuses);
 		Assert.Equal(PayingStatus.dolphin, user.GetLocalDataPayingStatus());
+	}
+
+	[Fact]
+	public void SkuPricesKeepTheirDotInACommaLocale()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Assert.Equal(2.99f, new CoinPackage("100_coins_2.99", PayingStatus.any, OfferType.none, shops).GetPriceSku());
+			Assert.Equal(9.99f, new DiamondPackage("600_diamonds_9.99", PayingStatus.any, OfferType.none, shops).GetPriceSku());
+			Assert.Equal(0.99f, new MagicPackage("5_magic_0.99", PayingStatus.any, OfferType.none, shops).GetPriceSku());
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Jalbelio.Currencies;
 using Jalbelio.Currencies.Rewards;
 using Jalbelio.Events;
@@ -37,7 +38,7 @@ namespace DRADAFEN
 				switch(i)
 				{
 					case SKU_INDEX_PRICE:
-						priceSku = float.Parse(token);
+						priceSku = float.Parse(token, CultureInfo.InvariantCulture);
 						break;
 				}
 				i++;

@@ -67,6 +67,7 @@ namespace DRADAFEN
                     userManager = ev.instance;
 				}
 				);
+				EventBus.Instance.RemoveAllListeners(this);
 			}
             if (userManager == null)
             {

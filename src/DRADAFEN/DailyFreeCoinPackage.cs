@@ -41,17 +41,14 @@ namespace DRADAFEN
 		
 		public override void Consume(PurchaseResult purchaseResult)
 		{
-			// The product is rebuilt before the null check, so a missing cooldown throws here
-			// instead of reaching the error log.
-			RefreshProduct();
-
-			Logger.Info("Got free " + product.GetQuantity() + " coins");
 			if (daily == null)
 			{
 				Debug.LogError("DailyFreeMagicPackage cannot be used because missing FreeMagicCooldown");
 			}
 			else
 			{
+				RefreshProduct();
+				Logger.Info("Got free " + product.GetQuantity() + " coins");
 				// Credit first, then record the claim on the cooldown.
 				base.Consume(purchaseResult);
 				daily.AtClaim(this);

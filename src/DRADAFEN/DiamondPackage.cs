@@ -6,6 +6,7 @@ using Jalbelio.Events;
 using AlraVex;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace DRADAFEN
 {
@@ -39,7 +40,7 @@ namespace DRADAFEN
 				switch(i)
 				{
 					case SKU_INDEX_PRICE:
-						priceSku = float.Parse(token);
+						priceSku = float.Parse(token, CultureInfo.InvariantCulture);
 						break;
 				}
 				i++;

@@ -4,6 +4,7 @@ using Jalbelio.Currencies.Rewards;
 using Jalbelio.Events;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace DRADAFEN
 {
@@ -36,7 +37,7 @@ namespace DRADAFEN
 				{
 					case SKU_INDEX_PRICE:
 						// float.Parse throws on a non-numeric third token.
-						priceSku = float.Parse(token);
+						priceSku = float.Parse(token, CultureInfo.InvariantCulture);
 						break;
 				}
 				i++;
