@@ -67,6 +67,8 @@ public class CILTests : ServerTest
 		RunUntil(Settled);
 
 		EventBus.Instance.Publish(new FacebookChannel.Logout());
+		// The day of the login is kept rounded to the day.
+		Assert.Equal(0, cil.currentDocument.projectFields["last_login"].AsInt % 86400);
 		RunUntil(Settled);
 		Assert.Equal(count + 3, syncs.Count);
 		Assert.True(syncs.Last().expectingNewIdentity);
@@ -75,10 +77,15 @@ public class CILTests : ServerTest
 	[Fact]
 	public void PayerFlagsAndAiLevelGoBetweenDeviceAndDocument()
 	{
-		// A new document takes the device's flags and level.
+		// A new document takes the device's flags and level; a Facebook manager, not needed here,
+		// starts nothing more.
+		int started = 0;
+		EventBus.Instance.AddListener<StickyChannel.ProviderRequestAsync<CILManager>>(this, e => started++);
 		user.UserPayingStatus = PayingStatus.dolphin;
 		cil = new CILManager();
+		new FacebookManager();
 		RunUntil(Settled);
+		Assert.Equal(1, started);
 		Assert.Equal(("1", "1"), ((string)Project["is_dolphin"], (string)Project["is_payer"]));
 		Assert.Equal(user.userPlayer.GetLevel(false).ToString(), (string)Project["ai_level"]);
 		Assert.Equal(PayingStatus.dolphin, cil.GetPayingStatus());

@@ -239,4 +239,15 @@ public class LeaderboardScreenTests : ServerTest
 		ForfeitOn(0);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<TowerLeaderboardLastResult>());
 	}
+
+	[Fact]
+	public void TheTowerRanksWithoutDataStillFinishTheirAnimation()
+	{
+		var ranks = ((GameObject)UnityEngine.Object.Instantiate(ResourceLoader.LoadPrefab("TowerLeaderboardRanks", "Ranks"))).GetComponent<TowerLeaderboardRanksViewModel>();
+		ranks.Init();
+		int finished = 0;
+		ranks.AtSlotAnimationsFinished.AddListener(() => finished++);
+		ranks.TriggerSlotDragAnimation();
+		Assert.Equal(1, finished);
+	}
 }

@@ -44,6 +44,11 @@ public class TimerTests : GameTest
 		Assert.Equal("00:05", up.GetCurrentStepAsClock());
 		Assert.Equal(SmarterCountdown.Status.Finished, down.CurrentStatus);
 		Assert.Equal("00:00", down.GetCurrentStepAsClock());
+
+		// Started again after its end, it counts again from the start.
+		up.StartCount();
+		Run(1.25f);
+		Assert.Equal((SmarterCountdown.Status.Started, "00:03"), (up.CurrentStatus, up.GetCurrentStepAsClock()));
 	}
 
 	[Fact]

@@ -106,11 +106,14 @@ namespace Jalbelio.CIL
 		}
 
 		/// <summary>
-		/// Runs once for each provider event; it starts only after both the user manager and, if
+		/// Runs once for each provider event; it starts once, after both the user manager and, if
 		/// required, the social-login manager are known.
 		/// </summary>
 		protected void StartCilIfCan()
 		{
+			if (isActive)
+				return;
+
 			if (!HasFacebookAndEnabled())
 				return;//cannot start "facebook based" cil (secure) if no fbManager
 
@@ -228,7 +231,7 @@ namespace Jalbelio.CIL
 			{
 				//replace
 				value = value.Replace(dateAndTimePlaceholder, DateTimeUtil.GetUnixTimestamp(currentDocument.currentServerUnixTime).ToString());
-				value = value.Replace(dateRoundedPlaceholder, DateTimeUtil.GetUnixTimestamp(currentDocument.currentServerUnixTime).ToString());
+				value = value.Replace(dateRoundedPlaceholder, DateTimeUtil.GetUnixTimestamp(currentDocument.currentServerUnixTime.Date).ToString());
 
 				currentDocument.UpdateLocalField(key, value);
 				SaveCurrentDocumentAsBackup();

@@ -233,9 +233,14 @@ namespace Jalbelio.Leaderboard {
 		}
 
 		/// <summary>
-		/// All three row lists are reset because they can hold separate row objects.
+		/// All three row lists are reset because they can hold separate row objects. Without
+		/// ranks there is nothing to reset.
 		/// </summary>
 		protected void ResetRankUpdatedDifferences() {
+
+			if(towerLeaderboard == null || towerLeaderboard.GetLatestRank(type) == null) {
+				return;
+			}
 
 			TowerLeaderboardRanksServerData data = (TowerLeaderboardRanksServerData) towerLeaderboard.GetLatestRank(type);
 

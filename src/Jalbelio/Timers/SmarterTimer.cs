@@ -41,9 +41,11 @@ namespace Jalbelio.Timers
 			RecalculateDisplayPeriods();
 			
 			// The end is checked after the display update so the final value is shown before
-			// Finished.
+			// Finished. The tween is let go, so a later StartCount builds a fresh one.
 			if (reachedEnd) {
 				StopCount();
+				internalTween.Kill();
+				internalTween = null;
 				CurrentStatus = Status.Finished;
 			}
 		}
@@ -53,8 +55,9 @@ namespace Jalbelio.Timers
 
 			if (internalTween == null) {
 				currentValueSeconds = startValueSeconds;
-				// The tween is built once and moves one unit per second in either direction; 10 to
-				// 0 takes 10 seconds. When runInBackground is true, timeScale is ignored.
+				// The tween is built once per count and moves one unit per second in either
+				// direction; 10 to 0 takes 10 seconds. When runInBackground is true, timeScale is
+				// ignored.
 				internalTween = DOTween.To(()=>currentValueSeconds, x=>currentValueSeconds=x, endValueSeconds, 1).SetId("countdown_"+debugName+GetHashCode()).OnUpdate(()=>{
 					Refresh();
 				}).SetSpeedBased().SetEase(Ease.Linear).SetUpdate(runInBackground);
