@@ -76,7 +76,7 @@ namespace Jalbelio.CardAnimations
 			{
 				// Random.Range with int arguments excludes the upper bound, so with 3 layouts this
 				// yields 0, 1 or 2.
-				index = UnityEngine.Random.Range(0, fourKings3DAnimations.Length);
+				index = UnityEngine.Random.Range(0, AnimationCount());
 			}
 
 			if(fourKings3DAnimations == null || fourKings3DAnimations.Length == 0)

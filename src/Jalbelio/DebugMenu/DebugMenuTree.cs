@@ -73,9 +73,9 @@ namespace Jalbelio.DebugMenu
 
         public void Clear()
         {
-            // Only the root's children are dropped; currentNode is not reset and may still point
-            // to a node that was removed.
+            // The view goes back to the root, since the submenu being shown is removed too.
             root.Clear();
+            currentNode = root;
         }
 
         public bool IsAtRoot()
@@ -182,9 +182,11 @@ namespace Jalbelio.DebugMenu
             DebugMenuTreeNode foundChild = FindChild(childNode.name);
             if (foundChild != null)
             {
-                // On a duplicate name only the plain action is copied; the existing node keeps its
-                // type, its children and any parameter action.
+                // On a duplicate name the actions are copied; the existing node keeps its type and
+                // its children.
                 foundChild.action = childNode.action;
+                if (foundChild is DebugMenuTreeNodeWithParameter && childNode is DebugMenuTreeNodeWithParameter)
+                    ((DebugMenuTreeNodeWithParameter)foundChild).actionWithParameter = ((DebugMenuTreeNodeWithParameter)childNode).actionWithParameter;
                 return foundChild;
             }
 

@@ -63,6 +63,9 @@ namespace Jalbelio.Navigation {
 
                 });
 
+                // The providers have answered, so their listeners are not kept for the next call.
+                EventBus.Instance.RemoveAllListeners(this);
+
                 // Without rank data the leaderboard never shows.
                 if(data != null) {
 
