@@ -37,8 +37,10 @@ public class FourKingsAnimationModal : MHBehaviour, IModalEventListener
 
 	public void AtModalShow(ModalChannel.AtModalShow e)
 	{
-		Init();
-		PlayAnimation();
+		if(Init())
+		{
+			PlayAnimation();
+		}
 	}
 
 	public void AtModalClickOverlay(ModalChannel.AtModalClickOverlay e)
@@ -86,7 +88,7 @@ public class FourKingsAnimationModal : MHBehaviour, IModalEventListener
 		
 	}
 
-	private void Init()
+	private bool Init()
 	{
 		animationPlayers = GetComponentsInChildren<Jalbelio.CardAnimations.CardAnimationPlayer>();
 
@@ -103,10 +105,11 @@ public class FourKingsAnimationModal : MHBehaviour, IModalEventListener
 
 			// Nothing to play, so the modal closes at once.
 			myModalView.Finish();
-			return;
+			return false;
 		}
 
 		InitRandomIndices();
+		return true;
 	}
 
     private void PlayAnimation()
@@ -121,9 +124,9 @@ public class FourKingsAnimationModal : MHBehaviour, IModalEventListener
 
 		this.Log("4KingsAnimation", "Animation : first random index " + randomIndex);
 
-		// An index beyond the player count is taken as a list built for other players, so the list
+		// An index past the last player is taken as a list built for other players, so the list
 		// is rebuilt and a second index is drawn.
-		if((int)randomIndex.x > animationPlayers.Length)
+		if((int)randomIndex.x >= animationPlayers.Length)
 		{
 			randomIndexList = null;
 
@@ -134,7 +137,7 @@ public class FourKingsAnimationModal : MHBehaviour, IModalEventListener
 			this.Log("4KingsAnimation", "Animation : second random index " + randomIndex);
 		}
 		
-		if((int)randomIndex.x > animationPlayers.Length)
+		if((int)randomIndex.x >= animationPlayers.Length)
 		{
 			myModalView.Finish();
 			return;

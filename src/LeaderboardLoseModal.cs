@@ -296,14 +296,13 @@ public class LeaderboardLoseModal : MHBehaviour, IModalEventListener
         {
             return;
         }
-        canClose = false;
-        // The first close tap after a shop or interstitial closed only clears the flag and does
-        // not leave.
+        // A close tap while a shop or interstitial is on only clears the flag and does not leave.
         if (anotherModalIsOn)
         {
             anotherModalIsOn = false;
             return;
         }
+        canClose = false;
 
         if( CrossPromo.MHCrossPromo.GetInstance().HasAnyValidInterstitials(CrossPromo.MHxPromo.PlacementZone.INTERSTITIAL_IN_COOLDOWN_LOST))
         {

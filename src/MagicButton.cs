@@ -166,9 +166,8 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
 	}
 
 	protected void AtMagicStateEvent (BoardChannel.MagicStateEvent stateEvent) {
-		// Set in both branches, so after the first state event the spin-glow and sparkle callbacks
-		// always return early.
-		disabledMagicBtn = true;
+		// While disabled, the spin-glow and sparkle callbacks return early.
+		disabledMagicBtn = stateEvent.state == MagicPowerUp.MagicState.Disabled;
 		if (stateEvent.state == MagicPowerUp.MagicState.Disabled)
 		{
 			GetComponent<Button>().interactable = false;
@@ -211,6 +210,7 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
 
 	public void AtBeforeStopGame(GameChannel.BeforeStopGame e)
 	{
+		SolitaireBoardKlondikeVM board = boardViewModel;
 		RemoveListeners();
 		StopMagicSparkleAnim();
 		// Reversing the reveal moves the card back down into its pile when the game stops
@@ -234,9 +234,9 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
 			animatedMagicCard.TurnFaceDown();
 			animatedMagicCard.SetStarsTrail(CardStarsTrail.STARS_TRAIL_DISABLED);
 			animatedMagicCard.ignoreArrangeCardForMagicCard = false;
-			if (boardViewModel != null)
+			if (board != null)
 			{
-				boardViewModel.pileModelToViewModel[magicCardInitialPile].ArrangeCardViews();
+				board.pileModelToViewModel[magicCardInitialPile].ArrangeCardViews();
 			}
 		}		
 	}
@@ -321,6 +321,10 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
 
 	protected void AnimateMagicCardReveal(BoardChannel.WhichCardWillMoveWithMagic e)
 	{
+		if (boardViewModel == null)
+		{
+			return;
+		}
 		CardViewModel magicCardView = boardViewModel.cardModelToViewModel[e.cardToMoveWithMagic];
         // Translate the magic card of 1 card height amount
 		float cardHeight = magicCardView.gameObject.GetComponent<RectTransform>().sizeDelta.y;

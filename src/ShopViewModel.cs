@@ -49,8 +49,8 @@ public class ShopViewModel : MHBehaviour, IShopListVM
 	}
 
 	/// <summary>
-	/// Rows are built one per frame after this call. A handler indexing allPackagesGO or
-	/// freePackagesGO therefore needs the package's row to exist already, or the indexer throws.
+	/// Rows are built one per frame after this call. Handlers skip a package whose row is not
+	/// built.
 	/// </summary>
 	public void AttachModel (ShopModel model)
 	{
@@ -152,12 +152,12 @@ public class ShopViewModel : MHBehaviour, IShopListVM
 	#region IAP Purchases
 
 	private void AtPurchaseEnd(IAPChannel.PurchaseEnd e) {
-		// Free packages always trigger the animation. Store packages trigger it only on ok or
+		// Rows of free packages always trigger the animation, rows of store packages only on ok or
 		// notValid. Visibility is refreshed after every result.
-		if (!e.package.IsStorePackage() || (PurchaseResult.ok == e.result) || (PurchaseResult.notValid == e.result)) {
+		GameObject go;
+		if ((!e.package.IsStorePackage() || (PurchaseResult.ok == e.result) || (PurchaseResult.notValid == e.result)) && allPackagesGO.TryGetValue(e.package, out go)) {
 			//Only store packages need to be checked for success of purchase
 			//Free packages always need a visual update
-			GameObject go = allPackagesGO[e.package];
 			if (go == null) {
 				return;
 			}
@@ -181,21 +181,21 @@ public class ShopViewModel : MHBehaviour, IShopListVM
 	}
 
 	private void AtDailyFreeClaimed(CurrenciesChannel.RewardWasClaimed<Rewards.FreeMagicCooldown> e) {
-		if (freePackagesGO != null && freePackagesGO[e.package] != null) {
+		if (freePackagesGO != null && freePackagesGO.ContainsKey(e.package) && freePackagesGO[e.package] != null) {
 			Vector3 packagePos = freePackagesGO[e.package].transform.position;
 			EventBus.Instance.Publish<ShopChannel.CurrencyPackReceived<Currency.Magic>> (new ShopChannel.CurrencyPackReceived<Currency.Magic>(packagePos, true));
 		}
 	}
 	
 	private void AtDailyFreeClaimed(CurrenciesChannel.RewardWasClaimed<Rewards.FreeDiamondsCooldown> e) {
-		if (freePackagesGO != null && freePackagesGO[e.package] != null) {
+		if (freePackagesGO != null && freePackagesGO.ContainsKey(e.package) && freePackagesGO[e.package] != null) {
 			Vector3 packagePos = freePackagesGO[e.package].transform.position;
 			EventBus.Instance.Publish<ShopChannel.CurrencyPackReceived<Currency.Diamonds>> (new ShopChannel.CurrencyPackReceived<Currency.Diamonds>(packagePos, true));
 		}
 	}
 	
 	private void AtAdsFreeCooldownClaimed(CurrenciesChannel.RewardWasClaimed<RewardedAdCooldownDiamonds> e) {
-		if (freePackagesGO != null && freePackagesGO[e.package] != null) {
+		if (freePackagesGO != null && freePackagesGO.ContainsKey(e.package) && freePackagesGO[e.package] != null) {
 			Vector3 packagePos = freePackagesGO[e.package].transform.position;
 			EventBus.Instance.Publish<ShopChannel.CurrencyPackReceived<Currency.Diamonds>> (new ShopChannel.CurrencyPackReceived<Currency.Diamonds>(packagePos, true));
 		}

@@ -78,6 +78,16 @@ public class BackButtonTests : GameTest
 		Run(2f);
 		Assert.NotNull(NavigationTests.Content<LeaderboardLoseModal>("LeaderboardLoseScreen"));
 
+		// A close tap while a shop is over it stays; once the shop is closed, Escape leaves.
+		var close = NavigationTests.OpenModal("LeaderboardLoseScreen").GetComponent<Jalbelio.Modals.ModalViewModel>().closeButton;
+		EventBus.Instance.Publish(new NavigationChannel.Open(new MHNavigationChannel.MagicShopScreen(Manager.ScreenType.Modal)));
+		Run(1f);
+		ShopScreenTests.Tap(close);
+		PressBack();
+		Run(1f);
+		Assert.Null(Object.FindObjectOfType<ShopModal>());
+		Assert.NotNull(Object.FindObjectOfType<LeaderboardLoseModal>());
+
 		PressBack();
 		Run(1f);
 		Assert.Equal(2, logs.Count(l => l == "[Navigation] attach SplashScreenLoaderScreen"));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using AlraVex;
 using HintPowerUp;
 using Jalbelio.CardAnimations;
@@ -264,6 +265,25 @@ public class GameModalTests : TournamentTest
 			Put(card, board.pileDiscard);
 		Assert.False(magic.GetComponent<Button>().interactable);
 		Assert.Equal("magic_quantity_disabled", magic.magicQuantityBackgroundImage.sprite.name);
+
+		// Enabled again, it sparkles again.
+		magic.animatedBeingBehindSparkles[0].Stop();
+		board.myBus.Publish(new BoardChannel.MagicStateEvent(MagicPowerUp.MagicState.Enabled));
+		Run(3.1f);
+		Assert.True(magic.animatedBeingBehindSparkles[0].isPlaying);
+	}
+
+	[Fact]
+	public void ClosingTheGameWhileTheMagicStarFliesPutsTheStarBack()
+	{
+		OpenPractice();
+		MagicButton magic = game.GetComponentInChildren<MagicButton>();
+		Tap(magic.gameObject);
+		Run(0.2f);
+		Tap(NavigationTests.OpenModal("PracticeGameScreen").GetComponent<ModalViewModel>().closeButton.gameObject);
+		Assert.Contains("round end 0 Forfeit", heard);
+		Assert.False(magic.movingStar.activeSelf);
+		Assert.Same(magic.transform, magic.movingStar.transform.parent);
 	}
 
 	[Fact]
@@ -335,6 +355,12 @@ public class GameModalTests : TournamentTest
 			Assert.Empty(Object.FindObjectsOfType<Card3D>());
 		}
 		Assert.Equal(2, layouts.Distinct().Count());
+
+		// An index drawn for a modal with two players is drawn anew for this one's single player.
+		typeof(FourKingsAnimationModal).GetField("randomIndexList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<Vector2> { new Vector2(1, 0) });
+		EventBus.Instance.Publish(new NavigationChannel.Open(new FourKingsAnimationScreen(Manager.ScreenType.Modal)));
+		Run(0.1f);
+		Assert.NotEmpty(Object.FindObjectsOfType<Card3D>());
 	}
 
 	[Fact]

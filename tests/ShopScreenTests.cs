@@ -246,6 +246,18 @@ public class ShopScreenTests : GameTest
 	}
 
 	[Fact]
+	public void AFreeClaimWithoutARowInTheOpenShopBringsItsCloseButtonBack()
+	{
+		StartStore();
+		new MagicShopManager();
+		ModalViewModel shop = OpenShop(ShopType.welcomeShop);
+		EventBus.Instance.Publish(new IAPChannel.PurchaseStart(Jalbelio.CacerToolkit.InAppsCommon.SoomlaCurrencyAssets.Instance.GetPackages().Single(p => p.GetSku() == "1_magic_0_free")));
+		Run(0.5f);
+		Assert.Equal(new[] { "25_magic_0.99" }, Rows(shop, true));
+		Assert.True(shop.closeButton.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void ANonPayerAtZeroMagicSeesTheWelcomeShopOnceThenTheZeroShop()
 	{
 		StartStore();
