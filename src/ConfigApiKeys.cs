@@ -57,7 +57,7 @@ public class ConfigApiKeys : ConfigBase
 
     public string App_lovin_sdk_key { get { return app_lovin_sdk_key; } set { RejectChange(); app_lovin_sdk_key = value; } }
 
-    public string Loggly { get { return loggly; } set { RejectChange(); } }
+    public string Loggly { get { return loggly; } set { RejectChange(); loggly = value; } }
 
     public string Gpgs_app_id { get { return gpgs_app_id; } set { RejectChange(); gpgs_app_id = value; } }
 

@@ -57,12 +57,14 @@ public class HintButton : MHBehaviour, IPointerClickHandler {
     SplitTestsManager splitTestsManager = null;
 
     // If this async reply arrives only later, the SetActive and highlight below have already run
-    // with the default values and are not run again.
+    // with the default values: the reply sets the button's visibility itself, and AtHintState
+    // reads the highlight flag at the next hint state.
     EventBus.Instance.AddListener<ProviderRequestAsync<SplitTestsManager>>(this, delegate(ProviderRequestAsync<SplitTestsManager> ev) {
       splitTestsManager = ev.instance;
       if (splitTestsManager != null && splitTestsManager.HasData()) {
         isHintAvailable = splitTestsManager.GetCurrentData().GetValueFor("hint_button_available", "TRUE").AsBool;
         isAlwaysHighlighted = splitTestsManager.GetCurrentData().GetValueFor("hint_button_always_highlighted", "TRUE").AsBool;
+        gameObject.SetActive(isHintAvailable);
       }
     });
 

@@ -120,7 +120,8 @@ public class NarrowLossShopModal : ShopModal
     private void AtPurchaseEnd(IAPChannel.PurchaseEnd e)
     {
 		// A not-valid result on a store package also closes the modal as purchased; any other
-		// result clears the purchase flag and closes it as not purchased.
+		// result clears the purchase flag and closes it as not purchased, and unregisters the
+		// model, which unregisters itself only after a completed purchase.
 		if (e.package.IsStorePackage() && (e.result == PurchaseResult.success || e.result == PurchaseResult.notValid))
         {
             EventBus.Instance.RemoveAllListeners(this);
@@ -129,6 +130,7 @@ public class NarrowLossShopModal : ShopModal
         else
         {
             alreadyPurchased = false;
+            model.RemoveListeners();
             FinishModal(false);
         }
     }

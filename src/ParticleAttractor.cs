@@ -51,6 +51,7 @@ public class ParticleAttractor : MHBehaviour {
 			return;
 		}
 
+		HashSet<uint> alive = new HashSet<uint>();
 		for(int i=0; i < particles.Length; i ++){
 
 			// Lifetime counts down, so particles still younger than delay are left alone.
@@ -59,6 +60,7 @@ public class ParticleAttractor : MHBehaviour {
 
 			// The particle random seed is used as a stable key across frames.
 			particleUUID = particles[i].randomSeed;
+			alive.Add(particleUUID);
 			if(!toPositions.ContainsKey(particleUUID)){
 				timers[particleUUID] = 0;
 				fromPosition[particleUUID] = particles[i].position;
@@ -79,6 +81,16 @@ public class ParticleAttractor : MHBehaviour {
 				toPositions.Remove(particleUUID);
 				fromPosition.Remove(particleUUID);
 				timers.Remove(particleUUID);
+			}
+		}
+		// Dead particles are no longer returned, so their entries are dropped here.
+		foreach(uint uuid in new List<uint>(timers.Keys))
+		{
+			if(!alive.Contains(uuid))
+			{
+				toPositions.Remove(uuid);
+				fromPosition.Remove(uuid);
+				timers.Remove(uuid);
 			}
 		}
 

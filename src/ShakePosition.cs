@@ -57,16 +57,14 @@ public class ShakePosition : TriggerCustom {
 	{
 		if(runningRotateAnim != null)
 		{
-			runningRotateAnim.Pause ();
+			runningRotateAnim.Kill ();
 			runningRotateAnim = null;
+			rectTr.anchoredPosition = oldPosition;
+			oldPosition = Vector3.zero;
+
+			if(onComplete != null)
+				onComplete.Invoke ();
 		}
-		// Also runs when no shake was running, snapping to the stored position, which is zero
-		// after a previous Stop.
-		rectTr.anchoredPosition = oldPosition;
-		oldPosition = Vector3.zero;
-		
-		if(onComplete != null)
-			onComplete.Invoke ();
 
 	}
 }

@@ -3,6 +3,9 @@ using UnityEngine;
 
 public class WeightUtils
 {
+    // One generator for every call, so calls in quick succession reseed differently.
+    private static System.Random randGen = new System.Random();
+
     /// <summary>
     /// Picks one entry with chance proportional to its weight; weights 2 and 3 give ranges [0,2)
     /// and [2,5), a roll of 3 picks the second.
@@ -33,7 +36,6 @@ public class WeightUtils
         }
         // With no positive weights the range is empty and the loop below finds nothing.
         int rndRelativeValue = Random.Range(0, startRangeIt);
-        System.Random randGen = new System.Random();
         Random.seed = randGen.Next();
 
         foreach (var item in map.Keys)

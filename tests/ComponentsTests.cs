@@ -120,6 +120,11 @@ public class ComponentsTests : GameTest
 		particles.GetParticles(all);
 		Assert.Equal(new Vector3(9, 0, 0), all[0].position);
 		Assert.Equal(Vector3.zero, all[1].position);
+		// A particle that died is forgotten while others live on.
+		all[1].lifetime = 1;
+		particles.SetParticles(new[] { all[1] }, 1);
+		Run(0.05f);
+		Assert.Single((System.Collections.IDictionary)typeof(ParticleAttractor).GetField("timers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(attractor));
 
 		var colour = new GameObject("Colour").AddComponent<ChangeColor>();
 		colour.toChangeImage = colour.gameObject.AddComponent<Image>();
@@ -165,15 +170,19 @@ public class ComponentsTests : GameTest
 		var shake = new GameObject("Shake").AddComponent<RectTransform>().gameObject.AddComponent<ShakePosition>();
 		var rect = shake.GetComponent<RectTransform>();
 		rect.sizeDelta = new Vector2(200, 50);
+		rect.anchoredPosition = new Vector2(30, 0);
+		shake.onComplete = new UnityEngine.Events.UnityEvent();
+		shake.onComplete.AddListener(() => completed++);
 		Run(0.05f);
 		shake.TriggerCustomEvent();
+		Assert.Equal(2, completed);
 		float furthest = 0;
 		for (int i = 0; i < 15; i++)
 		{
 			Run(0.017f);
-			furthest = Mathf.Max(furthest, Mathf.Abs(rect.anchoredPosition.x));
+			furthest = Mathf.Max(furthest, Mathf.Abs(rect.anchoredPosition.x - 30));
 		}
 		Assert.InRange(furthest, 5f, 10f);
-		Assert.Equal(Vector2.zero, rect.anchoredPosition);
+		Assert.Equal((new Vector2(30, 0), 3), (rect.anchoredPosition, completed));
 	}
 }

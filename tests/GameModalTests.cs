@@ -431,6 +431,10 @@ public class GameModalTests : TournamentTest
 		Run(0.4f);
 		Assert.Same(board.pileFoundations[CardSuit.CLUB], board.cardModelToPileModel[C("AC")]);
 		Assert.True(hint.lighted);
+
+		// A split-test reply arriving during the game hides the button.
+		new SplitTestsManager(SimpleJSON.JSON.Parse("{\"hint_button_available\": \"FALSE\"}").AsObject);
+		Assert.False(hint.gameObject.activeSelf);
 	}
 
 	/// <summary>
@@ -473,5 +477,6 @@ public class GameModalTests : TournamentTest
 		Run(10f);
 		Assert.Equal("2:50", TimerText());
 		Assert.Single(heard, "round end 0 Lost");
+		Assert.Single(logs, l => l.StartsWith("ShopModel AtPurchaseEnd success"));
 	}
 }
