@@ -189,7 +189,10 @@ public static class AnimationHelper
 	/// </summary>
 	public static bool UpdateAnimation(DOTweenAnimation anim, object endValue, float duration, DG.Tweening.Ease ease, bool? isFrom = null, UnityAction onComplete = null)
 	{
-		// The old tween reference is dropped before CreateTween builds a new one.
+		// The old tween is killed and dropped before CreateTween builds a new one.
+		if(anim.tween != null) {
+			anim.tween.Kill();
+		}
 		anim.tween = null;
 
 		try{

@@ -100,11 +100,12 @@ eventBus.Publish<Jalbelio.Events.DebugChannel.AddDebugFunction>(
       name = "Various/Reset tournament cooldown",
       function = () =>
       {
-        // Adds a listener rather than acting now, so the reset only runs when a tournament
-        // provider is later delivered, and each press adds another listener.
+        // Adds a listener rather than acting now, so the reset runs when a tournament provider is
+        // delivered (at once if one was), then the listener is removed.
         EventBus.Instance.AddListener<Jalbelio.Events.StickyChannel.ProviderRequestAsync<BaseTournamentManager>>( this,  ( ev ) =>
         {
           ( (TournamentManager)ev.instance ).ResetCooldown();
+          EventBus.Instance.RemoveAllListeners( this );
         } );
       }
     }

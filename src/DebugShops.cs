@@ -114,7 +114,7 @@ public class DebugShops : MHBehaviour
             otherRandomPlayer.gameData.SetPlayerScore(20);
             otherRandomPlayer.gameData.board.myBus.Publish<BoardChannel.ScoreUpdateEvent>(new BoardChannel.ScoreUpdateEvent(20, 0, otherRandomPlayer, null, false));
             localPlayer.gameData.SetPlayerScore(19);
-            localPlayer.gameData.board.myBus.Publish<BoardChannel.ScoreUpdateEvent>(new BoardChannel.ScoreUpdateEvent(19, 0, otherRandomPlayer, null, false));
+            localPlayer.gameData.board.myBus.Publish<BoardChannel.ScoreUpdateEvent>(new BoardChannel.ScoreUpdateEvent(19, 0, localPlayer, null, false));
             localPlayer.gameData.board.myBus.Publish<BoardChannel.EnableNewGameButton>(new BoardChannel.EnableNewGameButton());
         });
         // The half second gives the board time to handle the score events and enable the new game

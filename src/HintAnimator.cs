@@ -232,7 +232,7 @@ public class HintAnimator : MHBehaviour {
       runningRotateAnim.Append(shakeObject.transform.DOLocalRotate(toLocalRotate1, 0.08f));
     }
     runningRotateAnim.Append(shakeObject.transform.DOScale(1f, 0.1f));
-    runningRotateAnim.Append(shakeObject.transform.DOLocalRotate(Vector3.one, 0.1f));
+    runningRotateAnim.Append(shakeObject.transform.DOLocalRotate(Vector3.zero, 0.1f));
     runningRotateAnim.OnComplete(delegate() {
       // Rotation and scale are forced back to their values from before the shake, whatever the
       // last tweens left behind.

@@ -134,10 +134,13 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
 	private void UpdateMagicSparkleAnimationState ()
 	{
 		// Sparkles repeat every 3 seconds after a 2 second delay, and only while the last event
-		// asks for animation and the button can be pressed.
+		// asks for animation and the button can be pressed; one repeat runs at a time.
 		if (lastBeingEvent != null && lastBeingEvent.shouldAnimate && canPressButton)
 		{
-			InvokeRepeating(nameof(MagicButtonSparkle), 2, 3);
+			if (!IsInvoking(nameof(MagicButtonSparkle)))
+			{
+				InvokeRepeating(nameof(MagicButtonSparkle), 2, 3);
+			}
 		}
 		else
 		{
