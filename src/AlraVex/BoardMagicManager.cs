@@ -123,7 +123,7 @@ namespace AlraVex
 			// popping from face down.
 			card.TurnFaceUp(false); // change view to avoid "pop"s
 			CardPileModel destinationPile = null;
-			if (board.cardRules.CanAddCards(card, (CardPileModel)board.pileFoundations[suit]))
+			if (board.cardRules.CanAddCards(card, board.pileFoundations[suit]))
 			{
 				destinationPile = board.pileFoundations[suit];
 			} 

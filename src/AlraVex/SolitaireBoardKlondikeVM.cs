@@ -258,7 +258,7 @@ namespace AlraVex
 				// running after this one can use them.
 				e.fromPileVM = pileModelToViewModel[e.fromPile];
 				e.toPileVM = pileModelToViewModel[e.toPile];
-				e.sentCardsVM = new List<CardViewModel>((int)e.sentCards.Count);
+				e.sentCardsVM = new List<CardViewModel>(e.sentCards.Count);
 				foreach (Card item in e.sentCards)
 				{
 					if (!boardModel.isMyCard(item))

@@ -126,7 +126,7 @@ namespace AlraVex
         /// </summary>
         public void AtConnectPowerUp(SolitaireChannel.ConnectPowerUpToBoardBus<GameBoardInsertable.UseHint> e)
         {
-            HintButton hintButton = (HintButton)e.prefabInstance.transform.GetComponentInChildren<HintButton>();
+            HintButton hintButton = e.prefabInstance.transform.GetComponentInChildren<HintButton>();
             if (hintButton == null) {
                 throw new UnityException("UseHint prefab is missing HintButton component.");
             }
@@ -137,7 +137,7 @@ namespace AlraVex
 
         public void AtConnectPowerUp(SolitaireChannel.ConnectPowerUpToBoardBus<GameBoardInsertable.UseUndo> e)
         {
-            UndoPowerUp.IUndoButton undo = (UndoPowerUp.IUndoButton)e.prefabInstance.GetComponentInChildren<UndoPowerUp.IUndoButton>();
+            UndoPowerUp.IUndoButton undo = e.prefabInstance.GetComponentInChildren<UndoPowerUp.IUndoButton>();
             if (undo == null) {
                 throw new UnityException("UseUndo prefab is missing UndoTouchInput component.");
             }
@@ -147,7 +147,7 @@ namespace AlraVex
         public void AtConnectPowerUp(SolitaireChannel.ConnectPowerUpToBoardBus<GameBoardInsertable.BuyMagic> e)
         {
             // Passing true also finds an AddMagicButton on an inactive child.
-            AddMagicButton addMagicButton = (AddMagicButton)e.prefabInstance.transform.GetComponentInChildren<AddMagicButton>(true);
+            AddMagicButton addMagicButton = e.prefabInstance.transform.GetComponentInChildren<AddMagicButton>(true);
             if (addMagicButton == null) {
                 throw new UnityException("BuyMagic prefab is missing AddMagicButton component.");
             }
@@ -156,7 +156,7 @@ namespace AlraVex
 
         public void AtConnectPowerUp(SolitaireChannel.ConnectPowerUpToBoardBus<GameBoardInsertable.UseMagic> e)
         {
-            MagicButton magicButton = (MagicButton)e.prefabInstance.transform.GetComponentInChildren<MagicButton>(true);
+            MagicButton magicButton = e.prefabInstance.transform.GetComponentInChildren<MagicButton>(true);
             if (magicButton == null) {
                 throw new UnityException("UseMagic prefab is missing MagicButton component.");
             }

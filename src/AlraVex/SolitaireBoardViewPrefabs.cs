@@ -16,7 +16,7 @@ namespace AlraVex
         private void Awake()
         {
             if (pileDiscardPrefab == null) {
-                CardPileViewModel p = ResourceLoader.LoadPrefab("Pile", "Pile", null).GetComponent<CardPileViewModel>() as CardPileViewModel;
+                CardPileViewModel p = ResourceLoader.LoadPrefab("Pile", "Pile", null).GetComponent<CardPileViewModel>();
                 pileDiscardPrefab = p;
                 pileDrawPrefab = p;
                 pileFoundationPrefab = p;
@@ -24,7 +24,7 @@ namespace AlraVex
                 pileMovingPrefab = p;
             }
             if (cardPrefab == null) {
-                cardPrefab = ResourceLoader.LoadPrefab("Card", "Card", null).GetComponent<CardViewModel>() as CardViewModel;
+                cardPrefab = ResourceLoader.LoadPrefab("Card", "Card", null).GetComponent<CardViewModel>();
             }
         }
 
