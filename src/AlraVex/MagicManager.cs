@@ -85,8 +85,7 @@ namespace AlraVex
 
 		private void AtUpdateMagic(UpdateCurrencyQuantity<Currency.Magic> updateEv)
 		{
-			int quantity = updateEv.quantity;
-			AddMagic(quantity, updateEv.source);
+			AddMagic(updateEv.quantity, updateEv.source);
 
 			if (updateEv.callback != null)
 			{

@@ -75,12 +75,10 @@ namespace AlraVex
             numberOfUsersBasedOnLocalTime = (numberOfUsersBasedOnLocalTime <= 0) ? GetUsersBasedOnLocalTime(usersBasedOnLocalTimeMIN, usersBasedOnLocalTimeMAX) : numberOfUsersBasedOnLocalTime;
 
             // Result is clamped to the min/max bounds; with defaults 2380 plus 70 returns 2400.
-            int usersPlusModifier = Mathf.Max(usersBasedOnLocalTimeMIN, Mathf.Min(
+            return Mathf.Max(usersBasedOnLocalTimeMIN, Mathf.Min(
                 usersBasedOnLocalTimeMAX,
                 numberOfUsersBasedOnLocalTime + modifier)
              );
-
-            return usersPlusModifier;
         }
 
         private int GetUsersBasedOnLocalTime(int minOnlineUsers, int maxOnlineUsers)
@@ -131,8 +129,7 @@ namespace AlraVex
         {
             // The float Range is truncated toward zero, so with 70 the jitter lies between -69 and
             // 69.
-            int modifier = (int)UnityEngine.Random.Range(-roundModifier, roundModifier);
-            return modifier;
+            return (int)UnityEngine.Random.Range(-roundModifier, roundModifier);
         }
     }
 
