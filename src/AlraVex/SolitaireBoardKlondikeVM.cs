@@ -279,8 +279,8 @@ namespace AlraVex
 		{
 			try
 			{
-				foreach (CardViewModel cardModel in cardModelToViewModel.Values) {
-					cardModel.ReleaseObject ();
+				foreach (CardViewModel cardViewModel in cardModelToViewModel.Values) {
+					cardViewModel.ReleaseObject ();
 				}
 				// Only the card map is cleared here. The pile map keeps its now-released views.
 				cardModelToViewModel = null;
