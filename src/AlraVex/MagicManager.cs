@@ -177,13 +177,13 @@ namespace AlraVex
 
 		protected void CheckOldMagicFile()
 		{
-			string magicPref = "/magicHelper";
+			string oldMagicFileName = "/magicHelper";
 			// Older saves kept the balance as a single binary-serialized int in this file.
-			if (File.Exists(StoragePath.persistentDataPath + magicPref))
+			if (File.Exists(StoragePath.persistentDataPath + oldMagicFileName))
 			{
 				BinaryFormatter bf = new BinaryFormatter();
 				bf.Binder = new OldMagicFileBinder();
-				FileStream file = File.Open(StoragePath.persistentDataPath + magicPref, FileMode.Open);
+				FileStream file = File.Open(StoragePath.persistentDataPath + oldMagicFileName, FileMode.Open);
 				try 
 				{
 					int val = (int)bf.Deserialize(file);
@@ -199,7 +199,7 @@ namespace AlraVex
 						file.Close();
 						// The stream is closed before deleting. The Close below repeats it, which
 						// FileStream allows.
-						File.Delete(StoragePath.persistentDataPath + magicPref);
+						File.Delete(StoragePath.persistentDataPath + oldMagicFileName);
 					}
 					else
 					{
@@ -243,14 +243,14 @@ namespace AlraVex
 		public int GetAvailableMagic()
 		{
 			// -1 is the unset sentinel, so a stored -1 is also treated as unset.
-			int magicFile = (int)MHPlayerPrefs.GetPref(PrefType.INT, magicQuantityKey, -1);
-			if (magicFile != -1)
+			int storedMagic = (int)MHPlayerPrefs.GetPref(PrefType.INT, magicQuantityKey, -1);
+			if (storedMagic != -1)
 			{
-				return magicFile;
+				return storedMagic;
 			}
 			else
 			{
-				// NOTE: magicFile is -1 if not set, we have to set the value of our initial refill here AND issue event
+				// NOTE: storedMagic is -1 if not set, we have to set the value of our initial refill here AND issue event
 				startingMagicQuantity = Mathf.Max(0, startingMagicQuantity);
 				// The starting amount is saved on first read, so it is granted once. The event
 				// reports 0 going to that amount.
