@@ -258,7 +258,7 @@ namespace AlraVex
 				// running after this one can use them.
 				e.fromPileVM = pileModelToViewModel[e.fromPile];
 				e.toPileVM = pileModelToViewModel[e.toPile];
-				e.sentCardsVM = new List<CardViewModel>((int)e.sentCards.Count);
+				e.sentCardsVM = new List<CardViewModel>(e.sentCards.Count);
 				foreach (Card item in e.sentCards)
 				{
 					if (!boardModel.isMyCard(item))
@@ -279,8 +279,8 @@ namespace AlraVex
 		{
 			try
 			{
-				foreach (CardViewModel cardModel in cardModelToViewModel.Values) {
-					cardModel.ReleaseObject ();
+				foreach (CardViewModel cardViewModel in cardModelToViewModel.Values) {
+					cardViewModel.ReleaseObject ();
 				}
 				// Only the card map is cleared here. The pile map keeps its now-released views.
 				cardModelToViewModel = null;
