@@ -259,7 +259,7 @@ public class HintAnimator : MHBehaviour {
     reservedMovingPileView.transform.position = card.transform.position;
     
     // Clone the card so we can animate it.
-    clonedCard = (GameObject) PoolManager.SpawnObject(ResourceLoader.LoadPrefab("Card", "Card"));
+    clonedCard = PoolManager.SpawnObject(ResourceLoader.LoadPrefab("Card", "Card"));
     clonedCard.transform.SetParent(reservedMovingPileView.transform);
     GameObjectHelper.ResetLocalPositionScaleRotation(clonedCard);
     CardViewModel clonedCardModel = clonedCard.GetComponent<CardViewModel>();

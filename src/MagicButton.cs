@@ -368,7 +368,7 @@ public class MagicButton : MHBehaviour, IPointerClickHandler
 		CardPileModel destinationPile = null;
 		// Same rule as the non-animated path: the matching-suit foundation when it accepts the
 		// card, otherwise the discard pile.
-		if (boardModel.cardRules.CanAddCards(card, (CardPileModel)boardModel.pileFoundations[suit]))
+		if (boardModel.cardRules.CanAddCards(card, boardModel.pileFoundations[suit]))
 		{
 			destinationPile = boardModel.pileFoundations[suit];
 		} 
