@@ -87,8 +87,7 @@ public class AppLovinDummyListener : MHBehaviour
 		dummy.name = "DummyAppLovinListener";
 
 		// A freshly created GameObject has no components, so this check never finds one.
-		var foo = dummy.GetComponent<AppLovinDummyListener>();
-		if(foo != null)
+		if(dummy.GetComponent<AppLovinDummyListener>() != null)
 			throw new UnityException("AppLovin dummy listener already created!");
 
 		dummy.AddComponent<AppLovinDummyListener>();

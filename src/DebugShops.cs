@@ -39,9 +39,8 @@ public class DebugShops : MHBehaviour
         eventBus.Publish<DebugChannel.AddDebugFunction>(new DebugChannel.AddDebugFunction() {
             name = "Shops/Set WelcomeShop Not Shown",
             function = delegate() {
-                bool force = false;
                 // Passing false marks the welcome shop modal as not shown, so it can appear again.
-                WelcomePackageShop.SetWelcomeShopModalShown(force);
+                WelcomePackageShop.SetWelcomeShopModalShown(false);
             }});
         eventBus.Publish<DebugChannel.AddDebugFunction>(new DebugChannel.AddDebugFunction() {
             name = "Shops/Open narrow loss shop",
