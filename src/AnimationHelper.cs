@@ -22,15 +22,15 @@ public static class AnimationHelper
 		Vector3[] corners = new Vector3[4];
 		rt.GetWorldCorners(corners);
 		// GetWorldCorners fills bottom-left, top-left, top-right, bottom-right, so index 0 and
-		// index 2 are opposite corners despite the variable names.
-		Vector3 topRight = corners[0];
-		Vector3 bottomLeft = corners[2];
+		// index 2 are opposite corners.
+		Vector3 bottomLeft = corners[0];
+		Vector3 topRight = corners[2];
 
 		// Half the span along each axis; for corners (0,0) and (10,4) the midpoint is (5,2).
-		float cos = (bottomLeft.x - topRight.x)/2;
-		float sin = (bottomLeft.y - topRight.y)/2;
+		float halfWidth = (topRight.x - bottomLeft.x)/2;
+		float halfHeight = (topRight.y - bottomLeft.y)/2;
 
-		Vector3 newWorldPosition = new Vector3(topRight.x + cos, topRight.y+ sin);
+		Vector3 newWorldPosition = new Vector3(bottomLeft.x + halfWidth, bottomLeft.y+ halfHeight);
 		return newWorldPosition;
 	}
 
