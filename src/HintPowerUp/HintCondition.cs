@@ -60,9 +60,9 @@ namespace HintPowerUp {
         bool emptyPile = cardBelow == null && secondPile.GetCardsCount() > 0;
         // Kings are excluded here; a king uncovering a face-down card is the MoveKingFromPile
         // rule.
-        bool unDrawableFollowedById = lastCard.Value != CardValue.KING && cardBelow != null && !cardBelow.IsInteractable;
+        bool uncoversLockedCard = lastCard.Value != CardValue.KING && cardBelow != null && !cardBelow.IsInteractable;
 
-        if (emptyPile || unDrawableFollowedById) {
+        if (emptyPile || uncoversLockedCard) {
           return Hint.GetCardHint(lastCard, firstPile, secondPile);
         }
 
@@ -165,8 +165,8 @@ namespace HintPowerUp {
 
         // Only a face-up top card on the target passes, so moves onto an empty pile are left to
         // the king rule.
-        bool isNoNonEmptyTable = secondPile.GetLastCard() != null && secondPile.GetLastCard().IsFaceUp();
-        if (isNoNonEmptyTable) {
+        bool targetHasFaceUpCard = secondPile.GetLastCard() != null && secondPile.GetLastCard().IsFaceUp();
+        if (targetHasFaceUpCard) {
           return Hint.GetCardHint(lastCard, discardPile, secondPile);
         }
         return null;
