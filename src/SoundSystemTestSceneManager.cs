@@ -117,13 +117,13 @@ public class SoundSystemTestSceneManager : MHBehaviour
 
 	private void LoadButtons()
 	{
-		GameObject gameObject = GameObject.Find("Canvas");
-		// num is the vertical offset and num2 the horizontal one. Buttons go down in 30-unit
+		GameObject canvas = GameObject.Find("Canvas");
+		// rowOffset is the vertical offset and columnX the horizontal one. Buttons go down in 30-unit
 		// steps; after 14 buttons the column resets and moves 105 units left.
-		int num = 0;
-		int num2 = 0;
-		int num3 = 15;
-		int num4 = 1;
+		int rowOffset = 0;
+		int columnX = 0;
+		int rowNumberLimit = 15;
+		int rowNumber = 1;
 		foreach (SoundPlayer.SoundName value in Enum.GetValues(typeof(SoundPlayer.SoundName)))
 		{
 			Button button = UnityEngine.Object.Instantiate(buttonPrefab);
@@ -132,39 +132,39 @@ public class SoundSystemTestSceneManager : MHBehaviour
 				button.gameObject.name = value.ToString();
 				// Copied into a local so each button's closure gets its own id.
 				int nameId = (int)value;
-				button.transform.SetParent(gameObject.transform, false);
-				button.GetComponent<RectTransform>().anchoredPosition = new Vector2(num2, -num);
+				button.transform.SetParent(canvas.transform, false);
+				button.GetComponent<RectTransform>().anchoredPosition = new Vector2(columnX, -rowOffset);
 				button.onClick.AddListener(delegate
 				{
 					PlaySound(nameId);
 				});
 				button.GetComponentInChildren<Text>().text = value.ToString();
 			}
-			num += 30;
-			num4++;
-			if (num4 >= num3)
+			rowOffset += 30;
+			rowNumber++;
+			if (rowNumber >= rowNumberLimit)
 			{
-				num4 = 1;
-				num = 0;
-				num2 -= 105;
+				rowNumber = 1;
+				rowOffset = 0;
+				columnX -= 105;
 			}
 		}
-		Button button2 = UnityEngine.Object.Instantiate(buttonPrefab);
-		if (button2 != null)
+		Button sequenceButton = UnityEngine.Object.Instantiate(buttonPrefab);
+		if (sequenceButton != null)
 		{
-			button2.transform.SetParent(gameObject.transform, false);
-			button2.GetComponent<RectTransform>().anchoredPosition = new Vector2(num2, -num);
-			button2.onClick.AddListener(Play123Sequence);
-			button2.GetComponentInChildren<Text>().text = "Play123Sequence";
+			sequenceButton.transform.SetParent(canvas.transform, false);
+			sequenceButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(columnX, -rowOffset);
+			sequenceButton.onClick.AddListener(Play123Sequence);
+			sequenceButton.GetComponentInChildren<Text>().text = "Play123Sequence";
 		}
 		// Layout update after the last button has no further effect.
-		num += 30;
-		num4++;
-		if (num4 >= num3)
+		rowOffset += 30;
+		rowNumber++;
+		if (rowNumber >= rowNumberLimit)
 		{
-			num4 = 1;
-			num = 0;
-			num2 -= 105;
+			rowNumber = 1;
+			rowOffset = 0;
+			columnX -= 105;
 		}
 	}
 
