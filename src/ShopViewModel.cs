@@ -206,7 +206,7 @@ public class ShopViewModel : MHBehaviour, IShopListVM
 	/// <summary>Hide a GameObject containing a package if no packages are currently free, show only 1 if there are free packages</summary>
 	private void RefreshPackageVisiblity() {
 		CurrencyPackage freePackage = null;
-		GameObject freeGameObject = null;
+		GameObject packageGO = null;
 		// Only valid free packages count, and only the first in model order is shown.
 		// ProductWasViewedInShop is called on every refresh, not once per opening.
 		var freePackages = model.GetFreePackages(false);
@@ -220,18 +220,18 @@ public class ShopViewModel : MHBehaviour, IShopListVM
 			this.Log("RefreshPackageVisiblity - no free");
 		}
 		foreach(CurrencyPackage package in allPackagesGO.Keys) {
-			freeGameObject = allPackagesGO[package];
+			packageGO = allPackagesGO[package];
 			bool isSkuSmallestStorePackage = package == skuSmallestStorePackage;
 			if (package.IsFree()) {
 				//Show free packages
-				freeGameObject.SetActive(package == freePackage);
+				packageGO.SetActive(package == freePackage);
 			} else if (isSkuSmallestStorePackage) {
 				// The cheapest paid row shows even when it is invalid, as long as no free row is
 				// visible.
-				freeGameObject.SetActive(freePackage == null);
+				packageGO.SetActive(freePackage == null);
 			} else {
 				// All other paid rows show only while valid.
-				freeGameObject.SetActive(package.IsValid());
+				packageGO.SetActive(package.IsValid());
 			}
 		}
 	}
