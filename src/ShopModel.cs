@@ -150,9 +150,9 @@ public class ShopModel : MHModel
 		// With no packages the result is a single entry, overrideMainCurrency. That is the enum
 		// default when the first constructor was used.
 		if (this.GetPackages ().Count () != 0) {
-			foreach (var CurrencyPackage in this.GetPackages ()) {
-				if (!currencyList.Contains (CurrencyPackage.currencyType)) {
-					currencyList.Add (CurrencyPackage.currencyType);
+			foreach (var package in this.GetPackages ()) {
+				if (!currencyList.Contains (package.currencyType)) {
+					currencyList.Add (package.currencyType);
 				}
 			}
 		} else {
