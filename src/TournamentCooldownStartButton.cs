@@ -29,14 +29,14 @@ public class TournamentCooldownStartButton : MHBehaviour, IPointerClickHandler {
     public void OnPointerClick( PointerEventData data ) {
         if( eventTrigger == null ) {
             // Throttled so rapid taps do not spend currency several times.
-            eventTrigger = new ThrottleCallback(DoTheDo, "TournamentCooldownStartButton");
+            eventTrigger = new ThrottleCallback(SkipCooldown, "TournamentCooldownStartButton");
         }
         eventTrigger.Trigger();
     }
 
     #endregion
 
-    protected void DoTheDo() {
+    protected void SkipCooldown() {
         if(tm == null){
             throw new UnityException("TournamentCooldownStartButton has no tournamentManager");
         }
