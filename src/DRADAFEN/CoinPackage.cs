@@ -45,12 +45,12 @@ namespace DRADAFEN
 			}
 
 			products = new List<IAPProduct>();
-			CoinProduct magicProduct = null;
+			CoinProduct coinProduct = null;
 			// When parsing fails, the list stays empty and the base constructor throws for a
 			// non-free sku.
-			if (CoinProduct.TryParse(sku, tokens, out magicProduct))
+			if (CoinProduct.TryParse(sku, tokens, out coinProduct))
 			{
-				products.Add(magicProduct);
+				products.Add(coinProduct);
 			}
 		}
 

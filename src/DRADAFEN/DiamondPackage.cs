@@ -47,11 +47,11 @@ namespace DRADAFEN
 			}
 
 			products = new List<IAPProduct>();
-			DiamondProduct magicProduct = null;
+			DiamondProduct diamondProduct = null;
 			// Token 0 becomes the diamond quantity; when it fails, the list is empty.
-			if (DiamondProduct.TryParse(sku, tokens, out magicProduct))
+			if (DiamondProduct.TryParse(sku, tokens, out diamondProduct))
 			{
-				products.Add(magicProduct);
+				products.Add(diamondProduct);
 			}
 		}
 	}
