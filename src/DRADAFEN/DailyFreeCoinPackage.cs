@@ -33,8 +33,7 @@ namespace DRADAFEN
 
 		protected void RefreshProduct()
 		{
-			int quantityC = daily.GetQuantity();
-			product = new CoinProduct(quantityC, "free");
+			product = new CoinProduct(daily.GetQuantity(), "free");
 			products = new List<IAPProduct>();
 			products.Add(product);
 		}

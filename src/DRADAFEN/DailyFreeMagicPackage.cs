@@ -55,8 +55,7 @@ namespace DRADAFEN
 		{
 			daily = ev.instance.GetDailyCooldown();
 
-			int quantityC = daily.GetQuantity();
-			product = new MagicProduct(quantityC, "free");
+			product = new MagicProduct(daily.GetQuantity(), "free");
 			products = new List<IAPProduct>();
 			products.Add(product);
 		}
