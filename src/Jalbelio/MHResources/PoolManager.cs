@@ -39,7 +39,7 @@ public static class PoolManager
 		Stack<GameObject> pool = Pool(prefab);
 		while (pool.Count < size)
 		{
-			GameObject go = (GameObject)Object.Instantiate(prefab, Root(), false);
+			GameObject go = Object.Instantiate(prefab, Root(), false);
 			go.SetActive(false);
 			prefabOfInstance[go] = prefab;
 			pool.Push(go);
@@ -56,7 +56,7 @@ public static class PoolManager
 		while (go == null && pool.Count > 0) go = pool.Pop();
 		if (go == null)
 		{
-			go = (GameObject)Object.Instantiate(prefab);
+			go = Object.Instantiate(prefab);
 			prefabOfInstance[go] = prefab;
 		}
 		go.transform.SetParent(null, false);

@@ -207,10 +207,10 @@ namespace Jalbelio.Navigation
 		public void AttachModal(Node node, MHScreen screen, GameObject prefab, Action<GameObject> setup)
 		{
 			Entry entry = Find(screen);
-			GameObject frame = (GameObject)UnityEngine.Object.Instantiate(ResourceLoader.LoadPrefab("Modals", "Modal"), Layer(screen.screenType), false);
+			GameObject frame = UnityEngine.Object.Instantiate(ResourceLoader.LoadPrefab("Modals", "Modal"), Layer(screen.screenType), false);
 			frame.name = "Modal " + screen.GetType().Name;
 			ModalViewModel modal = frame.GetComponent<ModalViewModel>();
-			GameObject content = (GameObject)UnityEngine.Object.Instantiate(prefab, modal.myContentGO.transform, false);
+			GameObject content = UnityEngine.Object.Instantiate(prefab, modal.myContentGO.transform, false);
 			setup(content);
 			entry.modal = modal;
 			modal.Open(content, node.ignoreEnterTransition, node.ignoreExitTransition, transitions, () => {
@@ -249,7 +249,7 @@ namespace Jalbelio.Navigation
 				return;
 			}
 			GameObject prefab = ResourceLoader.LoadPrefab(e.feature, e.element);
-			GameObject go = e.pooled ? PoolManager.SpawnObject(prefab) : (GameObject)UnityEngine.Object.Instantiate(prefab);
+			GameObject go = e.pooled ? PoolManager.SpawnObject(prefab) : UnityEngine.Object.Instantiate(prefab);
 			go.transform.SetParent(slot, false);
 			GameObjectHelper.ResetLocalPositionScaleRotation(go);
 			go.SetActive(true);
