@@ -243,8 +243,7 @@ namespace Jalbelio.DebugMenu
                     if (children == null || children.Count == 0)
                     {
                         // we were left with no children, so remove yourself
-                        DebugMenuTreeNode me = parent;
-                        me.RemoveChildNode(name);
+                        parent.RemoveChildNode(name);
                     }
                 }
             }
@@ -295,8 +294,7 @@ namespace Jalbelio.DebugMenu
         {
             var list = new List<string>(source);
             list.RemoveAt(0);
-            var destination = list.ToArray();
-            return destination;
+            return list.ToArray();
         }
 
         public List<DebugMenuTreeNode> GetChildren()

@@ -101,8 +101,7 @@ namespace Jalbelio.Leaderboard
 			if(!ranks.HasLastVersionData()) {
 				return 0;
 			}
-			int version = ranks.GetLastVersionVersion();
-			return version;
+			return ranks.GetLastVersionVersion();
 		}
 
 		/// <summary>
@@ -117,8 +116,7 @@ namespace Jalbelio.Leaderboard
 			if(!ranks.IsResetable()) {
 				return 0;
 			}
-			int version = ranks.GetCurrentVersion();
-			return version;
+			return ranks.GetCurrentVersion();
 		}
 
 		/// <summary>
@@ -136,8 +134,7 @@ namespace Jalbelio.Leaderboard
 		public int GetLastVersionRewardQuantity(LeaderboardTypes.Types type) {
 			int last_version = GetLastVersion(type);
 			string key = "ldb_reward_q_" + type + "_" + last_version;
-			int q = (int)MHPlayerPrefs.GetPref(PrefType.INT, key, 0);
-			return q;
+			return (int)MHPlayerPrefs.GetPref(PrefType.INT, key, 0);
 		}
 
 		/// <summary>

@@ -53,8 +53,7 @@ namespace Jalbelio.Leaderboard {
 		private int ProcessTopRank(JSONNode serverResponse) {
 			try {
 
-				JSONNode topRank = serverResponse["data"]["top_rank"];
-				return topRank.AsInt;
+				return serverResponse["data"]["top_rank"].AsInt;
 
 			}
 			catch (System.Exception ex) {

@@ -69,11 +69,10 @@ namespace Jalbelio.Timers
 		}
 
 		public virtual void Refresh() {
-			var secondsRemaining = Time.realtimeSinceStartup;
 			// Remaining seconds come from real time since start, rounded and clamped. With
 			// countToSeconds 90 and 30.4 s elapsed, 60 remains. Pauses and timeScale are not
 			// subtracted.
-			countSecondsCurrentStep = Mathf.Clamp(Mathf.RoundToInt(countToSeconds - (secondsRemaining - timeRealStartedCount)), 0, countToSeconds);
+			countSecondsCurrentStep = Mathf.Clamp(Mathf.RoundToInt(countToSeconds - (Time.realtimeSinceStartup - timeRealStartedCount)), 0, countToSeconds);
 
 			if (countSecondsCurrentStep <= 0) {
 				StopCount();
